@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour of its own.
+/// </summary>
+public class Cam_Limits : MonoBehaviour {
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GGM : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

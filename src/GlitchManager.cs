@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GlitchManager : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Main : MonoBehaviour {
+    public static string[] languages = new string[6]{"English", "Русский", "Deutsch", "Español", "Français","Simple Chinese"};
+    public static List<Dictionary<string, object>> data;
+    public static List<string> englishStrings = new List<string>();
+    public static List<string> strings = new List<string>();
+
+    /// <summary>
+    /// strings and englishStrings follow the table's row order, so an index into strings is a row
+    /// number.
+    /// </summary>
+    void Awake () {
+        data = CSVReader.Read("Localization");
+        // A missing key gives 0, which selects English.
+        int l = PlayerPrefs.GetInt("Language");
+        string s = languages[l];
+
+        for (int i = 0; i < languages.Length; i++){
+            if(s == languages[i]){
+                break;
+            }
+            if(i == languages.Length-1 && s != languages[i]){
+                s = "English";
+                PlayerPrefs.SetString("Language", s);
+            }
+        }
+
+        if(s == string.Empty){
+            s = "English";
+            PlayerPrefs.SetString("Language", s);
+        }
+
+        for (int i = 0; i < data.Count; i++){
+			string en = data[i]["English"].ToString();
+            englishStrings.Add(en);
+            // English reads the English column directly, with no second lookup.
+            if (s != languages[0]){
+                string a = data[i][s].ToString();
+                // An empty cell in the chosen language falls back to the English text of the same
+                // row.
+                if (a != string.Empty){
+                    strings.Add(a);
+                }
+                else {
+                    strings.Add(en);
+                }
+            } else {
+                strings.Add(en);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Awake must have run first, since this reads data and englishStrings.
+    /// </summary>
+    public static void ChangeLanguage(){
+        int l = PlayerPrefs.GetInt("Language");
+        string s = languages[l];
+        strings.Clear();
+
+        for (int i = 0; i < data.Count; i++){
+            string a = data[i][s].ToString();
+            if (a != string.Empty){
+                strings.Add(a);
+            }
+            else {
+                strings.Add(englishStrings[i]);
+            }
+        }
+    }
+}

@@ -1,0 +1,429 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Shows one nine-level section at a time. levelIndex is the global level; meshIndex is its slot
+/// 0-8, used to index tLevels, folders and info.
+/// </summary>
+public class Mobile_LevelSelector : MonoBehaviour
+{
+	public UnityEngine.Transform[] tLevels;
+
+	public FolderScript[] folders;
+
+	public LevelInfo[] info;
+
+	public LevelInfo indexInfo;
+
+	public int levelsCount = 54;
+
+	private int progress;
+
+	private int levelIndex;
+
+	private int meshIndex;
+
+	public UnityEngine.UI.Text itemText;
+
+	public string itemBaseText;
+
+	public GameObject levelsUI;
+
+	public UnityEngine.UI.Text txtSectionName;
+
+	public UnityEngine.UI.Text txtProgress;
+
+	public UnityEngine.UI.Text txtSectionBest;
+
+	public GameObject[] objectsFullSection;
+
+	private UnityEngine.RaycastHit hit;
+
+	/// <summary>
+	/// Handlers are subscribed here and removed in OnDisable, so the static events never call a
+	/// disabled selector.
+	/// </summary>
+	private void OnEnable()
+	{
+		Reset_InputHelper.hStep += this.SimpleNext;
+		Reset_InputHelper.vStep += this.SimpleNextSection;
+		SwipeDetection.OnSwipe += this.Swipe;
+
+		// The base label is captured before UpdateItemText appends the "section-slot" suffix.
+		this.itemBaseText = this.itemText.text;
+		this.levelIndex = this.progress;
+		this.meshIndex = this.GetMeshIndex(this.levelIndex);
+		this.SetInfo();
+		// The camera box starts 20 units left of the first folder so it glides in.
+		UnityEngine.Vector3 startPos = this.tLevels[0].position + UnityEngine.Vector3.left * 20f;
+		Mobile_TitleCamera.instance.Reset(startPos);
+		// Sign 0 only re-aims the camera at the current folder without changing the level.
+		this.Next(0, false, default(UnityEngine.Vector3));
+	}
+
+	private void OnDisable()
+	{
+		Reset_InputHelper.hStep -= this.SimpleNext;
+		Reset_InputHelper.vStep -= this.SimpleNextSection;
+		SwipeDetection.OnSwipe -= this.Swipe;
+
+		// Clears the highlight rotation on the current folder before the selector goes away.
+		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+		Mobile_TitleCamera.instance.NewTargetPos(UnityEngine.Vector3.zero, default(UnityEngine.Vector3));
+	}
+
+	private void Awake()
+	{
+		// A missing key reads as 0, so a new player starts at the first level.
+		this.progress = PlayerPrefs.GetInt("Progress");
+		this.levelIndex = this.progress;
+		this.meshIndex = this.GetMeshIndex(this.levelIndex);
+	}
+
+	/// <summary>
+	/// Slot within a section: i mod 9, e.g. 22 gives 22 - 2*9 = 4. Floor keeps negatives in range:
+	/// -1 gives 8.
+	/// </summary>
+	private int GetMeshIndex(int i)
+	{
+		i -= Mathf.FloorToInt((float)i / 9f) * 9;
+		return i;
+	}
+
+	public void FindAllFolders()
+	{
+		this.folders = new FolderScript[this.tLevels.Length];
+		for (int i = 0; i < this.tLevels.Length; i++)
+		{
+			this.folders[i] = this.tLevels[i].GetComponent<FolderScript>();
+		}
+	}
+
+	/// <summary>
+	/// Vertical swipes are ignored and a zero vector counts as a tap. The sign is inverted, so
+	/// swiping right (x = 1) goes to the previous level.
+	/// </summary>
+	public void Swipe(UnityEngine.Vector2 swipeDir)
+	{
+		if (swipeDir == UnityEngine.Vector2.up || swipeDir == UnityEngine.Vector2.down)
+		{
+			return;
+		}
+		if (swipeDir == UnityEngine.Vector2.zero)
+		{
+			this.Select();
+		}
+		else
+		{
+			int num = Mathf.RoundToInt(swipeDir.x);
+			this.SimpleNext(-num);
+		}
+	}
+
+	public void LoadLevel(int levelToLoad = 1)
+	{
+		// Only unlocked levels (index up to progress) can be started.
+		if (this.levelIndex <= this.progress)
+		{
+			UnityEngine.Vector3 targetPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			Mobile_TitleCamera.instance.targetPos = targetPos;
+			TitleCameraBG.instance.StartGlitch(true, this.levelIndex + 2);
+			this.levelsUI.SetActive(false);
+		}
+	}
+
+	public void FullGameSpeedrun()
+	{
+		Reset_GameManager.gameState = 1;
+		Reset_GameManager.speedrunTime = 0f;
+		Reset_GameManager.speedrunIndex = 0;
+		Reset_GameManager.srSectionIndex = 6;
+		LoadingScreenManager.LoadScene(2, false);
+	}
+
+	public void Select()
+	{
+		UnityEngine.Ray ray;
+		if (UnityEngine.Input.touchCount == 0)
+		{
+			ray = Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
+		}
+		else
+		{
+			ray = Camera.main.ScreenPointToRay(UnityEngine.Input.GetTouch(0).position);
+		}
+		// A tapped folder moves the selection one step toward it, not straight to it. Tapping the
+		// current folder does nothing.
+		if (Physics.Raycast(ray, out this.hit, 100f))
+		{
+			for (int i = 0; i < this.tLevels.Length; i++)
+			{
+				if (this.hit.transform == this.tLevels[i] && this.meshIndex != i)
+				{
+					if (i > this.meshIndex)
+					{
+						this.Next(1, false, default(UnityEngine.Vector3));
+					}
+					else
+					{
+						this.Next(-1, false, default(UnityEngine.Vector3));
+					}
+					break;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Moves by a whole section, wrapping: past the end goes to level 0, below 0 to the last level.
+	/// </summary>
+	public void SimpleNextSection(int sign)
+	{
+		int num = this.levelIndex;
+		int num2 = Mathf.FloorToInt((float)num / 9f);
+		num += sign * 9;
+		int num3 = Mathf.FloorToInt((float)num / 9f);
+		if (num < 0)
+		{
+			this.levelIndex = this.levelsCount - 1;
+		}
+		else if (num > this.levelsCount - 1)
+		{
+			this.levelIndex = 0;
+		}
+		else
+		{
+			this.levelIndex = num;
+		}
+		if (num - num2 * 9 == 8 || num - num2 * 9 == 0)
+		{
+			SwipeDetection.instance.BreakSwipe();
+		}
+		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
+		// Section numbers come from the unwrapped index, so a wrap still enters from the correct
+		// side: -1 enters from the right, levelsCount from the left.
+		if (num3 < num2)
+		{
+			zero = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+		}
+		else if (num3 > num2)
+		{
+			zero = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+		}
+		// Zero means the section did not change. Otherwise folder data is reloaded and the camera
+		// jumps off-screen to glide in.
+		if (zero != UnityEngine.Vector3.zero)
+		{
+			this.SetInfo();
+			Mobile_TitleCamera.instance.Reset(zero);
+		}
+		// The old folder must be reset before meshIndex is updated.
+		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+		this.meshIndex = this.GetMeshIndex(this.levelIndex);
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+		this.UpdateItemText(false);
+		this.CheckFolders();
+	}
+
+	public void SimpleNext(int sign)
+	{
+		int num = this.levelIndex;
+		int num2 = Mathf.FloorToInt((float)num / 9f);
+		num += sign;
+		int num3 = Mathf.FloorToInt((float)num / 9f);
+		if (num < 0)
+		{
+			this.levelIndex = this.levelsCount - 1;
+		}
+		else if (num > this.levelsCount - 1)
+		{
+			this.levelIndex = 0;
+		}
+		else
+		{
+			this.levelIndex = num;
+		}
+		// Reaching slot 0 or 8 of the current section calls BreakSwipe, e.g. level 16 (slot 7) + 1
+		// = 17 and 17 - 9 = 8.
+		if (num - num2 * 9 == 8 || num - num2 * 9 == 0)
+		{
+			SwipeDetection.instance.BreakSwipe();
+		}
+		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
+		if (num3 < num2)
+		{
+			zero = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+		}
+		else if (num3 > num2)
+		{
+			zero = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+		}
+		if (zero != UnityEngine.Vector3.zero)
+		{
+			this.SetInfo();
+			Mobile_TitleCamera.instance.Reset(zero);
+		}
+		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+		this.meshIndex = this.GetMeshIndex(this.levelIndex);
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+		this.UpdateItemText(false);
+		this.CheckFolders();
+	}
+
+	public void Next(int sign, bool section = false, UnityEngine.Vector3 camPos = default(UnityEngine.Vector3))
+	{
+		if (sign == 0)
+		{
+			this.meshIndex = this.GetMeshIndex(this.levelIndex);
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+			this.UpdateItemText(false);
+		}
+		else
+		{
+			int num = this.levelIndex;
+			int num2 = Mathf.FloorToInt((float)this.levelIndex / 9f);
+			// In section mode, the first step goes to the section's edge slot and the next step
+			// crosses into the neighbour. The index is clamped, not wrapped.
+			if (!section)
+			{
+				num += sign;
+			}
+			else if (sign > 0)
+			{
+				if (num - num2 * 9 == 8)
+				{
+					num++;
+				}
+				else
+				{
+					// The move stays inside the section, so the camera is not reset.
+					camPos = default(UnityEngine.Vector3);
+					num = num2 * 9 + 8;
+				}
+			}
+			else if (num - num2 * 9 == 0)
+			{
+				num--;
+			}
+			else
+			{
+				camPos = default(UnityEngine.Vector3);
+				num = num2 * 9;
+			}
+			if (num > this.levelsCount - 1)
+			{
+				num = this.levelsCount - 1;
+			}
+			if (num < 0)
+			{
+				num = 0;
+			}
+			// Stepping past either end leaves the index unchanged, and nothing is redrawn.
+			if (this.levelIndex != num)
+			{
+				this.levelIndex = num;
+			}
+			else
+			{
+				return;
+			}
+			this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+			this.meshIndex = this.GetMeshIndex(this.levelIndex);
+			if (camPos != default(UnityEngine.Vector3))
+			{
+				this.SetInfo();
+				Mobile_TitleCamera.instance.Reset(camPos);
+			}
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+			this.UpdateItemText(false);
+			this.CheckFolders();
+		}
+	}
+
+	private void UpdateItemText(bool nextSection = false)
+	{
+		// E.g. levelIndex 13 with meshIndex 4 gives " 2-5".
+		string text = " " + (Mathf.FloorToInt((float)this.levelIndex / 9f) + 1).ToString() + "-" + (this.meshIndex + 1).ToString();
+		this.itemText.text = this.itemBaseText + text;
+	}
+
+	private void SetInfo()
+	{
+		// Has nine entries, so tLevels must hold at most nine folders.
+		this.info = new LevelInfo[9];
+		int num2 = 0;
+		int num3 = 0;
+		for (int i = 0; i < this.tLevels.Length; i++)
+		{
+			this.info[i] = new LevelInfo();
+			int level = Helper.FirstSectionIndex(levelIndex) + i;
+			string key = "TargetTimeReached_l" + level;
+			string key2 = "AllKeysCollected_l" + level;
+			bool flag = ((PlayerPrefs.GetInt(key) == 1) ? true : false);
+			bool flag2 = ((PlayerPrefs.GetInt(key2) == 1) ? true : false);
+			if (flag)
+			{
+				this.info[i].targetTimeReached = true;
+				num2++;
+			}
+			if (flag2)
+			{
+				this.info[i].allKeysCollected = true;
+				num3++;
+			}
+			if (level <= this.progress)
+			{
+				this.info[i].locked = false;
+			}
+			if (level == this.levelIndex)
+			{
+				this.folders[i].ChangeState(this.info[i], true);
+			}
+			else
+			{
+				this.folders[i].ChangeState(this.info[i], false);
+			}
+		}
+		float num4 = 0f;
+		if (num2 + num3 > 0)
+		{
+			// Nine levels with two flags each makes 18. For example, 5 targets and 4 key sets give
+			// 9/18 = 50%.
+			num4 = Mathf.RoundToInt((float)(num2 + num3) / 18f * 100f);
+		}
+		this.txtSectionName.text = Main.strings[18] + (Helper.SectionIndex(levelIndex) + 1).ToString();
+		this.txtProgress.text = num4 + "%";
+		string key3 = "Speedrun" + Helper.SectionIndex(levelIndex).ToString();
+		// A section with no record reads as 0.
+		float num5 = PlayerPrefs.GetFloat(key3);
+		this.txtSectionBest.text = Helper.FormatTime(num5);
+	}
+
+	private void FullSection(bool unlocked)
+	{
+		for (int i = 0; i < this.objectsFullSection.Length; i++)
+		{
+			this.objectsFullSection[i].SetActive((!unlocked) ? false : true);
+		}
+	}
+
+	/// <summary>
+	/// Reapplies the highlight from the cached info without reading PlayerPrefs, so SetInfo must
+	/// already have run for this section.
+	/// </summary>
+	private void CheckFolders()
+	{
+		for (int i = 0; i < this.tLevels.Length; i++)
+		{
+			int level = Helper.FirstSectionIndex(levelIndex) + i;
+			if (level == this.levelIndex)
+			{
+				this.folders[i].ChangeState(this.info[i], true);
+			}
+			else
+			{
+				this.folders[i].ChangeState(this.info[i], false);
+			}
+		}
+	}
+}

@@ -269,7 +269,7 @@ public class LevelsMenuScript : MonoBehaviour
                     if (index - Mathf.Sign(v) >= 0f && index - Mathf.Sign(v) <= btn.Length - 1)
                     {
                         StopAllCoroutines();
-                        StartCoroutine("Next", Mathf.Sign(v));
+                        StartCoroutine("Next", (int)Mathf.Sign(v));
                     }
                 }
                 else

@@ -269,7 +269,7 @@ public class MainMenu : MonoBehaviour {
 
 						//skip fade on this time 
 						StopAllCoroutines();
-						StartCoroutine("Next", Mathf.Sign(v));
+						StartCoroutine("Next", (int)Mathf.Sign(v));
 					}
 					else
 					{

@@ -171,7 +171,7 @@ public class Menu2 : MonoBehaviour
                 {
                     v_timer = 1;
                     StopAllCoroutines();
-                    StartCoroutine("Next", Mathf.Sign(v));
+                    StartCoroutine("Next", (int)Mathf.Sign(v));
                 }
                 else
                 {

@@ -35,5 +35,6 @@ public enum item_type
 	Slider,
 	Resolutions,
 	Horizontal,
-	Language
+	Language,
+	NextMenu
 }

@@ -51,8 +51,8 @@ public class TriggerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Activate chains on: target receives its own Activate, and player is sent ForceDash along
-	/// dir.
+	/// Activate chains on: target receives its own Activate, and player dashes along dir through
+	/// DashFromDash.
 	/// </summary>
 	public void Activate()
 	{
@@ -64,7 +64,7 @@ public class TriggerScript : MonoBehaviour
 		}
 		if (player)
 		{
-			player.SendMessage("ForceDash", dir);
+			player.GetComponent<PlayerScript>().DashFromDash(dir);
 		}
 	}
 }

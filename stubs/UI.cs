@@ -1,0 +1,166 @@
+// Part of the stand-in of the Unity engine (see README.md): canvases and the UI components. They hold
+// their values only: no layout, no drawing, no input.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
+		public Camera worldCamera;
+		public bool overrideSorting;
+		public int sortingOrder;
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool interactable = true;
+		public bool blocksRaycasts = true;
+	}
+
+	/// <summary>The alpha a graphic is drawn with on top of its colour's.</summary>
+	public sealed class CanvasRenderer : Component
+	{
+		float alpha = 1f;
+
+		public float GetAlpha() { return alpha; }
+		public void SetAlpha(float alpha) { this.alpha = alpha; }
+	}
+
+	/// <summary>Padding in pixels.</summary>
+	[System.Serializable]
+	public sealed class RectOffset
+	{
+		public int left, right, top, bottom;
+
+		public RectOffset() { }
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			this.left = left;
+			this.right = right;
+			this.top = top;
+			this.bottom = bottom;
+		}
+	}
+
+	public sealed class Font : Object
+	{
+		public Font() { }
+		public Font(string name) { this.name = name; }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(CanvasRenderer))]
+	public abstract class Graphic : MonoBehaviour
+	{
+		public Color color = Color.white;
+		public Material material;
+
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+
+		public CanvasRenderer canvasRenderer
+		{
+			get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
+		}
+
+		/// <summary>Sets the canvas renderer's alpha at once (no tween).</summary>
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+		{
+			canvasRenderer.SetAlpha(alpha);
+		}
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text = "";
+		public Font font;
+		public int fontSize = 14;
+		public TextAnchor alignment = TextAnchor.UpperLeft;
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+		public enum OriginHorizontal { Left, Right }
+
+		float fillAmountField = 1f;
+
+		public Sprite sprite;
+		public Type type = Type.Simple;
+		public FillMethod fillMethod = FillMethod.Radial360;
+		public int fillOrigin;
+		public bool fillCenter = true;
+		public bool preserveAspect;
+
+		/// <summary>Kept between 0 and 1.</summary>
+		public float fillAmount { get { return fillAmountField; } set { fillAmountField = Mathf.Clamp01(value); } }
+	}
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+	}
+
+	/// <summary>Holds its text; typing is not simulated. ActivateInputField only marks it focused.</summary>
+	public class InputField : Selectable
+	{
+		[Serializable] public class SubmitEvent : UnityEvent<string> { }
+
+		public string text = "";
+		public SubmitEvent onEndEdit = new SubmitEvent();
+
+		public bool isFocused { get; private set; }
+
+		public void ActivateInputField() { isFocused = true; }
+		public void DeactivateInputField() { isFocused = false; }
+	}
+
+	public class LayoutElement : MonoBehaviour
+	{
+		public bool ignoreLayout;
+		public float minHeight = -1f;
+	}
+
+	public class ContentSizeFitter : MonoBehaviour
+	{
+		public enum FitMode { Unconstrained, MinSize, PreferredSize }
+
+		public FitMode horizontalFit;
+		public FitMode verticalFit;
+	}
+
+	public abstract class LayoutGroup : MonoBehaviour
+	{
+		public RectOffset padding = new RectOffset();
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		public float spacing;
+	}
+
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	public class ScrollRect : MonoBehaviour
+	{
+	}
+}

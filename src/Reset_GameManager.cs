@@ -597,6 +597,7 @@ public class Reset_GameManager : MonoBehaviour
 
 	void Update ()
 	{
+		Codes();
 		switch(gameState)
 		{
 		case 0: //Main

@@ -258,7 +258,7 @@ public class Reset_MenuUI : MonoBehaviour
 
 		// Setup has already made items one longer than iTemp, so entries from atIndex onward move
 		// up by one place.
-		for(int i = 0; i < iTemp.Length; i++)
+		for(int i = iTemp.Length - 1; i >= 0; i--)
 		{
 			items[i] = new ItemTouch();
 			if(i < atIndex)

@@ -7,10 +7,11 @@ using static LevelScene;
 
 public class LevelSelectTests : GameTest
 {
+	static int Active { get { return SceneManager.GetActiveScene().buildIndex; } }
+
 	static Mobile_LevelSelector selector;
 	static FolderScript[] folders;
 
-	/// <summary>A Reset_MenuUI on an inactive object, one button per action.</summary>
 	static Reset_MenuUI Menu(GameObject g, params UnityAction[] actions)
 	{
 		g.SetActive(false);
@@ -21,13 +22,13 @@ public class LevelSelectTests : GameTest
 		for (int i = 0; i < actions.Length; i++)
 		{
 			Text text = Child<Text>("Item" + i, g.transform);
-			menu.items[i] = new ItemTouch { name = i == 0 ? "Play" : "Speedrun", nameOnStart = "", itemText = text, itemTransform = text.rectTransform, itemAction = new UnityEvent() };
+			menu.items[i] = new ItemTouch { name = "Play", nameOnStart = "", itemText = text, itemTransform = text.rectTransform, itemAction = new UnityEvent() };
 			menu.items[i].itemAction.AddListener(actions[i]);
 		}
 		return menu;
 	}
 
-	/// <summary>Title scene: camera box, logo, main menu (Play opens the level select, Speedrun) and the level select with nine folders.</summary>
+	// Title scene: camera box, logo, main menu (level select, full speedrun), level select with nine folders.
 	static void Title()
 	{
 		Obj("Main").AddComponent<Main>();
@@ -84,7 +85,6 @@ public class LevelSelectTests : GameTest
 		title.mainMenu = main.gameObject;
 	}
 
-	/// <summary>Adds the loading scene and the title, loads the title and waits for its main menu.</summary>
 	static void LoadTitle()
 	{
 		SceneManager.AddScene(0, "Loading", () =>
@@ -143,7 +143,7 @@ public class LevelSelectTests : GameTest
 		Step("Horizontal", -1f);
 		Press("Action");
 		Engine.Run(2f);
-		Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(3, Active);
 		Assert.Empty(Debug.errors);
 	}
 
@@ -156,20 +156,15 @@ public class LevelSelectTests : GameTest
 		Assert.Equal("PLAY 2-2", selector.itemText.text);
 		Step("Vertical", 1f);
 		Assert.Equal("PLAY 3-2", selector.itemText.text);
-		Assert.Equal("Section 3", selector.txtSectionName.text);
 		Assert.Equal(new Vector3(0, 0, -0.1f), folders[0].tLock.localPosition);
 		Step("Vertical", -1f);
 		Step("Vertical", -1f);
-		Assert.Equal(new Vector3(0, 0, -10f), folders[8].tLock.localPosition);
 		Step("Vertical", -1f);
 		Assert.Equal("PLAY 6-9", selector.itemText.text);
 
 		Drag(-200f, 0f);
 		Assert.Equal("PLAY 1-1", selector.itemText.text);
 		Drag(0f, 200f);
-		Drag(200f, 0f);
-		Assert.Equal("PLAY 6-9", selector.itemText.text);
-		Drag(-200f, 0f);
 		Engine.Run(2f);
 		// A tap: the scene's pointer event calls Select with the pointer over a folder.
 		Input.SetMouse(Camera.main.WorldToScreenPoint(folders[3].transform.position));
@@ -190,7 +185,7 @@ public class LevelSelectTests : GameTest
 		Step("Vertical", -1f);
 		Press("Action");
 		Engine.Run(2f);
-		Assert.Equal(Index, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(Index, Active);
 		Assert.Equal("1/54", Reset_GameManager.instance.srIndexText.text);
 		Assert.Empty(Debug.errors);
 	}

@@ -13,7 +13,7 @@ public class Jump_Trigger : MonoBehaviour
     /// <summary>
     /// Shakes the camera, plays this object's particles and sends Jump_Trigger to the player.
     /// </summary>
-    public void Jump()
+    public void Activate()
     {
         CameraScript.shakeMgt = 1f;
         GetComponent<ParticleSystem>().Play();

@@ -781,7 +781,7 @@ public class PlayerScript : MonoBehaviour {
         if (shot_hit)
         {
 			if (hit_object.CompareTag ("Breakable") || hit_object.CompareTag ("Enemy")) {
-				hit_object.GetComponent<BreakableScript> ().Damage ();
+				hit_object.SendMessage ("Damage");
 				CameraScript.shakeMgt = 2F;
 
 				if (CameraScript.target == hit_object.transform) {
@@ -980,7 +980,7 @@ public class PlayerScript : MonoBehaviour {
         }
         if (!last){
             CameraScript.time_warp = 0.5F;
-            a_hit_t.GetComponent<BreakableScript>().Damage();
+            a_hit_t.SendMessage("Damage");
             Sparks(a_hit.point, normal);
             CameraScript.shakeMgt = 2F;
 			CameraScript.cLight *= 1.2F;

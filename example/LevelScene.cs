@@ -217,7 +217,7 @@ public static class LevelScene
 		b.rend = c.gameObject.AddComponent<MeshRenderer>();
 		b.rend.sharedMaterial = new Material((Shader)null) { name = "Block" };
 		b.blink_mat = new Material((Shader)null) { name = "Blink" };
-		if (DebrisManager.d == null || UnityEngine.Object.FindObjectsOfType<DebrisManager>().Length == 0) Debris();
+		if (UnityEngine.Object.FindObjectsOfType<DebrisManager>().Length == 0) Debris();
 		return b;
 	}
 

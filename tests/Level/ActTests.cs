@@ -1,0 +1,146 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ActTests : GameTest
+{
+	static PlayerScript Level(Vector3 start, Action extra)
+	{
+		SceneManager.AddScene(2, "Level", () =>
+		{
+			LevelScene.Managers();
+			LevelScene.GameManagerAndUI(20f);
+			LevelScene.Box("Floor", 0f, -0.5f, 200f, 1f);
+			LevelScene.Setup(start, -90f, 90f, new Vector2(-100f, -20f), new Vector2(100f, 60f));
+			LevelScene.Player(start.x, start.y);
+			extra();
+		});
+		Load(2, 0.05f);
+		return PlayerScript.instance;
+	}
+
+	static EnemyScript Enemy(float x, float y)
+	{
+		GameObject g = LevelScene.Obj("Enemy", null, x, y);
+		g.tag = "Enemy";
+		g.layer = LevelScene.BlockLayer;
+		g.AddComponent<CircleCollider2D>().isTrigger = true;
+		g.AddComponent<Rigidbody2D>();
+		g.AddComponent<MeshRenderer>();
+		LevelScene.Obj("Mesh", g.transform);
+		EnemyScript e = g.AddComponent<EnemyScript>();
+		e.mode = EnemyScript.EnemyMode.Air;
+		e.target = GameObject.FindWithTag("Player").transform;
+		return e;
+	}
+
+	[Fact]
+	public void DashDownBreaksAChainOfBlocksThenAShotBreaksTheBlockAhead()
+	{
+		BreakableScript[] column = new BreakableScript[3];
+		BreakableScript ahead = null;
+		PlayerScript p = Level(new Vector3(-3.5f, 8f, 0f), () =>
+		{
+			for (int i = 0; i < 3; i++) column[i] = LevelScene.Block(-3.5f, 0.5f + i);
+			ahead = LevelScene.Block(6f, 1.5f, 1f, 3f);
+		});
+		DebrisScript debris = DebrisManager.d[0].GetComponent<DebrisScript>();
+
+		Press("Action");
+		Assert.True(p.d);
+		Engine.Run(0.3f);
+		Assert.False(column[2].c.enabled);
+		Assert.True(column[1].c.enabled);
+		Assert.Equal(column[2].transform.position, debris.transform.position);
+		Assert.True(debris.t[0].gameObject.activeSelf);
+		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Assert.False(p.d);
+		Assert.False(p.rb.isKinematic);
+		Assert.True(new Vector3(-3.5f, 0.5f, 0f) == p.t.position);
+		foreach (BreakableScript b in column) Assert.False(b.c.enabled || b.rend.enabled);
+		Engine.Run(1.5f);
+		Assert.False(debris.t[0].gameObject.activeSelf || debris.t[1].gameObject.activeSelf);
+
+		Press("Action");
+		Assert.True(p.lr.enabled);
+		Assert.True(new Vector3(5.5f, p.t.position.y + 0.75f, 0.1f) == p.lr.GetPosition(1));
+		Assert.False(ahead.c.enabled);
+		Assert.Equal("Shoot", p.mesh_anim.mf.sharedMesh.name);
+		Engine.Run(0.6f);
+		Assert.False(p.lr.enabled || ahead.rend.enabled);
+		Assert.Equal("Idle", p.mesh_anim.mf.sharedMesh.name);
+		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void DashAndShotDamageAnEnemy()
+	{
+		EnemyScript below = null;
+		PlayerScript p = Level(new Vector3(0.5f, 4f, 0f), () => below = Enemy(0.5f, 2f));
+		Press("Action");
+		Engine.Run(0.2f);
+		Assert.False(below.gameObject.activeSelf);
+		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Assert.True(new Vector3(0.5f, 0.5f, 0f) == p.t.position);
+		Engine.Frame();
+		EnemyScript front = Enemy(5f, 1.25f);
+		Press("Action");
+		Assert.False(front.gameObject.activeSelf);
+		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void ASlidingShotHitsALowBlockAndAShotGoesOffWhilePushingAWall()
+	{
+		BreakableScript low = null;
+		PlayerScript p = Level(new Vector3(0f, 0.5f, 0f), () =>
+		{
+			low = LevelScene.Block(30f, 0.5f);
+			LevelScene.Box("Wall", 72f, 10f, 4f, 20f);
+		});
+		Input.SetAxis("Horizontal", 1f);
+		Engine.Run(0.5f);
+		Press("Action");
+		Assert.True(p.s);
+		Press("Action");
+		Assert.True(p.lr.enabled);
+		Assert.Equal(p.t.position.y, p.lr.GetPosition(1).y, 3);
+		Assert.False(low.c.enabled);
+		for (int i = 0; i < 600 && p.t.position.x < 69.5f; i++) Engine.Frame();
+		Engine.Run(0.5f);
+		Assert.False(p.s || p.lr.enabled);
+		Assert.Equal(0f, p.rb.velocity.x);
+		Press("Action");
+		Assert.True(p.lr.enabled);
+		Assert.Equal(0f, p.sTimer);
+	}
+
+	[Fact]
+	public void LeavingAnUnstablePlatformBlinksItOutAndThrowsTheSecondDebris()
+	{
+		GameObject platform = null;
+		PlayerScript p = Level(new Vector3(0f, 3.5f, 0f), () =>
+		{
+			DebrisManager m = LevelScene.Debris();
+			m.debris = new[] { m.debris[0], UnityEngine.Object.Instantiate(m.debris[0].gameObject).transform };
+			platform = LevelScene.Box("Unstable", 0f, 2.5f, 4f, 1f, LevelScene.GroundLayer, "Unstable").gameObject;
+			BoxCollider2D trigger = platform.AddComponent<BoxCollider2D>();
+			trigger.isTrigger = true;
+			trigger.size = new Vector2(4f, 2f);
+			trigger.offset = new Vector2(0f, 1f);
+			platform.AddComponent<MeshRenderer>();
+			platform.AddComponent<UnstableScript>();
+		});
+		Engine.Run(0.3f);
+		Assert.True(platform.activeSelf);
+		Press("Jump");
+		Engine.Run(0.3f);
+		Assert.False(platform.activeSelf);
+		Assert.True(DebrisManager.d[1].position == platform.transform.position);
+		Assert.True(DebrisManager.d[1].GetComponent<DebrisScript>().t[0].gameObject.activeSelf);
+		Engine.Run(1f);
+		Assert.Equal(0.45f, p.t.position.y, 2);
+		Assert.Empty(Debug.errors);
+	}
+}

@@ -16,7 +16,7 @@ public class GlobalGameManager : MonoBehaviour
             PlayerPrefs.SetFloat("MusicVolume", 0.5f);
             PlayerPrefs.SetFloat("GlobalVolume", 0.5f);
             PlayerPrefs.SetInt("Quality", 2);
-            PlayerPrefs.SetInt("Glitch", 1);
+            PlayerPrefs.SetFloat("Glitch", 1);
         }
 
 		DontDestroyOnLoad(gameObject);

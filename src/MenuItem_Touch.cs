@@ -149,6 +149,7 @@ public class MenuItem_Touch : MonoBehaviour
         if (type == MenuItemType.Slider){
             // Steps of 0.1 clamped to 0..1, e.g. 0.95 + 0.1 stays at 1.
             value = Mathf.Clamp01(value += (1f*sign)/10f);
+            PlayerPrefs.SetFloat(PlayerPrefsSource, value);
             UpdateSliderText();
         }
     }

@@ -138,7 +138,7 @@ public class Reset_MenuUI : MonoBehaviour
 		PlayerPrefs.SetFloat("MusicVolume", 0.5f);
 		PlayerPrefs.SetFloat("GlobalVolume", 0.5f);
 		PlayerPrefs.SetInt("Quality", 2);
-		PlayerPrefs.SetInt("Glitch", 1);
+		PlayerPrefs.SetFloat("Glitch", 1);
 		DataManager.Save();
 	}
 	/// <summary>

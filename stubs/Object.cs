@@ -325,7 +325,8 @@ namespace UnityEngine
 			Quaternion rot = rotation;
 			if (parentField != null) parentField.children.Remove(this);
 			else if (p != null) gameObject.dontDestroy = false;
-			if (p == null) gameObject.sceneHandle = SceneManagement.SceneManager.creatingHandle;
+			// A child taken out of its hierarchy stays in the scene of its former root, as in Unity.
+			if (p == null && parentField != null) { gameObject.sceneHandle = root.gameObject.sceneHandle; gameObject.dontDestroy = root.gameObject.dontDestroy; }
 			parentField = p;
 			if (p != null) p.children.Add(this);
 			if (worldPositionStays)

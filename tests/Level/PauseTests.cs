@@ -1,0 +1,76 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PauseTests : GameTest
+{
+	// A level at a build index: floor, start line at 2, finish at 30, right limit at 60. The first
+	// one loaded brings the managers and the game manager that then lives on across levels.
+	static void AddLevel(int index)
+	{
+		SceneManager.AddScene(index, "Level" + index, () =>
+		{
+			if (!Reset_GameManager.instance) { LevelScene.Managers(); LevelScene.GameManagerAndUI(new float[54]); }
+			else
+			{
+				MusicBox m = LevelScene.Obj("MusicBox").AddComponent<MusicBox>();
+				m.a = m.gameObject.AddComponent<AudioSource>();
+				m.gameObject.AddComponent<AudioLowPassFilter>();
+				m.music = LevelScene.Clips("Track", 4, 120f);
+			}
+			LevelScene.Box("Floor", 10f, -0.5f, 80f, 1f);
+			LevelScene.Setup(new Vector3(0f, 0.5f, 0f), 2f, 30f, new Vector2(-15f, -10f), new Vector2(60f, 60f));
+			LevelScene.Player(0f, 0.5f);
+		});
+	}
+
+	static void AddLoadingAndTitle()
+	{
+		SceneManager.AddScene(0, "Loading", () => LevelScene.Obj("Loading").AddComponent<LoadingScreenManager>().loadingIcon = LevelScene.Obj("Icon").AddComponent<Image>());
+		SceneManager.AddScene(1, "Title", () => LevelScene.Obj("Title"));
+	}
+
+	[Fact]
+	public void EscapePausesAndResumesThenRestartAndLoadLevel()
+	{
+		AddLevel(2); AddLevel(3); AddLoadingAndTitle();
+		Load(2, 1f);
+		Reset_GameManager gm = Reset_GameManager.instance;
+		PlayerScript player = PlayerScript.instance;
+		Input.SetAxis("Horizontal", 1f);
+		while (!Reset_GameManager.timerStarted) Engine.Frame();
+		Engine.Run(0.2f);
+		Input.SetAxis("Horizontal", 0f);
+
+		Press("Escape");
+		Assert.True(UIM.paused);
+		Assert.True(gm.defaultUI.activeSelf);
+		Assert.True(Time.timeScale < 0.11f);
+		Press("Escape");
+		Assert.False(UIM.paused);
+		Assert.False(gm.defaultUI.activeSelf);
+
+		Press("Escape");
+		gm.Restart();
+		Engine.Run(0.5f);
+		Assert.False(UIM.paused);
+		Assert.False(gm.defaultUI.activeSelf);
+		Assert.False(Reset_GameManager.timerStarted);
+		Assert.Equal(0f, player.t.position.x, 1);
+
+		Press("Escape");
+		gm.LoadLevel(3);
+		Engine.Run(3f);
+		System.Console.WriteLine(SceneManager.GetActiveScene().buildIndex + " " + gm.levelIndex + " " + UIM.paused + " " + string.Join("|", Debug.errors));
+		Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(3, gm.levelIndex);
+		Assert.Same(gm, Reset_GameManager.instance);
+
+		gm.LoadLevel(1);
+		Engine.Run(3f);
+		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+		Assert.False(Reset_GameManager.instance);
+		Assert.Empty(Debug.errors);
+	}
+}

@@ -41,11 +41,13 @@ public class BorderScript : MonoBehaviour
                 // state.
                 if(onFinish != null) { onFinish(); }
                 GameManager.timerStarted = false;
+                UIM.started = false;
             }
             else
             {
                 if (onStart != null) { onStart(); }
                 GameManager.timerStarted = true;
+                UIM.started = true;
             }
         }
     }

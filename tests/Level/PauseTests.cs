@@ -62,7 +62,6 @@ public class PauseTests : GameTest
 		Press("Escape");
 		gm.LoadLevel(3);
 		Engine.Run(3f);
-		System.Console.WriteLine(SceneManager.GetActiveScene().buildIndex + " " + gm.levelIndex + " " + UIM.paused + " " + string.Join("|", Debug.errors));
 		Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
 		Assert.Equal(3, gm.levelIndex);
 		Assert.Same(gm, Reset_GameManager.instance);
@@ -72,5 +71,49 @@ public class PauseTests : GameTest
 		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 		Assert.False(Reset_GameManager.instance);
 		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void PauseIsRefusedWhileDeadAndOnLevelsListedWithoutPause()
+	{
+		AddLevel(2); AddLevel(3);
+		Load(2, 1f);
+		Reset_GameManager gm = Reset_GameManager.instance;
+		PlayerScript.instance.Die();
+		Press("Escape");
+		Assert.False(UIM.paused);
+		gm.pauseAllowedOnLevels = new[] { 3 };
+		gm.LoadLevel(3);
+		Engine.Run(2f);
+		Assert.Equal(3, gm.levelIndex);
+		Assert.False(PlayerScript.dead);
+		Press("Escape");
+		Assert.False(UIM.paused);
+		Assert.False(gm.defaultUI.activeSelf);
+	}
+
+	[Fact]
+	public void EscapeWaitsForTheResultsThenSwitchesThemToThePauseMenu()
+	{
+		AddLevel(2);
+		Load(2, 1f);
+		Reset_GameManager gm = Reset_GameManager.instance;
+		Input.SetAxis("Horizontal", 1f);
+		while (!Reset_GameManager.timerStarted) Engine.Frame();
+		while (Reset_GameManager.timerStarted) Engine.Frame();
+		Input.SetAxis("Horizontal", 0f);
+		Press("Escape");
+		Assert.False(gm.defaultUI.activeSelf);
+		Engine.Run(1f);
+		Assert.True(gm.resultsUI.activeSelf);
+		Press("Escape");
+		Assert.True(UIM.paused);
+		Assert.False(gm.resultsUI.activeSelf);
+		Assert.True(gm.defaultUI.activeSelf);
+		Press("Escape");
+		Assert.False(UIM.paused);
+		Assert.False(gm.defaultUI.activeSelf);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, Time.timeScale);
 	}
 }

@@ -48,7 +48,6 @@ public class SpeedrunTests : GameTest
 		Assert.True(gm.srMenuItems[0].menuItem.activeSelf);
 		gm.StartSpeedrunOverride();
 		Engine.Run(2f);
-		System.Console.WriteLine(SceneManager.GetActiveScene().buildIndex + " " + gm.srIndexText.text + " " + Reset_GameManager.speedrunTime + " " + string.Join("|", Debug.errors));
 		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
 		Assert.Equal("1/9", gm.srIndexText.text);
 		Assert.True(gm.speedrunUI.activeSelf);
@@ -56,17 +55,107 @@ public class SpeedrunTests : GameTest
 		{
 			float before = Reset_GameManager.speedrunTime;
 			Assert.Equal(level, RunOn());
-			System.Console.WriteLine(level + " " + gm.srIndexText.text + " " + Reset_GameManager.speedrunTime);
-			Assert.Equal((level - 1) + "/9", gm.srIndexText.text);
+				Assert.Equal((level - 1) + "/9", gm.srIndexText.text);
 			Assert.True(Reset_GameManager.speedrunTime > before);
 		}
 		RunOn();
-		Engine.Run(1f);
-		System.Console.WriteLine(gm.results.timeText.text + " " + gm.results.srLabelText.text + " " + PlayerPrefs.GetFloat("Speedrun0") + " " + string.Join("|", Debug.errors));
 		Assert.True(gm.resultsUI.activeSelf);
+		Assert.Equal("Section 1", gm.results.srLabelText.text);
 		Assert.Equal(Helper.FormatTime(Reset_GameManager.speedrunTime), gm.results.timeText.text);
 		Assert.Equal(Reset_GameManager.speedrunTime, PlayerPrefs.GetFloat("Speedrun0"));
 		Assert.Equal(0, Reset_GameManager.gameState);
 		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void FullGameRunCountsTo54AndOnlyItsLastFinishEndsIt()
+	{
+		AddLevels(4);
+		SceneManager.AddScene(0, "Loading", () => LevelScene.Obj("Loading").AddComponent<LoadingScreenManager>().loadingIcon = LevelScene.Obj("Icon").AddComponent<Image>());
+		GameObject selector = new GameObject("LevelSelector");
+		selector.SetActive(false);
+		selector.AddComponent<Mobile_LevelSelector>().FullGameSpeedrun();
+		Engine.Run(2f);
+		Reset_GameManager gm = Reset_GameManager.instance;
+		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal("1/54", gm.srIndexText.text);
+		Reset_GameManager.speedrunIndex = 8; // as after eight levels
+		Assert.Equal(3, RunOn());
+		Assert.Equal("9/54", gm.srIndexText.text);
+		Assert.Equal(4, RunOn());
+		Assert.Equal("10/54", gm.srIndexText.text);
+		Reset_GameManager.speedrunIndex = 53;
+		Assert.Equal(5, RunOn());
+		Assert.Equal("54/54", gm.srIndexText.text);
+		RunOn();
+		Assert.True(gm.resultsUI.activeSelf);
+		Assert.Equal(Main.strings[69].ToUpper(), gm.results.srLabelText.text);
+		Assert.Equal(Reset_GameManager.speedrunTime, PlayerPrefs.GetFloat("Speedrun6"));
+	}
+
+	[Fact]
+	public void SectionRecordIsStoredFirstAndThenOnlyWhenBeaten()
+	{
+		AddLevels(9);
+		foreach (float best in new[] { 0f, 100f, 1f })
+		{
+			// The last level of section 1 with the clock running, as the eighth level leaves it.
+			Reset_GameManager.gameState = 1;
+			Reset_GameManager.speedrunIndex = 8;
+			Reset_GameManager.speedrunTime = 5f;
+			Reset_GameManager.timerStarted = true;
+			PlayerPrefs.SetFloat("Speedrun0", best);
+			if (Reset_GameManager.instance) { Reset_GameManager.instance.LoadLevel(10); Engine.Run(2f); }
+			else Load(10, 1f);
+			Reset_GameManager gm = Reset_GameManager.instance;
+			Assert.Equal("9/9", gm.srIndexText.text);
+			RunOn();
+			Engine.Run(0.2f);
+			Assert.True(gm.resultsUI.activeSelf);
+			Assert.Equal(Helper.FormatTime(best), gm.results.bestText.text);
+			Assert.Equal(best == 1f ? 1f : Reset_GameManager.speedrunTime, PlayerPrefs.GetFloat("Speedrun0"));
+			Assert.Equal(best == 100f, gm.results.timeGlow.alpha > 0f);
+		}
+	}
+
+	[Fact]
+	public void RestartAndEndOfARunAndThePlayerRestartInIt()
+	{
+		AddLevels(3);
+		Load(3, 1f);
+		Reset_GameManager gm = Reset_GameManager.instance;
+		Press("Escape");
+		Assert.False(gm.srMenuItems[0].menuItem.activeSelf); // section 1 not finished yet
+		Assert.False(gm.srMenuItems[1].menuItem.activeSelf);
+		gm.StartSpeedrunOverride();
+		Engine.Run(2f);
+		Assert.Equal(3, RunOn());
+		Assert.Equal("2/9", gm.srIndexText.text);
+		Assert.True(gm.srMenuItems[1].menuItem.activeSelf);
+		Input.SetAxis("Horizontal", 1f);
+		Engine.Run(0.3f);
+		float clock = Reset_GameManager.speedrunTime;
+		Input.SetAxis("Horizontal", 0f);
+		PlayerScript.instance.InstaRestart();
+		Engine.Run(0.2f);
+		Assert.True(Reset_GameManager.timerStarted);
+		Assert.True(Reset_GameManager.speedrunTime > clock);
+
+		gm.RestartSpeedrun();
+		Engine.Run(2f);
+		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal("1/9", gm.srIndexText.text);
+		Assert.False(Reset_GameManager.timerStarted);
+		Assert.Equal(0f, Reset_GameManager.speedrunTime);
+
+		gm.EndSpeedrun();
+		Engine.Run(2f);
+		Assert.Equal(0, Reset_GameManager.gameState);
+		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+		Assert.False(gm.speedrunUI.activeSelf);
+
+		Reset_GameManager.gameState = 1;
+		gm.LoadLevel(1);
+		Assert.Equal(0, Reset_GameManager.gameState);
 	}
 }

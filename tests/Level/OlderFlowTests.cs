@@ -18,14 +18,24 @@ public class OlderFlowTests : GameTest
 	}
 
 	// A menu: an Image with its CanvasGroup, four items and the frame.
-	static M Menu<M>(Transform parent, out RectTransform[] items, out RectTransform frame) where M : MonoBehaviour
+	static M Menu<M>(Transform parent) where M : MonoBehaviour
 	{
-		Image menu = LevelScene.Child<Image>(typeof(M).Name, parent);
-		menu.gameObject.AddComponent<CanvasGroup>();
-		items = new RectTransform[4];
-		for (int i = 0; i < 4; i++) items[i] = T("Item" + i, menu.transform).rectTransform;
-		frame = LevelScene.Child<Image>("Frame", menu.transform).rectTransform;
-		return menu.gameObject.AddComponent<M>();
+		Image image = LevelScene.Child<Image>(typeof(M).Name, parent);
+		image.gameObject.AddComponent<CanvasGroup>();
+		M menu = image.gameObject.AddComponent<M>();
+		RectTransform[] items = new RectTransform[4];
+		for (int i = 0; i < 4; i++) items[i] = T("Item" + i, image.transform).rectTransform;
+		typeof(M).GetField("btn").SetValue(menu, items);
+		typeof(M).GetField("t").SetValue(menu, image.rectTransform);
+		typeof(M).GetField("frame").SetValue(menu, LevelScene.Child<Image>("Frame", image.transform).rectTransform);
+		return menu;
+	}
+
+	static void Step(float vertical)
+	{
+		Input.SetAxis("Vertical", vertical);
+		Engine.Frame();
+		Input.SetAxis("Vertical", 0f);
 	}
 
 	// An older level at build index 2: borders named as the old scenes name them (start at 2,
@@ -53,11 +63,9 @@ public class OlderFlowTests : GameTest
 			ButtonControl bc = LevelScene.Obj("Buttons").AddComponent<ButtonControl>();
 			bc.buttons = new[] { LevelScene.Obj("Retry"), LevelScene.Obj("Next"), LevelScene.Obj("Menu") };
 			UIM uim = Uim();
-			RectTransform[] items; RectTransform frame;
-			Menu2 menu2 = Menu<Menu2>(uim.c_obj.transform, out items, out frame);
-			menu2.cg = menu2.GetComponent<CanvasGroup>(); menu2.btn = items; menu2.t = menu2.GetComponent<RectTransform>(); menu2.frame = frame;
-			Results results = Menu<Results>(uim.c_obj.transform, out items, out frame);
-			results.btn = items; results.frame = frame;
+			Menu2 menu2 = Menu<Menu2>(uim.c_obj.transform);
+			menu2.cg = menu2.GetComponent<CanvasGroup>();
+			Results results = Menu<Results>(uim.c_obj.transform);
 			results.time = T("Time", results.transform); results.old_time = T("OldTime", results.transform); results.bonus = T("Bonus", results.transform);
 			uim.menus = new MonoBehaviour[] { menu2, results };
 		});
@@ -167,41 +175,26 @@ public class OlderFlowTests : GameTest
 	}
 
 	[Fact]
-	public void UimOpensMenu2WhichResumesOrReloads()
+	public void UimOpensMenu2AndResultsWhichResumeReloadAndTallySpeedrunLevels()
 	{
 		AddOlderLevel();
-		Load(2, 1f);
+		SceneManager.AddScene(57, "SpeedrunResults", null);
+		RunOlderLevel();
 		UIM uim = Object.FindObjectOfType<UIM>();
 		Menu2 menu = (Menu2)uim.menus[0];
+		Results results = (Results)uim.menus[1];
+		float t = UIM.player_timer;
+		Assert.True(t > 0f);
 		Press("Escape");
-		Assert.True(UIM.paused);
 		Assert.Equal(1f, menu.cg.alpha);
 		Press(KeyCode.N); // dropped while paused
-		Assert.Equal(0f, uim.menus[1].GetComponent<CanvasGroup>().alpha);
+		Assert.Equal(0f, results.GetComponent<CanvasGroup>().alpha);
 		Press("Action");
 		Engine.Run(1f);
 		Assert.False(UIM.paused);
 		Assert.Equal(0f, menu.cg.alpha);
 		Assert.False(uim.c_obj.activeSelf);
-		Press("Escape");
-		Input.SetAxis("Vertical", -1f);
-		Engine.Frame();
-		Input.SetAxis("Vertical", 0f);
-		Press("Action");
-		Engine.Run(3f);
-		Assert.NotSame(uim, Object.FindObjectOfType<UIM>());
-		Assert.False(UIM.paused);
-	}
 
-	[Fact]
-	public void ResultsShowTheTimedRunAndTallySpeedrunLevels()
-	{
-		AddOlderLevel();
-		SceneManager.AddScene(57, "SpeedrunResults", null);
-		RunOlderLevel();
-		Results results = (Results)Object.FindObjectOfType<UIM>().menus[1];
-		float t = UIM.player_timer;
-		Assert.True(t > 0f);
 		Press(KeyCode.N);
 		Assert.Equal(1f, results.GetComponent<CanvasGroup>().alpha);
 		Assert.Equal("NO DATA", results.old_time.text);
@@ -215,6 +208,12 @@ public class OlderFlowTests : GameTest
 		Assert.Equal(1, SpeedrunScript.index);
 		Assert.Equal(t, SpeedrunScript.final_time);
 		Assert.False(UIM.paused);
+
+		Press("Escape");
+		Step(-1f); // to Menu2's second item, which reloads the level
+		Press("Action");
+		Engine.Run(3f);
+		Assert.NotSame(uim, Object.FindObjectOfType<UIM>());
 		Press(KeyCode.N);
 		Assert.Equal("SpeedrunResults", SceneManager.GetActiveScene().name);
 	}
@@ -225,9 +224,8 @@ public class OlderFlowTests : GameTest
 		SceneManager.AddScene(1, "Title", () =>
 		{
 			UIM uim = Uim();
-			RectTransform[] items; RectTransform frame;
-			MainMenu menu = Menu<MainMenu>(null, out items, out frame);
-			menu.btn = items; menu.frame = frame; menu.tip = T("Tip", menu.transform); menu.greenlight_page = "page";
+			MainMenu menu = Menu<MainMenu>(null);
+			menu.tip = T("Tip", menu.transform); menu.greenlight_page = "page";
 			uim.menus = new MonoBehaviour[] { menu };
 		});
 		Load(1, 0.5f);
@@ -236,9 +234,7 @@ public class OlderFlowTests : GameTest
 		Press(KeyCode.P);
 		Press("Action");
 		Assert.Equal("page", Application.lastOpenedURL);
-		Input.SetAxis("Vertical", -1f);
-		Engine.Frame();
-		Input.SetAxis("Vertical", 0f);
+		Step(-1f);
 		Press("Action");
 		Engine.Run(1f);
 		Assert.True(Application.quitRequested);

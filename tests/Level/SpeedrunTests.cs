@@ -55,7 +55,7 @@ public class SpeedrunTests : GameTest
 		{
 			float before = Reset_GameManager.speedrunTime;
 			Assert.Equal(level, RunOn());
-				Assert.Equal((level - 1) + "/9", gm.srIndexText.text);
+			Assert.Equal((level - 1) + "/9", gm.srIndexText.text);
 			Assert.True(Reset_GameManager.speedrunTime > before);
 		}
 		RunOn();

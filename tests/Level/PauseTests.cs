@@ -52,7 +52,7 @@ public class PauseTests : GameTest
 		Assert.False(gm.defaultUI.activeSelf);
 
 		Press("Escape");
-		gm.Restart();
+		gm.Restart(); // as the pause menu's items call it
 		Engine.Run(0.5f);
 		Assert.False(UIM.paused);
 		Assert.False(gm.defaultUI.activeSelf);

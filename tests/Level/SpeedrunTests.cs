@@ -46,7 +46,7 @@ public class SpeedrunTests : GameTest
 		Reset_GameManager gm = Reset_GameManager.instance;
 		Press("Escape");
 		Assert.True(gm.srMenuItems[0].menuItem.activeSelf);
-		gm.StartSpeedrunOverride();
+		gm.StartSpeedrunOverride(); // as that menu item calls it
 		Engine.Run(2f);
 		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
 		Assert.Equal("1/9", gm.srIndexText.text);

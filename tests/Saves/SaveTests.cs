@@ -32,7 +32,7 @@ public class SaveTests : GameTest
 		PlayerPrefs.SetInt("Language", 1);
 		Press(KeyCode.F4);
 		Assert.False(PlayerPrefs.HasKey("Progress") || PlayerPrefs.HasKey("Language"));
-		Assert.Equal(1, PlayerPrefs.GetInt("Glitch"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("Glitch"));
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("GlobalVolume"));
 		string saved = File.ReadAllText(SD);
 		Assert.StartsWith("{\"p\":0,", saved);

@@ -155,6 +155,7 @@ namespace UnityEngine.SceneManagement
 				modes.RemoveAt(0);
 				if (mode == LoadSceneMode.Single)
 				{
+					active = scene;
 					foreach (Scene old in loaded.ToArray())
 					{
 						foreach (GameObject g in old.GetRootGameObjects()) Engine.DestroyNow(g);
@@ -162,7 +163,6 @@ namespace UnityEngine.SceneManagement
 						if (sceneUnloaded != null) sceneUnloaded(old);
 					}
 					foreach (GameObject g in Engine.objects.Where(o => o.transform.parent == null)) g.sceneHandle = scene.handle;
-					active = scene;
 				}
 				loaded.Add(scene);
 				Build(scene);

@@ -40,11 +40,11 @@ public class Title : MonoBehaviour
 		box = t.parent;
 		cam = GetComponent<Camera>();
 		// once is static, so the music object is spawned on the first title load only, not on
-		// later reloads.
+		// later reloads; it is kept across loads.
 		if (!once)
 		{
 			once = true;
-			Instantiate(music_obj, transform.position, Quaternion.identity);
+			DontDestroyOnLoad(Instantiate(music_obj, transform.position, Quaternion.identity));
 		}
 		// l_obj needs at least 7 entries. Each one is cached with its MeshFilter for the glitch
 		// coroutines.

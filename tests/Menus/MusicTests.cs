@@ -183,7 +183,7 @@ public class MusicTests : GameTest
 		Engine.Run(0.5f);
 		Assert.False(mb.a.isPlaying);
 		Assert.InRange(mb.a.time, 25f, 31f);
-		Assert.Equal(mb.a.time / 120f, ui.cardSliders[0].fillAmount, 2);
+		Assert.InRange(ui.cardSliders[0].fillAmount, mb.a.time / 120f - 0.01f, mb.a.time / 120f);
 		Input.SetAxis("Horizontal", 0f);
 		Engine.Frame();
 		Assert.True(mb.a.isPlaying);

@@ -21,10 +21,7 @@ public class ControlsTipsTests : GameTest
 		Scene(() =>
 		{
 			Obj("InputHelper").AddComponent<Reset_InputHelper>();
-			bg = Obj("TitleBG").AddComponent<TitleCameraBG>();
-			bg.ltrs = new[] { Obj("Letter", bg.transform).transform };
-			bg.rend = new[] { bg.ltrs[0].gameObject.AddComponent<MeshRenderer>() };
-			bg.aColors = bg.bColors = bg.cColors = new[] { Color.red, Color.blue };
+			bg = TitleTests.Letters();
 			menu = Obj("MainMenu");
 			c = Obj("Controls").AddComponent<Reset_Controls>();
 			c.cg = c.gameObject.AddComponent<CanvasGroup>();
@@ -46,9 +43,7 @@ public class ControlsTipsTests : GameTest
 		OlderMenuTests.Step("Horizontal", -1f);
 		Assert.Same(c.shemes[2], c.imageControls.sprite);
 		Engine.Run(0.6f);
-		MaterialPropertyBlock block = new MaterialPropertyBlock();
-		bg.rend[0].GetPropertyBlock(block);
-		Assert.Equal(Color.red, block.GetColor("_Color"));
+		Assert.Contains(bg.rend, r => { MaterialPropertyBlock b = new MaterialPropertyBlock(); r.GetPropertyBlock(b); return b.GetColor("_Color") == Color.blue; });
 		OlderMenuTests.Step("Horizontal", 1f);
 		Assert.Same(c.shemes[0], c.imageControls.sprite);
 

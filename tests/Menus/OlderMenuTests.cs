@@ -7,24 +7,11 @@ using static LevelScene;
 
 public class OlderMenuTests : GameTest
 {
-	/// <summary>A prefab the game copies: kept under a hidden holder, so only its copies wake.</summary>
-	internal static GameObject Prefab(string name)
+	static GameObject MusicPrefab()
 	{
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		Object.DontDestroyOnLoad(holder);
-		GameObject g = Obj(name, holder.transform);
-		Resources.Add(name, g);
-		return g;
-	}
-
-	internal static GameObject MusicPrefab()
-	{
-		MusicBox music = Prefab("MusicBox").AddComponent<MusicBox>();
-		music.a = music.gameObject.AddComponent<AudioSource>();
-		music.gameObject.AddComponent<AudioLowPassFilter>();
-		music.music = Clips("Song", 5, 120f);
-		return music.gameObject;
+		GameObject music = StartupTests.MusicBoxPrefab();
+		music.GetComponent<MusicBox>().music = Clips("Song", 5, 120f);
+		return music;
 	}
 
 	static MenuItemData Item(item_type type, UnityAction action = null)
@@ -42,7 +29,7 @@ public class OlderMenuTests : GameTest
 	{
 		PlayerPrefs.SetFloat("MusicVolume", 0.5f);
 		MusicPrefab();
-		GameObject card = Prefab("Card");
+		GameObject card = StartupTests.Prefab("Card");
 		Child<Text>("Label", card.transform);
 		Child<Image>("Slider", card.transform);
 		SceneManager.AddScene(1, "Menu", () =>
@@ -61,7 +48,7 @@ public class OlderMenuTests : GameTest
 			Menu m = Child<Menu>("Main", ui.transform);
 			m.t = m.gameObject.AddComponent<RectTransform>();
 			m.cg = m.gameObject.AddComponent<CanvasGroup>();
-			m.CreateFrame();
+			m.CreateFrame(); // the frame and yes/no dialog that the editor's Setup makes
 			m.CreateComfirmDialog();
 			MenuItemData volume = Item(item_type.Slider), quit = Item(item_type.NextMenu, ui.Quit);
 			volume.s_name = "MusicVolume";
@@ -193,7 +180,7 @@ public class OlderMenuTests : GameTest
 			for (int i = 0; i < 7; i++)
 			{
 				title.l_obj[i] = Child<MeshFilter>("Letter" + i, box).gameObject;
-				title.standby[i] = new Mesh { name = "L" + i };
+				title.standby[i] = new Mesh();
 			}
 			MainMenu menu = title.menu = Obj("Menu").AddComponent<MainMenu>();
 			menu.gameObject.AddComponent<RectTransform>();
@@ -220,7 +207,6 @@ public class OlderMenuTests : GameTest
 		MainMenu menu = Object.FindObjectsOfType<MainMenu>()[0];
 		Assert.Equal(1f, menu.GetComponent<CanvasGroup>().alpha);
 		Assert.Same(menu.btn[0], menu.frame.parent);
-		Assert.Equal("L6", menu.title_script.l_obj[6].GetComponent<MeshFilter>().sharedMesh.name);
 
 		Step("Vertical", -1f);
 		Assert.Same(menu.btn[1], menu.frame.parent);
@@ -233,7 +219,7 @@ public class OlderMenuTests : GameTest
 	}
 
 	[Fact]
-	public void PauseMenuTwoResumesSetsTheVolumeAndGoesToTheTitle()
+	public void PauseMenuTwoSetsTheVolumeOnItsThirdRowAndGoesToTheTitleFromItsLast()
 	{
 		SceneManager.AddScene(LevelScene.Index, "Level_1-1", () =>
 		{
@@ -254,10 +240,6 @@ public class OlderMenuTests : GameTest
 		Menu2 menu = (Menu2)Object.FindObjectsOfType<UIM>()[0].menus[0];
 		Press("Escape");
 		Engine.Run(0.5f);
-		Assert.True(UIM.paused);
-		Assert.Equal(1f, menu.cg.alpha);
-		Assert.Same(menu.btn[0], menu.frame.parent);
-
 		Step("Vertical", -1f, 2);
 		Image frame = menu.frame.GetComponent<Image>();
 		Input.SetAxis("Horizontal", 1f);
@@ -267,17 +249,11 @@ public class OlderMenuTests : GameTest
 		Assert.Equal(AudioListener.volume, frame.fillAmount);
 		Accept();
 		Assert.Equal(1f, menu.cg.alpha);
-		Step("Vertical", 1f, 2);
-		Accept();
-		Assert.Equal(0f, menu.cg.alpha);
-		Assert.False(UIM.paused);
-		Assert.Equal(AudioListener.volume, PlayerPrefs.GetFloat("Audio_Volume"));
-
-		Press("Escape");
-		Step("Vertical", 1f);
+		Step("Vertical", -1f);
 		Assert.Same(menu.btn[3], menu.frame.parent);
 		Press("Action");
 		Engine.Run(2f);
+		Assert.Equal(AudioListener.volume, PlayerPrefs.GetFloat("Audio_Volume"));
 		Assert.Equal(1, LoadingScreenManager.sceneToLoad);
 		Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
 	}

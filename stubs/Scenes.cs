@@ -134,7 +134,7 @@ namespace UnityEngine.SceneManagement
 			loaded.RemoveAll(x => x.handle == s.handle);
 			if (active.handle == s.handle && loaded.Count > 0) active = loaded[0];
 			creatingHandle = active.handle;
-			if (sceneUnloaded != null) sceneUnloaded(s);
+			Notify(() => sceneUnloaded?.Invoke(s));
 		}
 
 		// Loading goes on over frames: progress climbs to 0.9 and stops there until activation is allowed.
@@ -160,15 +160,22 @@ namespace UnityEngine.SceneManagement
 					{
 						foreach (GameObject g in old.GetRootGameObjects()) Engine.DestroyNow(g);
 						loaded.Remove(old);
-						if (sceneUnloaded != null) sceneUnloaded(old);
+						Notify(() => sceneUnloaded?.Invoke(old));
 					}
 					foreach (GameObject g in Engine.objects.Where(o => o.transform.parent == null)) g.sceneHandle = scene.handle;
 				}
 				loaded.Add(scene);
 				Build(scene);
 				op.isDone = true;
-				if (sceneLoaded != null) sceneLoaded(scene, mode);
+				Notify(() => sceneLoaded?.Invoke(scene, mode));
 			}
+		}
+
+		// A handler's exception is logged, as Unity logs it, and the load goes on.
+		static void Notify(Action call)
+		{
+			try { call(); }
+			catch (Exception e) { Engine.LogException(e); }
 		}
 
 		static void Build(Scene scene)

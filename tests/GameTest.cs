@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -23,8 +24,18 @@ public abstract class GameTest : IDisposable
 			if (type.IsGenericTypeDefinition) continue;
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+			if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
 		}
+	}
+
+	/// <summary>Runs a static initializer again: ConstructorInfo.Invoke does nothing for one on this runtime.</summary>
+	static void Rerun(ConstructorInfo initializer)
+	{
+		DynamicMethod m = new DynamicMethod("Rerun", null, Type.EmptyTypes, initializer.Module, true);
+		ILGenerator il = m.GetILGenerator();
+		il.Emit(OpCodes.Call, initializer);
+		il.Emit(OpCodes.Ret);
+		m.Invoke(null, null);
 	}
 
 	public void Dispose()

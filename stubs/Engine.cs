@@ -147,6 +147,8 @@ namespace UnityEngine
 			Broadcast("Update");
 			ResumeCoroutines(null);
 			Broadcast("LateUpdate");
+			GUI.labels.Clear();
+			Broadcast("OnGUI");
 			SceneManager.AdvanceLoads();
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			foreach (KeyValuePair<Object, float> p in pendingDestroy.ToArray())

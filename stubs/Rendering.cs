@@ -676,10 +676,13 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState();
 	}
 
-	/// <summary>Immediate-mode UI: nothing is drawn.</summary>
+	/// <summary>Immediate-mode UI: nothing is drawn; the labels are kept for the host.</summary>
 	public static class GUI
 	{
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		/// <summary>Host: the text of each Label drawn in this frame's OnGUI.</summary>
+		public static readonly List<string> labels = new List<string>();
+
+		public static void Label(Rect position, string text) { labels.Add(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 }

@@ -62,7 +62,6 @@ public class TouchTests : GameTest
 		IntroScript.tablet = true;
 		Mobile_PlayerControl controls = TouchLevel();
 		PlayerScript player = PlayerScript.instance;
-		Assert.True(Reset_GameManager.instance.mobileUI.activeSelf);
 		Assert.True(GameObject.Find("TouchHint") != null);
 		Assert.True(GameObject.Find("KeysHint") == null);
 

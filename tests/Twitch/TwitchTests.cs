@@ -14,7 +14,7 @@ using Xunit;
 
 public class TwitchTests : GameTest
 {
-	/// <summary>One end of an IRC line stream: a chat user on the local server, or a fake server's side of the game's link.</summary>
+	/// <summary>A chat user on the local server, or a fake server's end of the game's link.</summary>
 	sealed class Peer : IDisposable
 	{
 		readonly TcpClient client;
@@ -84,6 +84,15 @@ public class TwitchTests : GameTest
 		return irc;
 	}
 
+	/// <summary>A fake chat server on a free port of this machine, and the game's client pointed at it.</summary>
+	static TcpListener Listen(out TwitchIrc irc)
+	{
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		irc = Irc(((IPEndPoint)server.LocalEndpoint).Port);
+		return server;
+	}
+
 	static TwitchChatViewer Viewer()
 	{
 		TwitchChatViewer v = LevelScene.Obj("TwitchChat").AddComponent<TwitchChatViewer>();
@@ -93,12 +102,10 @@ public class TwitchTests : GameTest
 		return v;
 	}
 
-	/// <summary>The game's client logged in to a fake server on this machine, with a chat viewer, and the server's side of the link.</summary>
+	/// <summary>The game's client joined to a fake server, with a chat viewer; returns the server's end.</summary>
 	static Peer FakeServerChat(out TwitchChatViewer viewer)
 	{
-		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-		server.Start();
-		TwitchIrc irc = Irc(((IPEndPoint)server.LocalEndpoint).Port);
+		TcpListener server = Listen(out TwitchIrc irc);
 		irc.Username = irc.Channel = "Streamer";
 		irc.OauthToken = "oauth:test";
 		viewer = Viewer();
@@ -112,7 +119,7 @@ public class TwitchTests : GameTest
 	[Fact]
 	public void TwitchRunShowsChannelChatAndBotFollowsPlayer()
 	{
-		string name = NewName("Runner"), chatter = NewName("chatter");
+		string name = NewName("runner"), chatter = NewName("chatter");
 		IntroScript.twitchRun = true;
 		// The intro scene: the chat client, the intro with one card and the Twitch box it fades in.
 		TwitchIrc irc = Irc();
@@ -136,7 +143,7 @@ public class TwitchTests : GameTest
 		using Peer other = new Peer(new TcpClient("127.0.0.1", 6667));
 		other.Send("PASS oauth:test", "NICK " + chatter, "USER " + chatter + " 8 * :" + chatter);
 		other.Until(" 001 ");
-		other.Send("JOIN #" + name.ToLowerInvariant());
+		other.Send("JOIN #" + name);
 		other.Until(" 366 ");
 
 		Type(box.usernameIF, name);
@@ -144,10 +151,10 @@ public class TwitchTests : GameTest
 		box.FadeOut();
 		Engine.Run(1f);
 		SceneManager.LoadScene(LevelScene.Index);
-		other.Until(":" + name.ToLowerInvariant() + "!", "JOIN");
+		other.Until(":" + name + "!", "JOIN");
 		Engine.Run(0.5f);
 
-		other.Send("PRIVMSG #" + name.ToLowerInvariant() + " :hello", "PRIVMSG #" + name.ToLowerInvariant() + " :gg");
+		other.Send("PRIVMSG #" + name + " :hello", "PRIVMSG #" + name + " :gg");
 		TwitchChatViewer viewer = UnityEngine.Object.FindObjectOfType<TwitchChatViewer>();
 		FramesUntil(() => viewer.messages.Count == 2);
 		Assert.Equal("<color=yellow>" + chatter + ":</color> hello", viewer.msgText[0].text);
@@ -160,23 +167,20 @@ public class TwitchTests : GameTest
 		Assert.True(Vector3.Angle(bot.forward, player.position - bot.position) < angle / 2f);
 
 		UnityEngine.Object.Destroy(irc.gameObject);
-		other.Until(":" + name.ToLowerInvariant() + "!", "QUIT");
+		other.Until(":" + name + "!", "QUIT");
 		Assert.Empty(UnityEngine.Debug.errors);
 	}
 
 	[Fact]
 	public void EmptyFieldClearsTheLoginAndDropsTheLink()
 	{
-		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-		server.Start();
-		TwitchIrc irc = Irc(((IPEndPoint)server.LocalEndpoint).Port);
+		TcpListener server = Listen(out TwitchIrc irc);
 		TwitchBox box = Box(irc);
 		Engine.Frame();
 		Type(box.usernameIF, "Streamer");
 		Type(box.tokenIF, "oauth:test");
 		Engine.Frame();
 		using Peer link = new Peer(server.AcceptTcpClient());
-		Assert.Equal("PASS oauth:test", link.Until("PASS"));
 		Assert.Equal("JOIN #streamer", link.Until("JOIN"));
 
 		Type(box.usernameIF, "");

@@ -135,7 +135,6 @@ public class TwitchTests : GameTest
 			Viewer();
 			TwitchGlitchBot bot = LevelScene.Obj("GlitchBot").AddComponent<TwitchGlitchBot>();
 			bot.t = bot.transform;
-			bot.t.position = new Vector3(30f, 0.5f, -40f);
 		});
 		Engine.Run(2f);
 		Assert.True(box.cg.interactable);
@@ -161,6 +160,8 @@ public class TwitchTests : GameTest
 		Assert.Equal("<color=yellow>" + chatter + ":</color> gg", viewer.msgText[1].text);
 
 		Transform bot = GameObject.Find("GlitchBot").transform, player = PlayerScript.instance.t;
+		bot.position = player.position + new Vector3(40f, 0f, -100f);
+		bot.rotation = Quaternion.identity;
 		float distance = Vector3.Distance(bot.position, player.position), angle = Vector3.Angle(bot.forward, player.position - bot.position);
 		Engine.Run(1f);
 		Assert.True(Vector3.Distance(bot.position, player.position) < distance - 8f);

@@ -116,7 +116,8 @@ namespace UnityEngine
 
 		static Collider2D[] Colliders() { return Object.FindObjectsOfType<Collider2D>().Where(c => c.Live).ToArray(); }
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)
+		// The default mask is Unity's DefaultRaycastLayers: every layer but Ignore Raycast (2).
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = ~(1 << 2))
 		{
 			return Cast(origin, Vector2.zero, direction, distance, layerMask);
 		}

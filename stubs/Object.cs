@@ -325,7 +325,12 @@ namespace UnityEngine
 			Quaternion rot = rotation;
 			if (parentField != null) parentField.children.Remove(this);
 			else if (p != null) gameObject.dontDestroy = false;
-			if (p == null) gameObject.sceneHandle = SceneManagement.SceneManager.creatingHandle;
+			// A child made a root stays in the scene of its former root, as in Unity.
+			if (p == null && parentField != null)
+			{
+				gameObject.sceneHandle = parentField.root.gameObject.sceneHandle;
+				gameObject.dontDestroy = parentField.root.gameObject.dontDestroy;
+			}
 			parentField = p;
 			if (p != null) p.children.Add(this);
 			if (worldPositionStays)

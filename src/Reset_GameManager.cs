@@ -249,7 +249,7 @@ public class Reset_GameManager : MonoBehaviour
 						// if the last level of the section
 						if((levelIndex - levelsIndexOffset) == Helper.LastSectionIndex(levelIndex - levelsIndexOffset))
 						{
-							UIMessage.instance.Show(Main.strings[42] + (sectionNumber + 1), 4f);
+							UIMessage.instance.Show(string.Format(Main.strings[42], System.Environment.NewLine, sectionNumber + 1), 4f);
 						}
 						PlayerPrefs.SetInt("Progress", progress);
 					}

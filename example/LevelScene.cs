@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 public static class LevelScene
 {
 	public const int Index = 2;
-	public const int GroundLayer = 0, PlayerLayer = 9, BlockLayer = 13;
+	public const int GroundLayer = 0, PlayerLayer = 8, BlockLayer = 13;
 
 	public static GameObject Obj(string name, Transform parent = null, float x = 0f, float y = 0f)
 	{

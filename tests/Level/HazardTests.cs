@@ -194,7 +194,6 @@ public class HazardTests : GameTest
 
 		NewLaserScript beam = null;
 		p = Level(() => beam = NewLaser(-2f, 6f));
-		p.gameObject.layer = 8; // the layer that the beam's mask names beside the ground
 		PlayerScript.GOD_MODE = true;
 		Engine.Run(1.5f);
 		Assert.True(beam.GetComponent<LineRenderer>().enabled);

@@ -41,8 +41,8 @@ public class LogoScript : MonoBehaviour {
 
             var new_rot = new Vector3(0f, 0f, 90f);
 
-            // MoveTowardsAngle reaches exactly 90, but at x 270 the angle reads back only near 90.
-            while (!Mathf.Approximately(t.localEulerAngles.y, 90f))
+            // MoveTowardsAngle reaches exactly 90, which ends the loop.
+            while (t.localEulerAngles.y != 90f)
             {
                 t.localEulerAngles = new Vector3(270f, Mathf.MoveTowardsAngle(t.localEulerAngles.y, 90f, Time.deltaTime * 360f), 0f);
                 yield return null;

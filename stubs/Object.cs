@@ -390,8 +390,28 @@ namespace UnityEngine
 			set { localRotationField = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotationField.eulerAngles; } set { localRotationField = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles
+		{
+			get { return parentField == null ? localEulerAngles : rotation.eulerAngles; }
+			set { if (parentField == null) localEulerAngles = value; else rotation = Quaternion.Euler(value); }
+		}
+		// The angles last set are read back as they were set (within 0..360) while the rotation is
+		// still the one they made, as Unity keeps them.
+		Vector3 eulerHint;
+		Quaternion eulerHintRotation;
+		public Vector3 localEulerAngles
+		{
+			get
+			{
+				Quaternion q = localRotationField, h = eulerHintRotation;
+				return q.x == h.x && q.y == h.y && q.z == h.z && q.w == h.w ? eulerHint : q.eulerAngles;
+			}
+			set
+			{
+				localRotationField = eulerHintRotation = Quaternion.Euler(value);
+				eulerHint = new Vector3(Mathf.Repeat(value.x, 360f), Mathf.Repeat(value.y, 360f), Mathf.Repeat(value.z, 360f));
+			}
+		}
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }

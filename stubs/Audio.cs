@@ -25,9 +25,6 @@ namespace UnityEngine
 
 		/// <summary>Seconds: samples / frequency.</summary>
 		public float length { get { return frequencyField <= 0 ? 0f : (float)samplesField / frequencyField; } }
-		public int samples { get { return samplesField; } }
-		public int channels { get { return channelsField; } }
-		public int frequency { get { return frequencyField; } }
 	}
 
 	/// <summary>
@@ -45,7 +42,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 
 		public AudioSource() { sources.Add(this); }
 
@@ -95,14 +91,6 @@ namespace UnityEngine
 			if (!playing) return;
 			playing = false;
 			paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (!paused) return;
-			playing = true;
-			paused = false;
-			if (!sources.Contains(this)) sources.Add(this);
 		}
 
 		public void Stop()
@@ -165,6 +153,5 @@ namespace UnityEngine
 	public class AudioLowPassFilter : Behaviour
 	{
 		public float cutoffFrequency = 5000f;
-		public float lowpassResonanceQ = 1f;
 	}
 }

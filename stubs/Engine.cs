@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
 		internal static void ResetState()
 		{

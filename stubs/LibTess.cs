@@ -4,6 +4,5 @@ namespace LibTessDotNet
 {
 	public struct Vec3
 	{
-		public float X, Y, Z;
 	}
 }

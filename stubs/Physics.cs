@@ -10,11 +10,6 @@ namespace UnityEngine
 	public enum ForceMode2D { Force, Impulse }
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-	public class PhysicsMaterial2D : Object
-	{
-		public float friction = 0.4f, bounciness;
-	}
-
 	public class Rigidbody2D : Component
 	{
 		internal Vector2 force;
@@ -24,7 +19,6 @@ namespace UnityEngine
 		public float mass = 1f;
 		public bool isKinematic;
 		public bool simulated = true;
-		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (mode == ForceMode2D.Impulse) velocity += f / mass;
@@ -37,7 +31,6 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 		public Vector2 offset;
-		public PhysicsMaterial2D sharedMaterial;
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		internal virtual Vector2 HalfSize { get { return Vector2.zero; } }
 		internal Vector2 Center
@@ -81,9 +74,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public Vector2 relativeVelocity { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 	}
@@ -96,7 +86,6 @@ namespace UnityEngine
 		public float fraction { get; internal set; }
 		public Collider2D collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
@@ -285,7 +274,6 @@ namespace UnityEngine
 
 	public class Collider : Behaviour
 	{
-		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
@@ -296,9 +284,8 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public bool isKinematic;
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += torque / mass * Time.fixedDeltaTime; }
 	}
 

@@ -190,13 +190,6 @@ namespace UnityEngine
 			return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			Store s = Current;
-			Remove(s, key);
-			Write(s);
-		}
-
 		public static void DeleteAll()
 		{
 			Store s = Current;
@@ -204,11 +197,6 @@ namespace UnityEngine
 			s.floats.Clear();
 			s.strings.Clear();
 			Write(s);
-		}
-
-		public static void Save()
-		{
-			Write(Current);
 		}
 
 		/// <summary>Host: reads the file again, as at a new start of the player.</summary>
@@ -551,10 +539,6 @@ namespace UnityEngine
 	{
 		byte[] data;
 
-		public TextAsset() : this("")
-		{
-		}
-
 		public TextAsset(string text)
 		{
 			data = Encoding.UTF8.GetBytes(text ?? "");
@@ -575,8 +559,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(span);
 			}
 		}
-
-		public byte[] bytes => data;
 
 		public override string ToString() => text;
 	}
@@ -603,11 +585,6 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 
 		public static Object Load(string path, Type systemTypeInstance)
@@ -667,7 +644,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Log and LogWarning write to the console only when the environment variable UNITY_LOG is set;
+	/// Log writes to the console only when the environment variable UNITY_LOG is set;
 	/// LogError always writes to the error stream and is kept in errors. Drawing does nothing.
 	/// </summary>
 	public static class Debug
@@ -683,12 +660,6 @@ namespace UnityEngine
 		{
 			if (Verbose)
 				Console.WriteLine(Text(message));
-		}
-
-		public static void LogWarning(object message)
-		{
-			if (Verbose)
-				Console.WriteLine("Warning: " + Text(message));
 		}
 
 		public static void LogError(object message)

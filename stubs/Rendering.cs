@@ -31,16 +31,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 		static PropertySheet globals = new PropertySheet();
 
-		Shader(string name) { this.name = name; }
-
-		/// <summary>The same shader object for the same name.</summary>
-		public static Shader Find(string name)
-		{
-			if (name == null) return null;
-			if (!found.TryGetValue(name, out Shader s) || s == null) found[name] = s = new Shader(name);
-			return s;
-		}
-
 		public static void SetGlobalFloat(string name, float value) { globals.floats[name] = value; }
 		public static float GetGlobalFloat(string name) { return globals.floats.TryGetValue(name, out float v) ? v : 0f; }
 		public static void SetGlobalVector(string name, Vector4 value) { globals.vectors[name] = value; }
@@ -126,7 +116,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public void SetFloat(string name, float value) { sheet.floats[name] = value; }
-		public float GetFloat(string name) { return sheet.floats.TryGetValue(name, out float v) ? v : 0f; }
 		public void SetVector(string name, Vector4 value) { sheet.vectors[name] = value; }
 		public Vector4 GetVector(string name) { return sheet.vectors.TryGetValue(name, out Vector4 v) ? v : new Vector4(0f, 0f, 0f, 0f); }
 		public void SetColor(string name, Color value) { sheet.vectors[name] = PropertySheet.ToVector(value); }
@@ -138,11 +127,6 @@ namespace UnityEngine
 	{
 		internal PropertySheet sheet = new PropertySheet();
 
-		public bool isEmpty { get { return sheet.floats.Count == 0 && sheet.vectors.Count == 0; } }
-		public void Clear() { sheet = new PropertySheet(); }
-		public void SetFloat(string name, float value) { sheet.floats[name] = value; }
-		public float GetFloat(string name) { return sheet.floats.TryGetValue(name, out float v) ? v : 0f; }
-		public void SetVector(string name, Vector4 value) { sheet.vectors[name] = value; }
 		public Vector4 GetVector(string name) { return sheet.vectors.TryGetValue(name, out Vector4 v) ? v : new Vector4(0f, 0f, 0f, 0f); }
 		public void SetColor(string name, Color value) { sheet.vectors[name] = PropertySheet.ToVector(value); }
 		public Color GetColor(string name) { return PropertySheet.ToColor(GetVector(name)); }
@@ -157,9 +141,6 @@ namespace UnityEngine
 		Material[] shared = new Material[0];
 		PropertySheet block = new PropertySheet();
 		bool enabledField = true;
-
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public bool enabled { get { return enabledField; } set { enabledField = value; } }
 		internal override bool IsEnabled { get { return enabledField; } }
@@ -233,11 +214,10 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = Color.white;
 	}
 
-	/// <summary>A line through positionCount points (2 to start with).</summary>
+	/// <summary>A line through its points (2 to start with).</summary>
 	public sealed class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[2];
@@ -246,18 +226,7 @@ namespace UnityEngine
 		public float endWidth = 1f;
 		public float widthMultiplier = 1f;
 
-		public int positionCount
-		{
-			get { return positions.Length; }
-			set
-			{
-				Vector3[] p = new Vector3[Math.Max(0, value)];
-				Array.Copy(positions, p, Math.Min(positions.Length, p.Length));
-				positions = p;
-			}
-		}
-
-		/// <summary>An index outside 0..positionCount-1 is ignored.</summary>
+		/// <summary>An index outside the line's points is ignored.</summary>
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index < 0 || index >= positions.Length) return;
@@ -278,7 +247,6 @@ namespace UnityEngine
 	public sealed class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	/// <summary>Reading mesh gives this filter its own copy of the shared mesh (once), like Unity.</summary>
@@ -313,7 +281,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
@@ -349,63 +316,12 @@ namespace UnityEngine
 
 		static T[] CopyOf<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
-		public int vertexCount { get { return verticesField.Length; } }
 		public Vector3[] vertices { get { return CopyOf(verticesField); } set { verticesField = CopyOf(value); } }
-		public Vector3[] normals { get { return CopyOf(normalsField); } set { normalsField = CopyOf(value); } }
 		public Vector2[] uv { get { return CopyOf(uvField); } set { uvField = CopyOf(value); } }
 		public Color[] colors { get { return CopyOf(colorsField); } set { colorsField = CopyOf(value); } }
-		public int[] triangles { get { return CopyOf(trianglesField); } set { trianglesField = CopyOf(value); } }
-
-		public Color32[] colors32
-		{
-			get
-			{
-				Color32[] c = new Color32[colorsField.Length];
-				for (int i = 0; i < c.Length; i++)
-				{
-					Color k = colorsField[i];
-					c[i] = new Color32(Byte(k.r), Byte(k.g), Byte(k.b), Byte(k.a));
-				}
-				return c;
-			}
-			set
-			{
-				Color[] c = new Color[value == null ? 0 : value.Length];
-				for (int i = 0; i < c.Length; i++) c[i] = new Color(value[i].r / 255f, value[i].g / 255f, value[i].b / 255f, value[i].a / 255f);
-				colorsField = c;
-			}
-		}
-
-		static byte Byte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-
-		public void Clear()
-		{
-			verticesField = new Vector3[0];
-			normalsField = new Vector3[0];
-			uvField = new Vector2[0];
-			colorsField = new Color[0];
-			trianglesField = new int[0];
-		}
 
 		/// <summary>Nothing to do: the stand-in keeps no bounds.</summary>
 		public void RecalculateBounds() { }
-
-		/// <summary>Each vertex normal: the normalised sum of its triangles' area-weighted normals.</summary>
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[verticesField.Length];
-			for (int i = 0; i + 2 < trianglesField.Length; i += 3)
-			{
-				int a = trianglesField[i], b = trianglesField[i + 1], c = trianglesField[i + 2];
-				if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-				Vector3 face = Vector3.Cross(verticesField[b] - verticesField[a], verticesField[c] - verticesField[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normalsField = n;
-		}
 
 		/// <summary>
 		/// This mesh becomes all the given meshes in one, each moved by its transform matrix.
@@ -462,9 +378,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
 		public int eventMask = -1;
 		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		/// <summary>The viewport, in parts of the screen.</summary>
@@ -484,8 +397,6 @@ namespace UnityEngine
 
 		/// <summary>The viewport's height in pixels.</summary>
 		public int pixelHeight { get { return Span(rect.y, rect.height, Screen.height); } }
-		/// <summary>The viewport's width in pixels.</summary>
-		public int pixelWidth { get { return Span(rect.x, rect.width, Screen.width); } }
 
 		static int Span(float start, float size, int screen)
 		{
@@ -537,8 +448,6 @@ namespace UnityEngine
 		public float startSize = 1f;
 
 		public bool isPlaying { get { return playing; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing && !paused; } }
 
 		IEnumerable<ParticleSystem> Systems(bool withChildren)
 		{
@@ -554,13 +463,6 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem p in Systems(withChildren)) p.playing = p.paused = false;
 		}
-
-		public void Pause(bool withChildren = true)
-		{
-			foreach (ParticleSystem p in Systems(withChildren)) if (p.playing) { p.playing = false; p.paused = true; }
-		}
-
-		public void Clear(bool withChildren = true) { }
 
 		public void Emit(int count) { }
 
@@ -634,14 +536,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static readonly string[] levelNames = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
 		static int level = 5;
 
 		public static int vSyncCount = 1;
-		public static string[] names { get { return (string[])levelNames.Clone(); } }
-		public static int GetQualityLevel() { return level; }
-		/// <summary>Kept within the named levels.</summary>
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, levelNames.Length - 1); }
 
 		internal static void ResetState()
 		{
@@ -682,7 +579,6 @@ namespace UnityEngine
 		/// <summary>Host: the text of each Label drawn in this frame's OnGUI.</summary>
 		public static readonly List<string> labels = new List<string>();
 
-		public static void Label(Rect position, string text) { labels.Add(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 }

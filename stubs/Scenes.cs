@@ -10,10 +10,8 @@ namespace UnityEngine
 {
 	public class AsyncOperation : YieldInstruction
 	{
-		internal int frames;
 		internal float progressField;
 		public bool allowSceneActivation = true;
-		public int priority;
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : progressField; } }
 	}
@@ -24,7 +22,6 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
 		public static bool CanStreamedLevelBeLoaded(int index) { return SceneManager.builds.ContainsKey(index); }
-		public static bool CanStreamedLevelBeLoaded(string name) { return SceneManager.builds.Values.Any(b => b.Key == name); }
 	}
 }
 
@@ -37,7 +34,6 @@ namespace UnityEngine.SceneManagement
 		internal int handle;
 		public int buildIndex { get; internal set; }
 		public string name { get; internal set; }
-		public bool isLoaded { get { int h = handle; return SceneManager.loaded.Any(s => s.handle == h); } }
 		public bool IsValid() { return handle != 0; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -85,8 +81,6 @@ namespace UnityEngine.SceneManagement
 			return new Scene { handle = ++nextHandle, buildIndex = buildIndex, name = b.Key ?? "" };
 		}
 
-		internal static Scene SceneOf(int handle) { return loaded.FirstOrDefault(s => s.handle == handle); }
-
 		public static int sceneCountInBuildSettings { get { return builds.Count == 0 ? 0 : builds.Keys.Max() + 1; } }
 		public static Scene GetActiveScene() { return active; }
 
@@ -110,7 +104,6 @@ namespace UnityEngine.SceneManagement
 			modes.Add(mode);
 			return op;
 		}
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(IndexOf(sceneName), mode); }
 
 		public static bool UnloadScene(string sceneName)
 		{
@@ -119,14 +112,6 @@ namespace UnityEngine.SceneManagement
 			Unload(s);
 			return true;
 		}
-		public static bool UnloadScene(int sceneBuildIndex)
-		{
-			Scene s = loaded.FirstOrDefault(x => x.buildIndex == sceneBuildIndex);
-			if (!s.IsValid()) return false;
-			Unload(s);
-			return true;
-		}
-		public static bool UnloadScene(Scene scene) { if (!scene.isLoaded) return false; Unload(scene); return true; }
 
 		static void Unload(Scene s)
 		{

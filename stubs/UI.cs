@@ -5,13 +5,10 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
 		public Camera worldCamera;
 		public bool overrideSorting;
 		public int sortingOrder;
@@ -21,7 +18,6 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 
 	/// <summary>The alpha a graphic is drawn with on top of its colour's.</summary>
@@ -29,7 +25,6 @@ namespace UnityEngine
 	{
 		float alpha = 1f;
 
-		public float GetAlpha() { return alpha; }
 		public void SetAlpha(float alpha) { this.alpha = alpha; }
 	}
 
@@ -51,8 +46,6 @@ namespace UnityEngine
 
 	public sealed class Font : Object
 	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
 	}
 }
 
@@ -62,7 +55,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
@@ -87,7 +79,6 @@ namespace UnityEngine.UI
 		public string text = "";
 		public Font font;
 		public int fontSize = 14;
-		public TextAnchor alignment = TextAnchor.UpperLeft;
 	}
 
 	public class Image : MaskableGraphic
@@ -103,7 +94,6 @@ namespace UnityEngine.UI
 		public FillMethod fillMethod = FillMethod.Radial360;
 		public int fillOrigin;
 		public bool fillCenter = true;
-		public bool preserveAspect;
 
 		/// <summary>Kept between 0 and 1.</summary>
 		public float fillAmount { get { return fillAmountField; } set { fillAmountField = Mathf.Clamp01(value); } }

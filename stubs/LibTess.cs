@@ -4,5 +4,6 @@ namespace LibTessDotNet
 {
 	public struct Vec3
 	{
+		public float X, Y, Z;
 	}
 }

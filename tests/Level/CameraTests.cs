@@ -42,6 +42,8 @@ public class CameraTests : GameTest
 			ui.overlay = cs.gameObject.AddComponent<ScreenOverlay>();
 			ui.glitch = cs.gameObject.AddComponent<AnalogGlitch>();
 			LevelScene.Obj("TimeManager").AddComponent<TimeManager>().fps = LevelScene.Obj("FPS").AddComponent<FramesPerSecond>();
+			LevelScene.Obj("PlayerInfo").AddComponent<PlayerInfoScript>().player = cs.ps.t;
+			LevelScene.Obj("Terrain").AddComponent<Ferr_ColorByDepth>().cs = cs;
 		});
 		SceneManager.AddScene(12, "Level_2-2", () => Level(true));
 		Load(11, 1.5f);
@@ -54,6 +56,10 @@ public class CameraTests : GameTest
 		Assert.Equal(Time.unscaledTime, Shader.GetGlobalFloat("uTime"));
 		Assert.True(cam.GetComponent<GlitchEffect>().enabled);
 		Assert.InRange(cam.GetComponent<ScreenOverlay>().intensity, 0.35f, 0.5f);
+		Engine.Frame();
+		GameObject info = GameObject.Find("PlayerInfo");
+		Assert.InRange(Vector3.Distance(Camera.main.WorldToScreenPoint(p.t.position - Vector3.up * 2f), info.transform.position), 0f, 1f);
+		UnityEngine.Object.Destroy(info); // it reads Camera.main, which is off while the level changes
 
 		Input.SetAxis("Horizontal", 1f);
 		Frames(() => p.t.position.x > 25f);

@@ -51,11 +51,7 @@ public static class LevelScene
 	public static void Managers()
 	{
 		Obj("Main").AddComponent<Main>();
-		GameObject mb = Obj("MusicBox");
-		MusicBox music = mb.AddComponent<MusicBox>();
-		music.a = mb.AddComponent<AudioSource>();
-		mb.AddComponent<AudioLowPassFilter>();
-		music.music = Clips("Track", 4, 120f);
+		Music();
 		GameObject sm = Obj("SoundManager");
 		SoundManager sound = sm.AddComponent<SoundManager>();
 		sound.a = sm.AddComponent<AudioSource>();
@@ -64,6 +60,16 @@ public static class LevelScene
 		SimpleFlare flare = Obj("SimpleFlare").AddComponent<SimpleFlare>();
 		flare.t = flare.transform;
 		flare.ps = flare.gameObject.AddComponent<ParticleSystem>();
+	}
+
+	/// <summary>The MusicBox with its source, low-pass filter and four tracks of two minutes.</summary>
+	public static MusicBox Music()
+	{
+		MusicBox music = Obj("MusicBox").AddComponent<MusicBox>();
+		music.a = music.gameObject.AddComponent<AudioSource>();
+		music.gameObject.AddComponent<AudioLowPassFilter>();
+		music.music = Clips("Track", 4, 120f);
+		return music;
 	}
 
 	static LevelTags Tags(string name, Transform parent)

@@ -44,6 +44,22 @@ public abstract class GameTest : IDisposable
 		if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
 	}
 
+	/// <summary>
+	/// A level at a build index: floor, start line at 2, the finish and the right limit as given. The
+	/// first one loaded brings the managers and the game manager that then lives on across levels.
+	/// </summary>
+	protected static void AddLevel(int index, float finishX, float rightLimit)
+	{
+		UnityEngine.SceneManagement.SceneManager.AddScene(index, "Level" + index, () =>
+		{
+			if (!Reset_GameManager.instance) { LevelScene.Managers(); LevelScene.GameManagerAndUI(new float[54]); }
+			else LevelScene.Music();
+			LevelScene.Box("Floor", 10f, -0.5f, 80f, 1f);
+			LevelScene.Setup(new Vector3(0f, 0.5f, 0f), 2f, finishX, new Vector2(-15f, -10f), new Vector2(rightLimit, 60f));
+			LevelScene.Player(0f, 0.5f);
+		});
+	}
+
 	/// <summary>Loads a scene the host added and lets its first frames run.</summary>
 	protected static void Load(int buildIndex, float seconds = 0.1f)
 	{

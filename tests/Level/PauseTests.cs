@@ -5,26 +5,6 @@ using Xunit;
 
 public class PauseTests : GameTest
 {
-	// A level at a build index: floor, start line at 2, finish at 30, right limit at 60. The first
-	// one loaded brings the managers and the game manager that then lives on across levels.
-	static void AddLevel(int index)
-	{
-		SceneManager.AddScene(index, "Level" + index, () =>
-		{
-			if (!Reset_GameManager.instance) { LevelScene.Managers(); LevelScene.GameManagerAndUI(new float[54]); }
-			else
-			{
-				MusicBox m = LevelScene.Obj("MusicBox").AddComponent<MusicBox>();
-				m.a = m.gameObject.AddComponent<AudioSource>();
-				m.gameObject.AddComponent<AudioLowPassFilter>();
-				m.music = LevelScene.Clips("Track", 4, 120f);
-			}
-			LevelScene.Box("Floor", 10f, -0.5f, 80f, 1f);
-			LevelScene.Setup(new Vector3(0f, 0.5f, 0f), 2f, 30f, new Vector2(-15f, -10f), new Vector2(60f, 60f));
-			LevelScene.Player(0f, 0.5f);
-		});
-	}
-
 	static void AddLoadingAndTitle()
 	{
 		SceneManager.AddScene(0, "Loading", () => LevelScene.Obj("Loading").AddComponent<LoadingScreenManager>().loadingIcon = LevelScene.Obj("Icon").AddComponent<Image>());
@@ -34,7 +14,7 @@ public class PauseTests : GameTest
 	[Fact]
 	public void EscapePausesAndResumesThenRestartAndLoadLevel()
 	{
-		AddLevel(2); AddLevel(3); AddLoadingAndTitle();
+		AddLevel(2, 30f, 60f); AddLevel(3, 30f, 60f); AddLoadingAndTitle();
 		Load(2, 1f);
 		Reset_GameManager gm = Reset_GameManager.instance;
 		PlayerScript player = PlayerScript.instance;
@@ -76,7 +56,7 @@ public class PauseTests : GameTest
 	[Fact]
 	public void PauseIsRefusedWhileDeadAndOnLevelsListedWithoutPause()
 	{
-		AddLevel(2); AddLevel(3);
+		AddLevel(2, 30f, 60f); AddLevel(3, 30f, 60f);
 		Load(2, 1f);
 		Reset_GameManager gm = Reset_GameManager.instance;
 		PlayerScript.instance.Die();
@@ -95,7 +75,7 @@ public class PauseTests : GameTest
 	[Fact]
 	public void EscapeWaitsForTheResultsThenSwitchesThemToThePauseMenu()
 	{
-		AddLevel(2);
+		AddLevel(2, 30f, 60f);
 		Load(2, 1f);
 		Reset_GameManager gm = Reset_GameManager.instance;
 		Input.SetAxis("Horizontal", 1f);

@@ -5,25 +5,10 @@ using Xunit;
 
 public class SpeedrunTests : GameTest
 {
-	// Levels 2..n+1: floor, start line at 2, finish at 12, right limit at 20. The first one loaded
-	// brings the managers and the game manager that lives on across levels.
+	// Levels 2..n+1: finish at 12, right limit at 20.
 	static void AddLevels(int count)
 	{
-		for (int i = 2; i < 2 + count; i++)
-			SceneManager.AddScene(i, "Level" + i, () =>
-			{
-				if (!Reset_GameManager.instance) { LevelScene.Managers(); LevelScene.GameManagerAndUI(new float[54]); }
-				else
-				{
-					MusicBox m = LevelScene.Obj("MusicBox").AddComponent<MusicBox>();
-					m.a = m.gameObject.AddComponent<AudioSource>();
-					m.gameObject.AddComponent<AudioLowPassFilter>();
-					m.music = LevelScene.Clips("Track", 4, 120f);
-				}
-				LevelScene.Box("Floor", 10f, -0.5f, 80f, 1f);
-				LevelScene.Setup(new Vector3(0f, 0.5f, 0f), 2f, 12f, new Vector2(-15f, -10f), new Vector2(20f, 60f));
-				LevelScene.Player(0f, 0.5f);
-			});
+		for (int i = 2; i < 2 + count; i++) AddLevel(i, 12f, 20f);
 	}
 
 	// Runs right until the next level is in (or the results show) and returns its build index.

@@ -60,6 +60,22 @@ public abstract class GameTest : IDisposable
 		});
 	}
 
+	/// <summary>An air enemy: tag Enemy on a shot's layer, a body, a trigger, its mesh and renderer, aimed at the player.</summary>
+	protected static EnemyScript Enemy(float x, float y)
+	{
+		GameObject g = LevelScene.Obj("Enemy", null, x, y);
+		g.tag = "Enemy";
+		g.layer = LevelScene.BlockLayer;
+		g.AddComponent<CircleCollider2D>().isTrigger = true;
+		g.AddComponent<Rigidbody2D>();
+		g.AddComponent<MeshRenderer>();
+		LevelScene.Obj("Mesh", g.transform);
+		EnemyScript e = g.AddComponent<EnemyScript>();
+		e.mode = EnemyScript.EnemyMode.Air;
+		e.target = GameObject.FindWithTag("Player").transform;
+		return e;
+	}
+
 	/// <summary>Loads a scene the host added and lets its first frames run.</summary>
 	protected static void Load(int buildIndex, float seconds = 0.1f)
 	{

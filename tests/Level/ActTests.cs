@@ -20,21 +20,6 @@ public class ActTests : GameTest
 		return PlayerScript.instance;
 	}
 
-	static EnemyScript Enemy(float x, float y)
-	{
-		GameObject g = LevelScene.Obj("Enemy", null, x, y);
-		g.tag = "Enemy";
-		g.layer = LevelScene.BlockLayer;
-		g.AddComponent<CircleCollider2D>().isTrigger = true;
-		g.AddComponent<Rigidbody2D>();
-		g.AddComponent<MeshRenderer>();
-		LevelScene.Obj("Mesh", g.transform);
-		EnemyScript e = g.AddComponent<EnemyScript>();
-		e.mode = EnemyScript.EnemyMode.Air;
-		e.target = GameObject.FindWithTag("Player").transform;
-		return e;
-	}
-
 	[Fact]
 	public void DashDownBreaksAChainOfBlocksThenAShotBreaksTheBlockAhead()
 	{

@@ -24,21 +24,6 @@ public class HazardTests : GameTest
 		return l;
 	}
 
-	/// <summary>An air enemy: tag Enemy, a body, a trigger box, its mesh and renderer, aimed at the player.</summary>
-	static EnemyScript Enemy(float x, float y)
-	{
-		GameObject g = LevelScene.Obj("Enemy", null, x, y);
-		g.tag = "Enemy";
-		g.AddComponent<Rigidbody2D>();
-		g.AddComponent<BoxCollider2D>().isTrigger = true;
-		g.AddComponent<MeshRenderer>();
-		LevelScene.Obj("Mesh", g.transform);
-		EnemyScript e = g.AddComponent<EnemyScript>();
-		e.mode = EnemyScript.EnemyMode.Air;
-		e.target = GameObject.FindWithTag("Player").transform;
-		return e;
-	}
-
 	static void Danger(float x, float y)
 	{
 		LevelScene.Box("Danger", x, y, 2f, 1f, 14, "Danger").isTrigger = true;

@@ -36,7 +36,7 @@ public static class Helper
 	public static string FormatTime(float time)
 	{
 		string fTime;
-		TimeSpan t = TimeSpan.FromSeconds(time);
+		TimeSpan t = TimeSpan.FromMilliseconds(Math.Round(time * 1000.0));
 		fTime = string.Format("{0}:{1:D3}", Mathf.FloorToInt((float)t.TotalSeconds), t.Milliseconds);
 		return fTime;
 	}

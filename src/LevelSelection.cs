@@ -123,9 +123,8 @@ public class LevelSelection : MonoBehaviour
     string FormatTime(float time)
     {
         TimeSpan t = TimeSpan.FromSeconds(time);
-        // Shows seconds and milliseconds only; whole minutes are dropped, so 65.5 s shows as
-        // 05:500.
-        string txt = string.Format("{0:D2}:{1:D3}", t.Seconds, t.Milliseconds);
+        // Whole seconds and milliseconds, so 65.5 s shows as 65:500.
+        string txt = string.Format("{0:D2}:{1:D3}", (int)t.TotalSeconds, t.Milliseconds);
         return txt;
     }
 

@@ -139,13 +139,13 @@ public class LevelSetup : MonoBehaviour
         objects.transform.position = Vector3.zero;
         background.transform.position = Vector3.zero;
 
-        // Looks at every loaded GameObject, children included, so nested parents are moved too.
+        // Looks at every loaded GameObject; what is nested stays with its parent.
         GameObject[] allObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
 
         foreach(GameObject item in allObjects){
-            // Only objects with children are regrouped; players, this object and the two group
-            // roots stay where they are.
-            if (!item.CompareTag("Player") && item != this.gameObject && item != background && item != objects && item.transform.childCount > 0)
+            // Only root objects with children are regrouped; players, this object and the two
+            // group roots stay where they are.
+            if (!item.CompareTag("Player") && item != this.gameObject && item != background && item != objects && item.transform.childCount > 0 && item.transform.parent == null)
             {
                 // Static objects go under Background, everything else under Objects.
                 if (item.isStatic){

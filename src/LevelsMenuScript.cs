@@ -96,10 +96,8 @@ public class LevelsMenuScript : MonoBehaviour
         s_index = section_index;
 
         TimeSpan s = TimeSpan.FromSeconds((float)PlayerPrefs.GetFloat("MyTime" + level_index));
-        // Only minutes and seconds are shown; argument 0 (TimeSpan.Minutes) is passed but unused,
-        // so 125.4 s shows as "05:00"... rather seconds 5 in slot 1 and milliseconds 400 in slot
-        // 2, giving "05:400".
-        string time = string.Format("{1:D2}:{2:D2}", s.Minutes, s.Seconds, s.Milliseconds);
+        // Minutes, seconds and milliseconds, as the section line below: 125.4 s shows "02:05:400".
+        string time = string.Format("{0:D2}:{1:D2}:{2:D2}", s.Minutes, s.Seconds, s.Milliseconds);
 
         string bonus;
 

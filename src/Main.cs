@@ -13,6 +13,8 @@ public class Main : MonoBehaviour {
     /// </summary>
     void Awake () {
         data = CSVReader.Read("Localization");
+        englishStrings.Clear();
+        strings.Clear();
         // A missing key gives 0, which selects English.
         int l = PlayerPrefs.GetInt("Language");
         string s = languages[l];

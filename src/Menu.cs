@@ -379,8 +379,8 @@ public class Menu : MonoBehaviour {
 
 	void Start() {
 
-		// GetString returns an empty string when the key is unset.
-		currentLang = PlayerPrefs.GetString ("Language").ToUpper ();
+		// Language is kept as the int index that Main reads; a missing key gives 0, English.
+		currentLang = languages [PlayerPrefs.GetInt ("Language")].ToUpper ();
 
 		style = UIManager.style;
 
@@ -420,6 +420,7 @@ public class Menu : MonoBehaviour {
 
 			if (itemsData [i].type == item_type.Language && languages.Length > 0) {
 
+				itemsData [i].h_index = PlayerPrefs.GetInt ("Language");
 				string lang = languages [itemsData[i].h_index].ToUpper();
 
 				if (i == index)
@@ -616,7 +617,10 @@ public class Menu : MonoBehaviour {
             SetNewRes();
 
         if (itemsData[index].type == item_type.Language)
+        {
+            PlayerPrefs.SetInt("Language", itemsData[index].h_index);
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+        }
 
     }
 

@@ -101,12 +101,7 @@ public class PlayerScript : MonoBehaviour {
 
     public void InstaRestart()
     {
-		// Restart is ignored until the level timer has started. The restart event is raised only
-		// when it has listeners.
-		if (!Reset_GameManager.timerStarted) {
-			return;
-		}
-
+		// The restart event is raised only when it has listeners.
 		if (restart != null) {
 			SoundManager.PlaySound (2);
 			MusicBox.newPitch = 1.25F;
@@ -165,17 +160,17 @@ public class PlayerScript : MonoBehaviour {
     {
         GameObject[] enemiesInScene = GameObject.FindGameObjectsWithTag("Target");
         GameObject nearestEnemy = null;
-        float minDist = 3.85F;
+        float minDist = Mathf.Infinity;
 
         Vector3 pos = t.position;
         foreach (GameObject go in enemiesInScene)
         {
             float xDist = Mathf.Abs(go.transform.position.x - pos.x);
             float yDist = Mathf.Abs(go.transform.position.y - pos.y);
-            // Every target inside the 3.85 box wins in turn, so the last one in tag order is
-            // returned, not the nearest.
-            if (xDist < minDist && yDist < minDist)
+            // The nearest target inside the 3.85 box wins.
+            if (xDist < 3.85F && yDist < 3.85F && Vector2.Distance(go.transform.position, pos) < minDist)
             {
+                minDist = Vector2.Distance(go.transform.position, pos);
                 nearestEnemy = go;
             }
         }
@@ -255,11 +250,6 @@ public class PlayerScript : MonoBehaviour {
 
     public void ResetH()
     {
-        if (dead)
-        {
-            return;
-        }
-
         h = 0F;
         rh = 0F;
     }

@@ -468,10 +468,12 @@ public class Reset_GameManager : MonoBehaviour
 	public void RestartSpeedrun()
 	{
 		wait = true;;
+		gameState = 1;
 		timerStarted = false;
 		speedrunIndex = 0;
 		speedrunTime = 0;
-		LoadLevel(sectionFirstIndex);
+		// The full game (section index 6) starts again from the first level.
+		LoadLevel(srSectionIndex == 6 ? levelsIndexOffset : sectionFirstIndex);
 	}
 
 	public void EndSpeedrun()

@@ -225,7 +225,7 @@ public class Reset_MenuUI : MonoBehaviour
 	{
 		ItemTouch[] iTemp = new ItemTouch[items.Length + 1];
 
-		// The entry at cIndex appears twice, at cIndex and at cIndex + 1.
+		// The clone of the entry at cIndex stands at cIndex + 1, bound to its own new Text.
 		for(int i = 0; i < iTemp.Length; i++)
 		{
 			if(i <= cIndex)
@@ -236,7 +236,11 @@ public class Reset_MenuUI : MonoBehaviour
 		
 		GameObject g = new GameObject(items[cIndex].name);
 		g.transform.SetParent(transform);
-		g.AddComponent<Text>();
+		g.transform.SetSiblingIndex(cIndex + 1);
+		Text text = g.AddComponent<Text>();
+		iTemp[cIndex + 1] = items[cIndex].Clone();
+		iTemp[cIndex + 1].itemText = text;
+		iTemp[cIndex + 1].itemTransform = text.rectTransform;
 
 		items = new ItemTouch[iTemp.Length];
 
@@ -253,11 +257,10 @@ public class Reset_MenuUI : MonoBehaviour
 		GameObject g = new GameObject("New Menu Item");
 		g.transform.SetParent(transform);
 		g.transform.SetSiblingIndex(atIndex);
-		g.AddComponent<Text>();
-		Setup();
+		Text text = g.AddComponent<Text>();
+		items = new ItemTouch[iTemp.Length + 1];
 
-		// Setup has already made items one longer than iTemp, so entries from atIndex onward move
-		// up by one place.
+		// Entries from atIndex onward move up by one place; the new Text's entry takes atIndex.
 		for(int i = iTemp.Length - 1; i >= 0; i--)
 		{
 			items[i] = new ItemTouch();
@@ -266,6 +269,11 @@ public class Reset_MenuUI : MonoBehaviour
 			else
 				items[i + 1] = iTemp[i];
 		}
+		items[atIndex] = new ItemTouch();
+		items[atIndex].name = g.name;
+		items[atIndex].itemText = text;
+		items[atIndex].itemTransform = text.rectTransform;
+		Setup();
 	}
 	public void GoTo(GameObject nextObj)
 	{
@@ -624,4 +632,6 @@ public class ItemTouch
 	public string[] listItems;
 	//Text
 	public InputField field;
+
+	public ItemTouch Clone() { return (ItemTouch)MemberwiseClone(); }
 }

@@ -86,7 +86,7 @@ public class Results : MonoBehaviour
         }
 
         TimeSpan ts = TimeSpan.FromSeconds(timeAlignerTimeVariable);
-        string timetext = string.Format("{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
+        string timetext = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
         time.text = timetext;
 
         float PlayerTime = PlayerPrefs.GetFloat(time_name);
@@ -95,7 +95,7 @@ public class Results : MonoBehaviour
         if (PlayerTime != 0)
         {
             ts = TimeSpan.FromSeconds(PlayerTime);
-            timetext = string.Format("{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
+            timetext = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
             old_time.text = "BEST TIME " + timetext;
 
             // Lower is better; an equal time is not stored as a new record.

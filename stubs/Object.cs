@@ -398,13 +398,13 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotationField = localRotationField * q;
-			else rotation = q * rotation;
+			if (relativeTo == Space.Self) localRotationField = Quaternion.Normalize(localRotationField * q);
+			else rotation = Quaternion.Normalize(q * rotation);
 		}
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
-			if (relativeTo == Space.Self) localRotationField = localRotationField * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+			if (relativeTo == Space.Self) localRotationField = Quaternion.Normalize(localRotationField * Quaternion.AngleAxis(angle, axis));
+			else rotation = Quaternion.Normalize(Quaternion.AngleAxis(angle, axis) * rotation);
 		}
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{

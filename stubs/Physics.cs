@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (see README.md): plain 2D physics without rotation. Colliders are
 // axis-aligned boxes; bodies fall, move by their velocity and are pushed out of solid colliders, and
-// the collision and trigger messages go to both objects as in Unity. Physics.Raycast does 3D boxes.
+// the collision and trigger messages go to both objects as in Unity. Raycast and CircleCast skip
+// trigger colliders (the project's "Queries Hit Triggers" setting is off). Physics.Raycast does 3D boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,7 +125,7 @@ namespace UnityEngine
 			float bestT = float.MaxValue;
 			foreach (Collider2D c in Colliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Vector2 half = c.HalfSize + extent, min = c.Center - half, max = c.Center + half;
 				bool inside = origin.x >= min.x && origin.x <= max.x && origin.y >= min.y && origin.y <= max.y;
 				float t;

@@ -78,37 +78,37 @@ namespace Irc
         }
     }
 
-	/// <summary>
-	/// A user sent a message to a channel. Channel is its name without the '#'. Values can be
-	/// reassigned only within this assembly.
-	/// </summary>
-	public class ChannelMessageEventArgs : EventArgs
-	{
-		public ChannelMessageEventArgs(string Channel, string From, string Message)
-		{
-			this.Channel = Channel;
-			this.From = From;
-			this.Message = Message;
-		}
+    /// <summary>
+    /// A user sent a message to a channel. Channel is its name without the '#'. Values can be
+    /// reassigned only within this assembly.
+    /// </summary>
+    public class ChannelMessageEventArgs : EventArgs
+    {
+        public ChannelMessageEventArgs(string Channel, string From, string Message)
+        {
+            this.Channel = Channel;
+            this.From = From;
+            this.Message = Message;
+        }
 
-		public string Channel
-		{
-			get;
-			internal set;
-		}
+        public string Channel
+        {
+            get;
+            internal set;
+        }
 
-		public string From
-		{
-			get;
-			internal set;
-		}
+        public string From
+        {
+            get;
+            internal set;
+        }
 
-		public string Message
-		{
-			get;
-			internal set;
-		}
-	}
+        public string Message
+        {
+            get;
+            internal set;
+        }
+    }
 
     /// <summary>
     /// Occurs when an exception is thrown on the IRC thread.

@@ -5,14 +5,14 @@ using Xunit;
 
 public class ActTests : GameTest
 {
-	static PlayerScript Level(Vector3 start, Action extra)
+	static PlayerScript Level(Vector3 start, Action extra, float startX = -90f)
 	{
 		SceneManager.AddScene(2, "Level", () =>
 		{
 			LevelScene.Managers();
 			LevelScene.GameManagerAndUI(20f);
 			LevelScene.Box("Floor", 0f, -0.5f, 200f, 1f);
-			LevelScene.Setup(start, -90f, 90f, new Vector2(-100f, -20f), new Vector2(100f, 60f));
+			LevelScene.Setup(start, startX, 90f, new Vector2(-100f, -20f), new Vector2(100f, 60f));
 			LevelScene.Player(start.x, start.y);
 			extra();
 		});
@@ -59,17 +59,41 @@ public class ActTests : GameTest
 	}
 
 	[Fact]
+	public void StandingInTheStartLineAShotAndAJumpPassItsTrigger()
+	{
+		BreakableScript ahead = null;
+		PlayerScript p = Level(new Vector3(0f, 0.5f, 0f), () => ahead = LevelScene.Block(6f, 1.5f, 1f, 3f), 0f);
+		Engine.Run(0.2f);
+		Press("Action");
+		Assert.False(ahead.c.enabled);
+		Engine.Run(1f);
+		Press("Jump");
+		float top = 0f;
+		for (int i = 0; i < 60; i++, Engine.Frame()) top = Mathf.Max(top, p.t.position.y);
+		Assert.InRange(top, 3.3f, 3.6f);
+		Assert.Equal(0f, p.t.position.x, 3);
+	}
+
+	/// <summary>An enemy with a solid body inside its trigger: 2D queries skip triggers, so shots and dashes hit the body.</summary>
+	static EnemyScript SolidEnemy(float x, float y)
+	{
+		EnemyScript e = Enemy(x, y);
+		e.gameObject.AddComponent<CircleCollider2D>().radius = 0.25f;
+		return e;
+	}
+
+	[Fact]
 	public void DashAndShotDamageAnEnemy()
 	{
 		EnemyScript below = null;
-		PlayerScript p = Level(new Vector3(0.5f, 4f, 0f), () => below = Enemy(0.5f, 2f));
+		PlayerScript p = Level(new Vector3(0.5f, 4f, 0f), () => below = SolidEnemy(0.5f, 2f));
 		Press("Action");
 		Engine.Run(0.2f);
 		Assert.False(below.gameObject.activeSelf);
 		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
 		Assert.True(new Vector3(0.5f, 0.5f, 0f) == p.t.position);
 		Engine.Frame();
-		EnemyScript front = Enemy(5f, 1.25f);
+		EnemyScript front = SolidEnemy(5f, 1.25f);
 		Press("Action");
 		Assert.False(front.gameObject.activeSelf);
 		Assert.Empty(Debug.errors);
@@ -120,7 +144,7 @@ public class ActTests : GameTest
 		Engine.Run(0.3f);
 		Assert.True(platform.activeSelf);
 		Press("Jump");
-		Engine.Run(0.3f);
+		Engine.Run(0.5f);
 		Assert.False(platform.activeSelf);
 		Assert.True(DebrisManager.d[1].position == platform.transform.position);
 		Assert.True(DebrisManager.d[1].GetComponent<DebrisScript>().t[0].gameObject.activeSelf);

@@ -99,7 +99,7 @@ public class CameraTests : GameTest
 	}
 
 	[Fact]
-	public void DeathSlowsTimeShakesAndZoomsInThenTimeAndShakeEaseBack()
+	public void DeathSlowsTimeShakesAndZoomsInThenTheRestartEasesAllBack()
 	{
 		LevelScene.Add();
 		Load(LevelScene.Index, 1.5f);
@@ -110,11 +110,15 @@ public class CameraTests : GameTest
 		Assert.InRange(Time.timeScale, 0.1f, 0.3f);
 		Assert.NotEqual(new Vector3(0f, 0f, -16f), cam.t.localPosition);
 		Assert.InRange(Mathf.Abs(cam.t.localPosition.x), 0f, 6f / 16f);
+		Engine.Run(1f);
+		Assert.True(PlayerScript.dead);
+		Assert.InRange(cam.cam.orthographicSize, 14f, 14.2f);
 
 		Engine.Run(2.5f);
+		Assert.False(PlayerScript.dead);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0f, CameraScript.shakeMgt);
 		Assert.Equal(new Vector3(0f, 0f, -16f), cam.t.localPosition);
-		Assert.Equal(14f, cam.cam.orthographicSize, 1);
+		Assert.Equal(20f, cam.cam.orthographicSize, 1);
 	}
 }

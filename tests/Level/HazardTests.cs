@@ -100,6 +100,20 @@ public class HazardTests : GameTest
 	}
 
 	[Fact]
+	public void ADeathBeforeTheStartLineEndsInARestart()
+	{
+		PlayerScript p = Level(() => Danger(1f, 0.5f), 5f);
+		Input.SetAxis("Horizontal", 1f);
+		Frames(() => PlayerScript.dead, 120);
+		Input.SetAxis("Horizontal", 0f);
+		Assert.True(PlayerScript.dead);
+		Assert.False(Reset_GameManager.timerStarted);
+		Frames(() => !PlayerScript.dead);
+		Assert.False(PlayerScript.dead || p.rb.isKinematic);
+		Assert.Equal(-2f, p.t.position.x, 2);
+	}
+
+	[Fact]
 	public void LaserKillsAndTheDeathMoveRestartsTheLevel()
 	{
 		SceneManager.AddScene(LevelScene.Index, "Level", () =>

@@ -39,8 +39,8 @@ public class OlderFlowTests : GameTest
 	}
 
 	// An older level at build index 2: borders named as the old scenes name them (start at 2,
-	// finish at 12), the camera limits as objects, GameManager, ButtonControl and UIM with Menu2
-	// and Results.
+	// finish at 12), the camera limits as objects, GameManager, ButtonControl and UIM with Menu2,
+	// Results and the message line.
 	static void AddOlderLevel(bool rhomb = false)
 	{
 		SceneManager.AddScene(2, "Older", () =>
@@ -68,6 +68,9 @@ public class OlderFlowTests : GameTest
 			Results results = Menu<Results>(uim.c_obj.transform);
 			results.time = T("Time", results.transform); results.old_time = T("OldTime", results.transform); results.bonus = T("Bonus", results.transform);
 			uim.menus = new MonoBehaviour[] { menu2, results };
+			UIMessage message = LevelScene.Obj("Message").AddComponent<UIMessage>();
+			message.cg = message.gameObject.AddComponent<CanvasGroup>();
+			message.msgText = T("Text", message.transform);
 		});
 	}
 
@@ -157,6 +160,18 @@ public class OlderFlowTests : GameTest
 	}
 
 	[Fact]
+	public void ADeathInAnOlderLevelEndsInARestart()
+	{
+		AddOlderLevel();
+		Load(2, 0.5f);
+		PlayerScript.instance.Die();
+		Engine.Run(3f);
+		Assert.False(PlayerScript.dead);
+		Assert.Equal(0f, PlayerScript.instance.t.position.x, 2);
+		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
 	public void CheatKeysToggleGodModeSkipUnlockEraseAndLoadScene56()
 	{
 		AddOlderLevel();
@@ -204,7 +219,9 @@ public class OlderFlowTests : GameTest
 		Engine.Run(1f);
 		Assert.False(UIM.paused);
 		SpeedrunScript.index = 2;
+		PlayerPrefs.SetFloat("MyTime0", 62.283f);
 		Press(KeyCode.N);
+		Assert.Equal("BEST TIME 01:02:283", results.old_time.text);
 		Assert.Equal(1, SpeedrunScript.index);
 		Assert.Equal(t, SpeedrunScript.final_time);
 		Assert.False(UIM.paused);

@@ -53,9 +53,10 @@ public class SpeedrunTests : GameTest
 	}
 
 	[Fact]
-	public void FullGameRunCountsTo54AndOnlyItsLastFinishEndsIt()
+	public void FullGameRunCountsTo54AndOnlyItsLastFinishEndsItAndRestartsFromTheFirstLevel()
 	{
 		AddLevels(4);
+		AddLevel(12, 12f, 20f);
 		SceneManager.AddScene(0, "Loading", () => LevelScene.Obj("Loading").AddComponent<LoadingScreenManager>().loadingIcon = LevelScene.Obj("Icon").AddComponent<Image>());
 		GameObject selector = new GameObject("LevelSelector");
 		selector.SetActive(false);
@@ -69,13 +70,25 @@ public class SpeedrunTests : GameTest
 		Assert.Equal("9/54", gm.srIndexText.text);
 		Assert.Equal(4, RunOn());
 		Assert.Equal("10/54", gm.srIndexText.text);
+		gm.LoadLevel(12); // level 2-2
+		Engine.Run(2f);
+		gm.RestartSpeedrun();
+		Engine.Run(2f);
+		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal("1/54", gm.srIndexText.text);
 		Reset_GameManager.speedrunIndex = 53;
-		Assert.Equal(5, RunOn());
+		Assert.Equal(3, RunOn());
 		Assert.Equal("54/54", gm.srIndexText.text);
 		RunOn();
 		Assert.True(gm.resultsUI.activeSelf);
 		Assert.Equal(Main.strings[69].ToUpper(), gm.results.srLabelText.text);
 		Assert.Equal(Reset_GameManager.speedrunTime, PlayerPrefs.GetFloat("Speedrun6"));
+
+		gm.RestartSpeedrun(); // from the results
+		Engine.Run(2f);
+		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(1, Reset_GameManager.gameState);
+		Assert.Equal("1/54", gm.srIndexText.text);
 	}
 
 	[Fact]

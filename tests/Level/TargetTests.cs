@@ -109,6 +109,20 @@ public class TargetTests : GameTest
 	}
 
 	[Fact]
+	public void ActionActivatesTheNearestTargetInReach()
+	{
+		DoorScript near = null, far = null;
+		Level(() =>
+		{
+			near = Door(1f, 0.5f, LevelScene.Block(1f, 8f));
+			far = Door(3f, 0.5f, LevelScene.Block(3f, 8f));
+		});
+		Press("Action");
+		Assert.True(near.CompareTag("Untagged"));
+		Assert.True(far.CompareTag("Target"));
+	}
+
+	[Fact]
 	public void ADashPadDashesAlongItsDirectionIntoATeleportThatMovesThePlayerToItsPoint()
 	{
 		JumperScript pad = null;

@@ -44,10 +44,13 @@ public class AuthoringTests : GameTest
 		hill.isStatic = true;
 		player.tag = "Player";
 		foreach (GameObject g in new[] { crate, hill, player }) Obj("Part", g.transform);
+		Transform rig = Obj("CameraRig", player.transform).transform;
+		Obj("Camera", rig);
 		setup.OrganizeObjects();
 		Assert.Equal("Objects", crate.transform.parent.name);
 		Assert.Equal("Background", hill.transform.parent.name);
 		Assert.Null(player.transform.parent);
+		Assert.Same(player.transform, rig.parent);
 		Assert.Null(GameObject.Find("Floor").transform.parent);
 	}
 
@@ -99,11 +102,17 @@ public class AuthoringTests : GameTest
 		Assert.Equal(new[] { "Options", "Quit", "Play" }, menu.items.Select(i => i.itemText.name));
 		menu.DeleteItem(1);
 		Assert.Equal(new[] { "Options", "Play" }, Names(menu.transform));
+		menu.items[1].keyName = "MusicVolume";
 		menu.CloneItem(1);
 		Assert.Equal(new[] { "Options", "Play", "Play" }, menu.items.Select(i => i.name));
+		Assert.NotSame(menu.items[1], menu.items[2]);
+		Assert.Equal("MusicVolume", menu.items[2].keyName);
+		Assert.Equal(new[] { "Options", "Play", "Play" }, Names(menu.transform));
+		Assert.Same(menu.transform.GetChild(2), menu.items[2].itemTransform);
 		menu.AddNewItem(1);
-		Assert.Equal("New Menu Item", menu.transform.GetChild(1).name);
-		Assert.Equal(new[] { "Options", "unnamed", "Play", "Play" }, menu.items.Select(i => i.name));
+		Assert.Equal(new[] { "Options", "New Menu Item", "Play", "Play" }, menu.items.Select(i => i.name));
+		Assert.Equal(Enumerable.Range(0, 4).Select(i => menu.transform.GetChild(i)), menu.items.Select(i => (Transform)i.itemTransform));
+		Assert.Equal("NEW MENU ITEM", menu.items[1].itemText.text);
 	}
 
 	[Fact]

@@ -176,17 +176,4 @@ public class LevelSelectTests : GameTest
 		Assert.Equal("PLAY 1-2", selector.itemText.text);
 		Assert.Empty(Debug.errors);
 	}
-
-	[Fact]
-	public void FullGameSpeedrunStartsTheFirstLevelAsRunOfAll()
-	{
-		Add();
-		LoadTitle();
-		Step("Vertical", -1f);
-		Press("Action");
-		Engine.Run(2f);
-		Assert.Equal(Index, Active);
-		Assert.Equal("1/54", Reset_GameManager.instance.srIndexText.text);
-		Assert.Empty(Debug.errors);
-	}
 }

@@ -152,6 +152,9 @@ public class OlderMenuTests : GameTest
 		Accept();
 		Assert.False(m);
 		m = (Menu)UIManager.activeUI;
+		Assert.Equal(3, PlayerPrefs.GetInt("Language"));
+		Assert.Equal("ESPAÑOL", m.items[3].text);
+		Assert.Equal("Sí", m.cd_items[1].text);
 		Press("Escape");
 		Engine.Run(0.5f);
 		Step("Vertical", 1f);

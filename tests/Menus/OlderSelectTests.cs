@@ -82,7 +82,7 @@ public class OlderSelectTests : GameTest
 		Assert.False(menu.levels_script.lock_obj.activeSelf);
 		Step("Horizontal", 1f);
 		Assert.Equal("#2", menu.level_label.text);
-		Assert.Equal("05:500", menu.time_label.text);
+		Assert.Equal("01:05:500", menu.time_label.text);
 		Assert.Equal("COLLECTED", menu.bonus_label.text);
 		Press("Action");
 		Engine.Run(2f);
@@ -134,7 +134,7 @@ public class OlderSelectTests : GameTest
 		Engine.Run(2f);
 		Assert.Equal("Level 3", ls.levelLabel.text);
 		Assert.Equal("<color=yellow>↑/↓</color> Section 1", ls.sectionLabel.text);
-		Assert.Equal("05:500", ls.timeLabel.text);
+		Assert.Equal("65:500", ls.timeLabel.text);
 		Assert.Equal("collected", ls.rhombsLabel.text);
 		Transform cam = ls.titleCamera.transform;
 		Assert.True(Vector3.Angle(cam.forward, ls.titleCamera.levels[2].position - cam.position) < 5f);

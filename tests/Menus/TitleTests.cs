@@ -99,6 +99,10 @@ public class TitleTests : GameTest
 		foreach (MeshFilter mf in logo.GetComponentsInChildren<MeshFilter>())
 			Assert.True(mf.sharedMesh.name.EndsWith(" Instance") && mf.GetComponent<Renderer>().enabled);
 		Assert.True(Quaternion.Angle(rot.t.rotation, Quaternion.identity) > 90f);
+		Engine.Run(0.3f);
+		Quaternion turned = rot.t.rotation;
+		Engine.Frame();
+		Assert.Equal(1.5f, Quaternion.Angle(turned, rot.t.rotation), 2);
 		foreach (MeshFilter mf in rot.mfPoints)
 			Assert.True(Quaternion.Angle(mf.transform.rotation, Quaternion.identity) < 2f && System.Array.IndexOf(rot.glitchMeshes, mf.sharedMesh) >= 0);
 		float y = stage.eulerAngles.y;

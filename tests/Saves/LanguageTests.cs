@@ -39,6 +39,11 @@ public class LanguageTests : GameTest
 		Load(1);
 		Assert.Equal("ТАБЛИЦЫ ЛИДЕРОВ", texts.lines[0].text.text);
 		Assert.StartsWith("Отталкивайтесь от стен, чтобы забраться выше" + Environment.NewLine, texts.lines[1].text.text);
+
+		// Back to English (as a reset of the saves leaves it), then the menu reloads.
+		PlayerPrefs.SetInt("Language", 0);
+		Load(1);
+		Assert.Equal("LEADERBOARDS", texts.lines[0].text.text);
 	}
 
 	[Fact]

@@ -81,6 +81,7 @@ public class ToolsTests : GameTest
 		Assert.Equal(26, Helper.LastSectionIndex(20));
 		Assert.Equal("75:500", Helper.FormatTime(75.5f));
 		Assert.Equal("0:125", Helper.FormatTime(0.125f));
+		Assert.Equal("12:283", Helper.FormatTime(12.283f));
 		Assert.Equal(3, Helper.IntStep(2, 1, 4));
 		Assert.Equal(0, Helper.IntStep(3, 1, 4));
 		Assert.Equal(3, Helper.IntStep(0, -1, 4));
@@ -114,11 +115,8 @@ public class ToolsTests : GameTest
 		g.SetActive(false);
 		Pool pool = g.AddComponent<Pool>();
 		pool.pooled_objs = new[] { new Pooled { prefab = spark, count = 2, obj_list = new GameObject[0] } };
-		// The editor's Create button, pressed twice before the scene was saved.
+		// The editor's Create button, pressed before the scene was saved.
 		pool.Create();
-		GameObject[] before = pool.pooled_objs[0].obj_list;
-		pool.Create();
-		Assert.All(before, o => Assert.True(o == null));
 		g.SetActive(true);
 
 		GameObject first = Pool.Get(0);

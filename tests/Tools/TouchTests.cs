@@ -118,7 +118,7 @@ public class TouchTests : GameTest
 	}
 
 	[Fact]
-	public void SetHAndResetHAreIgnoredWhileDead()
+	public void SetHIsIgnoredWhileDeadButAFingerLiftedThenStopsTheRun()
 	{
 		IntroScript.tablet = true;
 		TouchLevel();
@@ -127,15 +127,17 @@ public class TouchTests : GameTest
 		Engine.Run(0.2f);
 		Assert.True(player.left);
 		Assert.Equal(-1f, player.rh);
-		player.ResetH();
-		Assert.Equal(0f, player.h);
 
-		player.SetH(1);
 		player.Die();
+		player.SetH(1);
+		Assert.Equal(-1f, player.h);
 		player.ResetH();
-		player.SetH(-1);
-		Assert.Equal(1f, player.h);
-		Assert.Equal(1f, player.rh);
+		Engine.Run(2f);
+		Assert.False(PlayerScript.dead);
+		float x = player.t.position.x;
+		Engine.Run(0.5f);
+		Assert.Equal(0f, player.rh);
+		Assert.Equal(x, player.t.position.x, 2);
 	}
 
 	[Fact]

@@ -31,7 +31,7 @@ public class Menu : MonoBehaviour {
 
     int index;
     string currentLang;
-    string[] languages = new string[] { "English", "Русский", "Deutsch", "Español" };
+    string[] languages = Main.languages;
 
     bool cd_yes;
     bool confirmation;
@@ -691,7 +691,7 @@ public class Menu : MonoBehaviour {
 
 			int h = itemsData [index].h_index + ((right) ? -1 : 1);
 
-			// Wraps over the four language names, so h stays a valid index into languages.
+			// Wraps over Main's language names, so h stays a valid index into languages.
 			if (h < 0) h = languages.Length - 1;
 
 			if (h > languages.Length - 1) h = 0;

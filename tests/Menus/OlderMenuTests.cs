@@ -147,14 +147,14 @@ public class OlderMenuTests : GameTest
 		Assert.False(Application.quitRequested);
 
 		Step("Vertical", 1f, 2);
-		Step("Horizontal", 1f);
-		Assert.Equal("<color=#fc0><ESPAÑOL></color>", m.items[3].text);
+		Step("Horizontal", -1f, 2);
+		Assert.Equal("<color=#fc0><DEUTSCH></color>", m.items[3].text);
 		Accept();
 		Assert.False(m);
 		m = (Menu)UIManager.activeUI;
-		Assert.Equal(3, PlayerPrefs.GetInt("Language"));
-		Assert.Equal("ESPAÑOL", m.items[3].text);
-		Assert.Equal("Sí", m.cd_items[1].text);
+		Assert.Equal(2, PlayerPrefs.GetInt("Language"));
+		Assert.Equal("DEUTSCH", m.items[3].text);
+		Assert.Equal("Ja", m.cd_items[1].text);
 		Press("Escape");
 		Engine.Run(0.5f);
 		Step("Vertical", 1f);

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		int samplesField;
-		int channelsField = 1;
 		int frequencyField = 44100;
 
 		AudioClip() { }
@@ -18,7 +17,6 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.samplesField = lengthSamples;
-			clip.channelsField = channels;
 			clip.frequencyField = frequency;
 			return clip;
 		}
@@ -29,7 +27,7 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Plays a clip: while playing, time runs on by unscaled time × pitch; at the clip's end the
-	/// source stops (time back to 0) or, if loop, wraps.
+	/// source stops (time back to 0).
 	/// </summary>
 	public class AudioSource : Behaviour
 	{
@@ -37,11 +35,10 @@ namespace UnityEngine
 
 		AudioClip clipField;
 		float timeField;
-		bool playing, paused, seeked;
+		bool playing, seeked;
 
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool loop;
 
 		public AudioSource() { sources.Add(this); }
 
@@ -53,7 +50,7 @@ namespace UnityEngine
 			{
 				if ((object)value == clipField) return;
 				clipField = value;
-				playing = paused = false;
+				playing = false;
 				timeField = 0f;
 			}
 		}
@@ -82,7 +79,7 @@ namespace UnityEngine
 			if (playing && !seeked) timeField = 0f;
 			if (clipField.length > 0f && timeField >= clipField.length) timeField = 0f;
 			playing = true;
-			paused = seeked = false;
+			seeked = false;
 			if (!sources.Contains(this)) sources.Add(this);
 		}
 
@@ -90,12 +87,11 @@ namespace UnityEngine
 		{
 			if (!playing) return;
 			playing = false;
-			paused = true;
 		}
 
 		public void Stop()
 		{
-			playing = paused = false;
+			playing = false;
 			timeField = 0f;
 		}
 
@@ -112,13 +108,7 @@ namespace UnityEngine
 			}
 			if (timeField >= length || timeField < 0f)
 			{
-				if (loop)
-				{
-					timeField %= length;
-					if (timeField < 0f) timeField += length;
-				}
-				else
-					Stop();
+				Stop();
 			}
 		}
 
@@ -138,7 +128,6 @@ namespace UnityEngine
 		{
 			sources.Clear();
 			AudioListener.volume = 1f;
-			AudioListener.pause = false;
 		}
 	}
 
@@ -146,7 +135,6 @@ namespace UnityEngine
 	{
 		/// <summary>Master volume, 0 to 1.</summary>
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	/// <summary>Holds its cutoff (Hz); filters nothing.</summary>

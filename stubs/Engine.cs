@@ -19,13 +19,12 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 
 		internal static void ResetState()
 		{
 			inFixedStep = false;
-			deltaTimeField = fixedAccumulator = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f;
+			deltaTimeField = fixedAccumulator = unscaledDeltaTime = time = unscaledTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -45,7 +44,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal bool done;
 		internal object waitingFor;
 		internal int yieldFrame;
@@ -132,7 +130,6 @@ namespace UnityEngine
 			while (Time.timeScale > 0f && Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				Time.fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				try
 				{
@@ -197,17 +194,10 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = MethodNameOf(routine) };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(co);
 			if (co.Step()) coroutines.Remove(co);
 			return co;
-		}
-
-		static string MethodNameOf(IEnumerator routine)
-		{
-			string n = routine.GetType().Name;
-			int a = n.IndexOf('<'), b = n.IndexOf('>');
-			return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name, int parameters = -1)

@@ -9,7 +9,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	public abstract class PropertyAttribute : Attribute { }

@@ -9,7 +9,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum ForceMode2D { Force, Impulse }
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force }
 
 	public class Rigidbody2D : Component
 	{
@@ -19,7 +19,6 @@ namespace UnityEngine
 		public float gravityScale = 1f;
 		public float mass = 1f;
 		public bool isKinematic;
-		public bool simulated = true;
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (mode == ForceMode2D.Impulse) velocity += f / mass;
@@ -67,15 +66,10 @@ namespace UnityEngine
 	{
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 	}
 
 	public class Collision2D
 	{
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-		public Vector2 relativeVelocity { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 	}
 
@@ -84,7 +78,6 @@ namespace UnityEngine
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
 		public Collider2D collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -93,14 +86,12 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
-		public static bool queriesStartInColliders = true;
 		const float Touching = 0.01f;
 		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
 		internal static void ResetState()
 		{
 			gravity = new Vector2(0f, -9.81f);
-			queriesStartInColliders = true;
 			contacts = new HashSet<(Collider2D, Collider2D)>();
 		}
 
@@ -132,14 +123,13 @@ namespace UnityEngine
 				Vector2 normal;
 				if (inside)
 				{
-					if (!queriesStartInColliders) continue;
 					t = 0f;
 					normal = -dir;
 				}
 				else if (!Slab(origin, dir, min, max, out t, out normal) || t > distance) continue;
 				if (t >= bestT) continue;
 				bestT = t;
-				best = new RaycastHit2D { point = origin + dir * t, normal = normal, distance = t, collider = c, fraction = float.IsInfinity(distance) ? 0f : t / distance };
+				best = new RaycastHit2D { point = origin + dir * t, normal = normal, distance = t, collider = c };
 			}
 			return best;
 		}
@@ -190,7 +180,7 @@ namespace UnityEngine
 			Collider2D[] colliders = Colliders();
 			foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
 			{
-				if (body.isKinematic || !body.simulated) continue;
+				if (body.isKinematic) continue;
 				body.velocity += (gravity * body.gravityScale + body.force / body.mass) * dt;
 				body.force = Vector2.zero;
 				body.transform.position += (Vector3)(body.velocity * dt);
@@ -245,13 +235,9 @@ namespace UnityEngine
 				Vector2 point = other.Center + Vector2.Scale(normal, other.HalfSize);
 				if (normal.x == 0f) point.x = Mathf.Clamp(self.Center.x, other.Center.x - other.HalfSize.x, other.Center.x + other.HalfSize.x);
 				else point.y = Mathf.Clamp(self.Center.y, other.Center.y - other.HalfSize.y, other.Center.y + other.HalfSize.y);
-				Rigidbody2D rs = self.attachedRigidbody, ro = other.attachedRigidbody;
 				arg = new Collision2D
 				{
-					collider = other,
-					otherCollider = self,
-					relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero),
-					contacts = new[] { new ContactPoint2D { point = point, normal = normal, collider = other, otherCollider = self } }
+					contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
 				};
 			}
 			string method = (trigger ? "OnTrigger" : "OnCollision") + when;
@@ -266,9 +252,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
@@ -285,9 +268,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 angularVelocity;
-		public float mass = 1f;
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += torque / mass * Time.fixedDeltaTime; }
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
 	}
 
 	public static class Physics
@@ -303,7 +284,6 @@ namespace UnityEngine
 				Vector3 s = c.transform.lossyScale, centre = c.transform.position + Vector3.Scale(c.center, s);
 				Vector3 half = new Vector3(Mathf.Abs(c.size.x * s.x), Mathf.Abs(c.size.y * s.y), Mathf.Abs(c.size.z * s.z)) / 2f;
 				float tmin = 0f, tmax = maxDistance;
-				Vector3 normal = -dir;
 				bool hit = true;
 				for (int axis = 0; axis < 3 && hit; axis++)
 				{
@@ -311,13 +291,13 @@ namespace UnityEngine
 					if (Mathf.Abs(d) < 1e-8f) { hit = o >= lo && o <= hi; continue; }
 					float t1 = (lo - o) / d, t2 = (hi - o) / d;
 					if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-					if (t1 > tmin) { tmin = t1; normal = Vector3.zero; normal[axis] = -Mathf.Sign(d); }
+					if (t1 > tmin) tmin = t1;
 					tmax = Mathf.Min(tmax, t2);
 					hit = tmin <= tmax;
 				}
 				if (!hit || tmin >= best) continue;
 				best = tmin;
-				hitInfo = new RaycastHit { point = ray.origin + dir * tmin, normal = normal, distance = tmin, collider = c };
+				hitInfo = new RaycastHit { collider = c };
 			}
 			return hitInfo.collider != null;
 		}

@@ -14,9 +14,7 @@ namespace UnityEngine
 	/// <summary>Priority of background loading threads (Application.backgroundLoadingPriority).</summary>
 	public enum ThreadPriority
 	{
-		Low = 0,
 		BelowNormal = 1,
-		Normal = 2,
 		High = 4,
 	}
 

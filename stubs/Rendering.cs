@@ -28,7 +28,6 @@ namespace UnityEngine
 	/// <summary>A shader by name, and the global shader values.</summary>
 	public sealed class Shader : Object
 	{
-		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 		static PropertySheet globals = new PropertySheet();
 
 		public static void SetGlobalFloat(string name, float value) { globals.floats[name] = value; }
@@ -42,23 +41,18 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			globals = new PropertySheet();
-			found.Clear();
 			AnalogGlitch.ResetState();
 		}
 	}
 
 	public class Texture : Object
 	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 		}
 	}
 
@@ -66,13 +60,9 @@ namespace UnityEngine
 	{
 		Sprite() { }
 
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite();
 		}
 	}
 
@@ -83,24 +73,19 @@ namespace UnityEngine
 		// The renderer whose own copy this is (see Renderer.material).
 		internal Renderer owner;
 
-		public Shader shader;
-		public Texture mainTexture;
 		public Vector2 mainTextureOffset = new Vector2(0f, 0f);
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			SetColor("_Color", Color.white);
 		}
 
-		/// <summary>A copy of source: its shader, name and values.</summary>
+		/// <summary>A copy of source: its name and values.</summary>
 		public Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
 			sheet = source.sheet.Copy();
-			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;
 			mainTextureScale = source.mainTextureScale;
 		}
@@ -222,8 +207,6 @@ namespace UnityEngine
 	{
 		Vector3[] positions = new Vector3[2];
 
-		public float startWidth = 1f;
-		public float endWidth = 1f;
 		public float widthMultiplier = 1f;
 
 		/// <summary>An index outside the line's points is ignored.</summary>
@@ -239,8 +222,6 @@ namespace UnityEngine
 
 		public void SetWidth(float start, float end)
 		{
-			startWidth = start;
-			endWidth = end;
 		}
 	}
 
@@ -442,7 +423,7 @@ namespace UnityEngine
 	/// <summary>Holds its start values and whether it plays; simulates no particles.</summary>
 	public sealed class ParticleSystem : Component
 	{
-		bool playing, paused;
+		bool playing;
 
 		public float startLifetime = 5f;
 		public float startSize = 1f;
@@ -456,12 +437,12 @@ namespace UnityEngine
 
 		public void Play(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; }
+			foreach (ParticleSystem p in Systems(withChildren)) p.playing = true;
 		}
 
 		public void Stop(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Systems(withChildren)) p.playing = p.paused = false;
+			foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
 		}
 
 		public void Emit(int count) { }
@@ -469,7 +450,7 @@ namespace UnityEngine
 		/// <summary>Like Unity, the system is left paused.</summary>
 		public void Simulate(float t, bool withChildren = true, bool restart = true)
 		{
-			foreach (ParticleSystem p in Systems(withChildren)) { p.playing = false; p.paused = true; }
+			foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
 		}
 	}
 
@@ -526,7 +507,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
@@ -536,13 +517,10 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level = 5;
-
 		public static int vSyncCount = 1;
 
 		internal static void ResetState()
 		{
-			level = 5;
 			vSyncCount = 1;
 		}
 	}

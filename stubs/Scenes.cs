@@ -52,7 +52,6 @@ namespace UnityEngine.SceneManagement
 		static int nextHandle;
 		internal static int creatingHandle;
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityAction<Scene> sceneUnloaded;
 
 		/// <summary>Host call: what a build index holds (the objects its build action makes, wired as the scene wires them).</summary>
@@ -67,7 +66,6 @@ namespace UnityEngine.SceneManagement
 			loaded.Clear();
 			loads.Clear();
 			modes.Clear();
-			sceneLoaded = null;
 			sceneUnloaded = null;
 			active = NewScene(0);
 			loaded.Add(active);
@@ -152,7 +150,6 @@ namespace UnityEngine.SceneManagement
 				loaded.Add(scene);
 				Build(scene);
 				op.isDone = true;
-				Notify(() => sceneLoaded?.Invoke(scene, mode));
 			}
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in of Steam for the game: SteamManager (Steam's client-side script, a running client while
 // one is awake) and a small in-memory SteamUserStats (achievements and leaderboards). Nothing goes
-// over a network; a download is answered from SteamManager.Update after SteamUserStats.latency.
+// over a network; a download is answered from SteamManager.Update half a second later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -78,8 +78,6 @@ namespace Steamworks
 	{
 		/// <summary>The signed-in player's name; uploads and the around/friends ranges use it.</summary>
 		public static string playerName = "Player";
-		/// <summary>Unscaled seconds before a download's answer is delivered by SteamManager.Update.</summary>
-		public static float latency = 0.5f;
 
 		static HashSet<string> achievements = new HashSet<string>();
 		static Dictionary<string, List<LeaderboardEntry>> boards = new Dictionary<string, List<LeaderboardEntry>>();
@@ -132,8 +130,8 @@ namespace Steamworks
 
 		/// <summary>
 		/// Asks for the board's entries in a range; done gets them, ranked, from SteamManager.Update
-		/// once latency has passed. Global: ranks start..end. AroundUser: ranks from the player's plus
-		/// start to the player's plus end, none when the player has no time there. Friends: the player's
+		/// once half a second has passed. Global: ranks start..end. AroundUser: ranks from the player's
+		/// plus start to the player's plus end, none when the player has no time there. Friends: the player's
 		/// entry alone, if any.
 		/// </summary>
 		public static void DownloadScores(string board, LeaderboardRange range, int start, int end, Action<List<LeaderboardEntry>> done)
@@ -164,7 +162,7 @@ namespace Steamworks
 			}
 
 			Pending p = new Pending();
-			p.due = Time.unscaledTime + latency;
+			p.due = Time.unscaledTime + 0.5f;
 			p.entries = entries;
 			p.done = done;
 			pending.Add(p);
@@ -177,7 +175,6 @@ namespace Steamworks
 			boards.Clear();
 			pending.Clear();
 			playerName = "Player";
-			latency = 0.5f;
 		}
 
 		internal static void RunCallbacks()

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 
 	public sealed class Canvas : Behaviour
 	{
@@ -20,27 +20,17 @@ namespace UnityEngine
 		public bool interactable = true;
 	}
 
-	/// <summary>The alpha a graphic is drawn with on top of its colour's.</summary>
 	public sealed class CanvasRenderer : Component
 	{
-		float alpha = 1f;
-
-		public void SetAlpha(float alpha) { this.alpha = alpha; }
 	}
 
 	/// <summary>Padding in pixels.</summary>
 	[System.Serializable]
 	public sealed class RectOffset
 	{
-		public int left, right, top, bottom;
-
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom)
 		{
-			this.left = left;
-			this.right = right;
-			this.top = top;
-			this.bottom = bottom;
 		}
 	}
 
@@ -58,15 +48,8 @@ namespace UnityEngine.UI
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-		public CanvasRenderer canvasRenderer
-		{
-			get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
-		}
-
-		/// <summary>Sets the canvas renderer's alpha at once (no tween).</summary>
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{
-			canvasRenderer.SetAlpha(alpha);
 		}
 	}
 
@@ -84,7 +67,7 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+		public enum FillMethod { Horizontal, Vertical, Radial360 }
 		public enum OriginHorizontal { Left, Right }
 
 		float fillAmountField = 1f;
@@ -126,7 +109,7 @@ namespace UnityEngine.UI
 
 	public class ContentSizeFitter : MonoBehaviour
 	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
+		public enum FitMode { PreferredSize }
 
 		public FitMode horizontalFit;
 		public FitMode verticalFit;

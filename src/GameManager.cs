@@ -102,9 +102,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	string FormatTime (float time) {
 
-		System.TimeSpan t = System.TimeSpan.FromMilliseconds (System.Math.Round (time * 1000.0));
-		string niceTime = string.Format("{0}:{1:D3}", Mathf.FloorToInt((float)t.TotalSeconds), t.Milliseconds);
-		return niceTime;
+		return Helper.FormatTime (time);
 	}
 	
 	public void StartSpeedrun(){

@@ -167,10 +167,11 @@ public class PlayerScript : MonoBehaviour {
         {
             float xDist = Mathf.Abs(go.transform.position.x - pos.x);
             float yDist = Mathf.Abs(go.transform.position.y - pos.y);
+            float dist = Vector2.Distance(go.transform.position, pos);
             // The nearest target inside the 3.85 box wins.
-            if (xDist < 3.85F && yDist < 3.85F && Vector2.Distance(go.transform.position, pos) < minDist)
+            if (xDist < 3.85F && yDist < 3.85F && dist < minDist)
             {
-                minDist = Vector2.Distance(go.transform.position, pos);
+                minDist = dist;
                 nearestEnemy = go;
             }
         }

@@ -844,6 +844,13 @@ public class PlayerScript : MonoBehaviour {
 
     void Shock_Wave(int radius, bool lethal)
     {
+        foreach (Collider2D c in Physics2D.OverlapCircleAll(transform.position, radius))
+        {
+            if (c.CompareTag("Enemy"))
+            {
+                c.SendMessage((lethal) ? "Damage" : "Shock");
+            }
+        }
     }
 
     private Vector2 dash_dir;

@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine (see README.md): plain 2D physics without rotation. Colliders are
 // axis-aligned boxes; bodies fall, move by their velocity and are pushed out of solid colliders, and
-// the collision and trigger messages go to both objects as in Unity. Raycast and CircleCast skip
-// trigger colliders (the project's "Queries Hit Triggers" setting is off). Physics.Raycast does 3D boxes.
+// the collision and trigger messages go to both objects as in Unity. Raycast, CircleCast and
+// OverlapCircleAll skip trigger colliders (the project's "Queries Hit Triggers" setting is off). Physics.Raycast does 3D boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,6 +106,14 @@ namespace UnityEngine
 		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)
 		{
 			return Cast(origin, new Vector2(radius, radius), direction, distance, layerMask);
+		}
+
+		// The live colliders whose box comes within the radius of the point, triggers skipped as in the casts.
+		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
+		{
+			return Colliders().Where(c => !c.isTrigger && Vector2.Distance(point, new Vector2(
+				Mathf.Clamp(point.x, c.Center.x - c.HalfSize.x, c.Center.x + c.HalfSize.x),
+				Mathf.Clamp(point.y, c.Center.y - c.HalfSize.y, c.Center.y + c.HalfSize.y))) <= radius).ToArray();
 		}
 
 		// The nearest collider that a point (or a box of half size 'extent') meets moving along the direction.

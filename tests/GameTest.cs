@@ -72,7 +72,7 @@ public abstract class GameTest : IDisposable
 		LevelScene.Obj("Mesh", g.transform);
 		EnemyScript e = g.AddComponent<EnemyScript>();
 		e.mode = EnemyScript.EnemyMode.Air;
-		e.target = GameObject.FindWithTag("Player").transform;
+		e.target = GameObject.FindWithTag("Player")?.transform;
 		return e;
 	}
 

@@ -5,7 +5,7 @@ using Xunit;
 
 public class ActTests : GameTest
 {
-	static PlayerScript Level(Vector3 start, Action extra, float startX = -90f)
+	static PlayerScript Level(Vector3 start, Action extra, float startX = -90f, Action before = null)
 	{
 		SceneManager.AddScene(2, "Level", () =>
 		{
@@ -13,6 +13,7 @@ public class ActTests : GameTest
 			LevelScene.GameManagerAndUI(20f);
 			LevelScene.Box("Floor", 0f, -0.5f, 200f, 1f);
 			LevelScene.Setup(start, startX, 90f, new Vector2(-100f, -20f), new Vector2(100f, 60f));
+			before?.Invoke();
 			LevelScene.Player(start.x, start.y);
 			extra();
 		});
@@ -86,16 +87,36 @@ public class ActTests : GameTest
 	public void DashAndShotDamageAnEnemy()
 	{
 		EnemyScript below = null;
-		PlayerScript p = Level(new Vector3(0.5f, 4f, 0f), () => below = SolidEnemy(0.5f, 2f));
+		PlayerScript p = Level(new Vector3(0.5f, 8f, 0f), () => below = SolidEnemy(0.5f, 2f));
+		Assert.True(below.gameObject.activeSelf);
 		Press("Action");
-		Engine.Run(0.2f);
-		Assert.False(below.gameObject.activeSelf);
 		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Assert.False(below.gameObject.activeSelf);
 		Assert.True(new Vector3(0.5f, 0.5f, 0f) == p.t.position);
 		Engine.Frame();
 		EnemyScript front = SolidEnemy(5f, 1.25f);
 		Press("Action");
 		Assert.False(front.gameObject.activeSelf);
+		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void TheLevelClearsEnemiesNearTheStartAndAHeadOnDashLandingStunsThoseInReach()
+	{
+		EnemyScript atStart = null, near = null, far = null;
+		PlayerScript p = Level(new Vector3(0f, 6f, 0f), () =>
+		{
+			near = SolidEnemy(6f, 1f);
+			far = SolidEnemy(20f, 1f);
+		}, before: () => atStart = SolidEnemy(3f, 8f));
+		Assert.False(atStart.gameObject.activeSelf);
+		Assert.True(near.gameObject.activeSelf && far.gameObject.activeSelf);
+		Press("Action");
+		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Engine.Frame();
+		Assert.Equal(4f, near.GetComponent<Rigidbody2D>().gravityScale);
+		Assert.Equal(0f, far.GetComponent<Rigidbody2D>().gravityScale);
+		Assert.True(far.gameObject.activeSelf);
 		Assert.Empty(Debug.errors);
 	}
 

@@ -111,9 +111,11 @@ namespace UnityEngine
 		// The live colliders whose box comes within the radius of the point, triggers skipped as in the casts.
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
 		{
-			return Colliders().Where(c => !c.isTrigger && Vector2.Distance(point, new Vector2(
-				Mathf.Clamp(point.x, c.Center.x - c.HalfSize.x, c.Center.x + c.HalfSize.x),
-				Mathf.Clamp(point.y, c.Center.y - c.HalfSize.y, c.Center.y + c.HalfSize.y))) <= radius).ToArray();
+			return Colliders().Where(c =>
+			{
+				Vector2 min = c.Center - c.HalfSize, max = c.Center + c.HalfSize;
+				return !c.isTrigger && Vector2.Distance(point, new Vector2(Mathf.Clamp(point.x, min.x, max.x), Mathf.Clamp(point.y, min.y, max.y))) <= radius;
+			}).ToArray();
 		}
 
 		// The nearest collider that a point (or a box of half size 'extent') meets moving along the direction.

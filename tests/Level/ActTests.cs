@@ -113,7 +113,6 @@ public class ActTests : GameTest
 		Assert.True(near.gameObject.activeSelf && far.gameObject.activeSelf);
 		Press("Action");
 		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
-		Engine.Frame();
 		Assert.Equal(4f, near.GetComponent<Rigidbody2D>().gravityScale);
 		Assert.Equal(0f, far.GetComponent<Rigidbody2D>().gravityScale);
 		Assert.True(far.gameObject.activeSelf);

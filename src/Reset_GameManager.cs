@@ -364,7 +364,8 @@ public class Reset_GameManager : MonoBehaviour
 
 	void LeftLimitCrossed()
 	{
-
+		// Leaving left reloads the same level, which is not a new level of the run.
+		if(gameState == 1) speedrunIndex--;
 	}
 
 	void RightLimitCrossed()

@@ -127,6 +127,11 @@ public class SpeedrunTests : GameTest
 		Assert.False(gm.srMenuItems[1].menuItem.activeSelf);
 		gm.StartSpeedrunOverride();
 		Engine.Run(2f);
+		Input.SetAxis("Horizontal", -1f); // out to the left: the same level again
+		Engine.Run(1.5f);
+		Input.SetAxis("Horizontal", 0f);
+		Engine.Run(2f);
+		Assert.Equal("1/9", gm.srIndexText.text);
 		Assert.Equal(3, RunOn());
 		Assert.Equal("2/9", gm.srIndexText.text);
 		Assert.True(gm.srMenuItems[1].menuItem.activeSelf);

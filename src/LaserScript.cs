@@ -21,7 +21,7 @@ public class LaserScript : MonoBehaviour
 
     void Start()
     {
-        on = true;
+        on = false;
         StartCoroutine(SetupLaser());
     }
 
@@ -44,6 +44,8 @@ public class LaserScript : MonoBehaviour
         on = false;
         lr.enabled = false;
         ps.Stop();
+        // A laser whose setup cast hit nothing never starts.
+        if (!hit) return;
         // SetWidth runs even while off, but only changes anything when on.
         StartCoroutine(SetWidth());
         if (startDelay != 0 || breakDelay != 0)
@@ -149,6 +151,7 @@ public class LaserScript : MonoBehaviour
 			    StartCoroutine(Unstable());
 			} else
 			{
+			    on = true;
 			    lr.enabled = true;
 			    ps.Play();
 			}

@@ -101,15 +101,15 @@ public class Pool : MonoBehaviour {
     /// <param name="c_index">C index.</param>
     public void Clear (int c_index)
     {
-        // -1 clears every entry; any other value clears only that entry. In the -1 loop, a null
-        // prefab ends the whole method, so entries after it are not cleared.
+        // -1 clears every entry; any other value clears only that entry. In the -1 loop, an entry
+        // with a null prefab is skipped.
         if(c_index == -1)
         {
             for (int j = 0; j < pooled_objs.Length; j++)
             {
                 if (pooled_objs[j].prefab == null)
                 {
-                    return;
+                    continue;
                 }
 
                 for (int i = 0; i < pooled_objs[j].obj_list.Length; i++)

@@ -32,6 +32,9 @@ public class KeyScript : MonoBehaviour
     /// </summary>
     void Reset()
     {
+        // Stops a pick-up still spinning out, so it cannot hide the key again.
+        StopAllCoroutines();
+        StartCoroutine(RotateMe());
         mesh.gameObject.SetActive(true);
         c.enabled = true;
         picked = false;

@@ -20,6 +20,8 @@ public class LeadersUI : MonoBehaviour
     public CanvasGroup cg;
 
     private int lIndex;
+    // The fade-out of the last board change, stopped when the new cards fade in.
+    private Coroutine fadeOut;
 
     public PlayerCard[] cards;
 
@@ -145,7 +147,7 @@ public class LeadersUI : MonoBehaviour
         SoundManager.PlaySound(0);
 
         // fade
-        StartCoroutine( Fade(0) );
+        fadeOut = StartCoroutine( Fade(0) );
     }
 
     private void ChangeRange(int sign = 1)
@@ -180,7 +182,10 @@ public class LeadersUI : MonoBehaviour
     public IEnumerator RefreshCards(List<PlayerCardInfo> infos)
     {
         // Only fades in when the panel is not already fully visible, so a range change does not
-        // flash.
+        // flash. A fade-out still running would pull alpha the other way, so it is stopped first.
+        if (fadeOut != null){
+            StopCoroutine(fadeOut);
+        }
         if (cg.alpha < 1f){
             yield return StartCoroutine(Fade(1));
         }

@@ -49,8 +49,12 @@ public class Mobile_LevelSelector : MonoBehaviour
 		Reset_InputHelper.vStep += this.SimpleNextSection;
 		SwipeDetection.OnSwipe += this.Swipe;
 
-		// The base label is captured before UpdateItemText appends the "section-slot" suffix.
-		this.itemBaseText = this.itemText.text;
+		// The base label is captured once, before UpdateItemText first appends the "section-slot"
+		// suffix; a later enable may find that suffix still on the label.
+		if (string.IsNullOrEmpty(this.itemBaseText))
+		{
+			this.itemBaseText = this.itemText.text;
+		}
 		this.levelIndex = this.progress;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
 		this.SetInfo();

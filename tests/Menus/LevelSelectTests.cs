@@ -130,6 +130,9 @@ public class LevelSelectTests : GameTest
 		Assert.Equal("17%", selector.txtProgress.text);
 		Assert.Equal("75:500", selector.txtSectionBest.text);
 		Assert.Equal("PLAY 1-2", selector.itemText.text);
+		selector.enabled = false;
+		selector.enabled = true;
+		Assert.Equal("PLAY 1-2", selector.itemText.text);
 		Engine.Run(2f);
 		Assert.Same(folders[1].mFolderOpened, folders[1].mf.sharedMesh);
 		Assert.True(folders[1].target.activeSelf && !folders[1].keys.activeSelf);

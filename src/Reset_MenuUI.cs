@@ -372,7 +372,7 @@ public class Reset_MenuUI : MonoBehaviour
 	}
 	IEnumerator Accept()
 	{
-		if(wait) yield break;
+		if(wait || index < 0) yield break;
 		wait = true;
 
 		ItemTouch item = items[this.index];
@@ -569,6 +569,7 @@ public class Reset_MenuUI : MonoBehaviour
 	}
 	void ItemNext(int sign)
 	{
+		if(wait || index < 0) return;
 		ItemTouch item = items[this.index];
 		if(item.type == ItemTouch.itemType.Slider)
 		{

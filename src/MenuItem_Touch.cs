@@ -76,6 +76,7 @@ public class MenuItem_Touch : MonoBehaviour
             {
                 // specified pref
                 index = PlayerPrefs.GetInt(PlayerPrefsSource);
+                activeIndex = index;
             }
         }
         else
@@ -182,6 +183,7 @@ public class MenuItem_Touch : MonoBehaviour
             {
                 // specified pref
                 PlayerPrefs.SetInt(PlayerPrefsSource, index);
+                activeIndex = index;
             }
         }
     }

@@ -216,6 +216,7 @@ public class TitleCameraBG : MonoBehaviour
 
 		while(logoMat.color != Color.black)
 		{
+			yield return null;
 		}
 
 		for(int i = 0; i < ltrs.Length; i++)

@@ -143,13 +143,14 @@ public class Title : MonoBehaviour
 		while (i < 7)
 		{
 			l_mf[r].mesh = standby[Random.Range(0, standby.Length)];
-			l_t[i].localEulerAngles = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f) * 15f;
+			l_t[r].localEulerAngles = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f) * 15f;
 			l_t[r].localPosition += new Vector3(0f, Random.Range(-1f, 1f) / 10f, 0f);
 			yield return new WaitForSeconds(0.01f);
 			i++;
 		}
 		// Only y is reset, which discards the jitter that built up on that axis.
 		l_t[r].localPosition = new Vector3(l_t[r].localPosition.x, 0f, l_t[r].localPosition.z);
+		l_t[r].localEulerAngles = Vector3.zero;
 		l_mf[r].mesh = old_mesh;
 		wait = false;
 	}

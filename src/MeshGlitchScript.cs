@@ -35,6 +35,10 @@ public class MeshGlitchScript : MonoBehaviour {
 
 	}
 
+	void OnDestroy () {
+		Time.timeScale = 1f;
+	}
+
 	IEnumerator Glitch () {
 		while (true) {
 

@@ -41,10 +41,13 @@ public class LogoScript : MonoBehaviour {
 
             var new_rot = new Vector3(0f, 0f, 90f);
 
+            // y is kept here, as at x 270 the angles read back may differ from those set.
             // MoveTowardsAngle reaches exactly 90, which ends the loop.
-            while (t.localEulerAngles.y != 90f)
+            var y = t.localEulerAngles.y;
+            while (y != 90f)
             {
-                t.localEulerAngles = new Vector3(270f, Mathf.MoveTowardsAngle(t.localEulerAngles.y, 90f, Time.deltaTime * 360f), 0f);
+                y = Mathf.MoveTowardsAngle(y, 90f, Time.deltaTime * 360f);
+                t.localEulerAngles = new Vector3(270f, y, 0f);
                 yield return null;
             }
 

@@ -96,7 +96,6 @@ public class IntroScript : MonoBehaviour
                     timer=Mathf.MoveTowards(timer,1f,Time.deltaTime*speed);
                     infoText.color=new Color(1f,1f,1f,1f*timer);
                     cam.backgroundColor = cards[i].bg_color * timer;
-                    timer=Mathf.MoveTowards(timer, 1f, Time.deltaTime * speed);
                     yield return null;
                 }
                 yield return new WaitForSeconds(cards[i].delay);

@@ -129,9 +129,9 @@ public class StartupTests : GameTest
 		box.t = box.gameObject.AddComponent<RectTransform>();
 		box.usernameIF = Child<InputField>("User", box.transform);
 		box.tokenIF = Child<InputField>("Token", box.transform);
-		Engine.Run(0.7f);
+		Engine.Run(0.8f);
 		Assert.Equal(1f, intro.infoText.color.a);
-		Engine.Run(1.5f);
+		Engine.Run(1.4f);
 		Assert.Equal(2, Active);
 		Assert.True(box.cg.alpha == 1f && box.cg.interactable && Cursor.visible);
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("GlobalVolume"));

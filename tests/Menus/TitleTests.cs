@@ -109,6 +109,10 @@ public class TitleTests : GameTest
 		Engine.Frame();
 		Assert.Equal(6f, Mathf.DeltaAngle(y, stage.eulerAngles.y), 3);
 
+		// LogoGlitch waits a frame at a time for the logo to turn black.
+		bg.logoMat = new Material((Shader)null);
+		bg.StartCoroutine(bg.LogoGlitch());
+		Assert.True(System.Threading.Tasks.Task.Run(() => Engine.Run(2.5f)).Wait(9000));
 		bg.StartGlitch(true, 2);
 		Engine.Run(0.1f);
 		bg.StartGlitch();
@@ -170,6 +174,8 @@ public class TitleTests : GameTest
 		Assert.Equal(new Rect(0f, 0.25f, 1f, 0.5f), title.GetComponent<Camera>().rect);
 		Assert.Equal(1f, title.menu.GetComponent<CanvasGroup>().alpha);
 		foreach (GameObject letter in title.l_obj) Assert.Contains(letter.GetComponent<MeshFilter>().sharedMesh, title.standby);
+		// An idle burst tilts only the letter it glitches, and sets it straight again.
+		Assert.True(System.Array.FindAll(title.l_obj, o => o.transform.localEulerAngles != Vector3.zero).Length <= 1);
 		title.StartCoroutine("Fade_Out", 2);
 		Engine.Run(1.2f);
 		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);

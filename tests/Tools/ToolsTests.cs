@@ -65,6 +65,9 @@ public class ToolsTests : GameTest
 		Assert.Equal(new[] { "16.7 ms (60 fps)" }, GUI.labels);
 		Assert.Equal(0, cam.eventMask);
 		Assert.Same(backCam.messages, UIM_BackCam.m);
+		Object.Destroy(glitch.gameObject);
+		Engine.Frame();
+		Assert.Equal(1f, Time.timeScale);
 
 		title.LoadScene(LevelScene.Index);
 		Engine.Frame();

@@ -643,8 +643,8 @@ public class Menu : MonoBehaviour {
 		if (next > items.Length - 1) next = 0;
 
 		// Inactive items are skipped by recursing in the same direction; index is still advanced
-		// so the next call starts past the hidden item. If every other item is inactive this keeps
-		// recursing.
+		// so the next call starts past the hidden item. A menu of one item has nowhere to go and
+		// stays put.
 		if (index != next && items [next].gameObject.activeInHierarchy) {
 
 			index = next;
@@ -653,7 +653,7 @@ public class Menu : MonoBehaviour {
 
 			ItemUpdate ();
 
-		} else {
+		} else if (index != next) {
 
 			index = next;
 			Next (rightDown);

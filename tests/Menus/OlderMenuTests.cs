@@ -115,6 +115,19 @@ public class OlderMenuTests : GameTest
 	}
 
 	[Fact]
+	public void OneItemMenuStaysOnItsItem()
+	{
+		AddMenuScene();
+		Load(1);
+		Menu m = (Menu)UIManager.activeUI;
+		m.items = new[] { m.items[0] };
+		Press("Escape");
+		Engine.Run(0.5f);
+		Step("Vertical", 1f);
+		Assert.Same(m.items[0].transform, m.frame_t.parent);
+	}
+
+	[Fact]
 	public void ToggleResolutionAndQuitOnYesOnlyAndLanguageReloads()
 	{
 		AddMenuScene();

@@ -69,7 +69,7 @@ public class LevelsMenuScript : MonoBehaviour
             btn_text[i] = btn[i].GetComponent<Text>();
         }
 
-        volume = PlayerPrefs.GetFloat("Audio_Volume");
+        volume = PlayerPrefs.GetFloat("Audio_Volume", 1f);
         AudioListener.volume = volume;
 
         frame_image = frame.GetComponent<Image>();

@@ -52,8 +52,8 @@ public class MainMenu : MonoBehaviour {
 			btn_text[i] = btn[i].GetComponent<Text>();
 		}
 
-		//get and set audio volume
-		volume = PlayerPrefs.GetFloat("Audio_Volume");
+		//get and set audio volume, full until one is saved, as Title sets it
+		volume = PlayerPrefs.GetFloat("Audio_Volume", 1f);
 		AudioListener.volume = volume;
 
 		//get frame image

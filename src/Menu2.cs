@@ -35,7 +35,7 @@ public class Menu2 : MonoBehaviour
 			btn_text[i] = btn[i].GetComponent<Text>();
 		}
 
-		volume = PlayerPrefs.GetFloat("Audio_Volume");
+		volume = PlayerPrefs.GetFloat("Audio_Volume", 1f);
 		AudioListener.volume = volume;
 
 		frame_image = frame.GetComponent<Image>();

@@ -235,6 +235,17 @@ public class OlderMenuTests : GameTest
 	}
 
 	[Fact]
+	public void MainMenuKeepsFullVolumeOnFirstLaunch()
+	{
+		MainMenu menu = Obj("Menu").AddComponent<MainMenu>();
+		menu.gameObject.AddComponent<CanvasGroup>();
+		menu.btn = new RectTransform[0];
+		menu.frame = Child<Image>("Frame", menu.transform).rectTransform;
+		Engine.Frame();
+		Assert.Equal(1f, AudioListener.volume);
+	}
+
+	[Fact]
 	public void PauseMenuTwoSetsTheVolumeOnItsThirdRowAndGoesToTheTitleFromItsLast()
 	{
 		SceneManager.AddScene(LevelScene.Index, "Level_1-1", () =>
@@ -258,10 +269,10 @@ public class OlderMenuTests : GameTest
 		Engine.Run(0.5f);
 		Step("Vertical", -1f, 2);
 		Image frame = menu.frame.GetComponent<Image>();
-		Input.SetAxis("Horizontal", 1f);
+		Input.SetAxis("Horizontal", -1f);
 		Engine.Run(0.25f);
 		Input.SetAxis("Horizontal", 0f);
-		Assert.InRange(AudioListener.volume, 0.22f, 0.28f);
+		Assert.InRange(AudioListener.volume, 0.72f, 0.78f);
 		Assert.Equal(AudioListener.volume, frame.fillAmount);
 		Accept();
 		Assert.Equal(1f, menu.cg.alpha);

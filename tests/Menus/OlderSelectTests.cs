@@ -95,6 +95,7 @@ public class OlderSelectTests : GameTest
 	{
 		Scene(1, () => Strip(1));
 		Engine.Run(1.5f);
+		Assert.Equal(1f, AudioListener.volume);
 		Step("Vertical", -1f);
 		Press("Action");
 		Engine.Run(2f);

@@ -50,6 +50,8 @@ public class MainMenuScript : MonoBehaviour {
 		// returns early without moving.
 		Next (true);
 
+		// The menu opens on sub-menu 1, so index names it too and left and right step from there.
+		index = 1;
 		target = sub_menus [1];
 
 		label_rt = label.rectTransform;

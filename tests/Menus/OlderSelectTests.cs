@@ -162,7 +162,7 @@ public class OlderSelectTests : GameTest
 		SceneManager.AddScene(2, "Level_1-2", null);
 		Scene(1, () =>
 		{
-			Camera cam = Obj("Camera").AddComponent<Camera>();
+			Camera cam = Obj("Camera", null, 10f).AddComponent<Camera>();
 			cam.tag = "MainCamera";
 			mm = cam.gameObject.AddComponent<MainMenuScript>();
 			mm.label = Ui<Text>("Label", null);
@@ -184,7 +184,6 @@ public class OlderSelectTests : GameTest
 			}
 		});
 		Engine.Run(1.5f);
-		Step("H", 1f, 2f);
 		Step("H", 1f, 2f);
 		Assert.Equal("LEVEL_#0\nZ-start", mm.label.text);
 		Assert.Equal("0_DIFFICULTY_<color=white>EASY</color>\nPROGRESS_<color=white>2/9</color>", sel.info.text);

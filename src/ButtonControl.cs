@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class ButtonControl : MonoBehaviour {
-	public GameObject[] buttons = new GameObject[2];
+	public GameObject[] buttons = new GameObject[3];
 	public static bool check;
 	/*
 	0 = RETRY button

@@ -52,7 +52,7 @@ public class LevelsScript : MonoBehaviour {
         parent_t = t.parent;
         end_point = GameObject.Find("EndPoint").transform;
 
-        old_level_index = 0;
+        old_level_index = Mathf.Max(old_level_index, 0);
 
         level_index = 0;
         cam = GetComponent<Camera>();
@@ -252,7 +252,7 @@ public class LevelsScript : MonoBehaviour {
         {
 
             // Moving is only accepted once the camera is within 0.8 units of the current target.
-            if (Mathf.Abs(target.position.x - t.position.x) < 0.8f)
+            if (target && Mathf.Abs(target.position.x - t.position.x) < 0.8f)
             {
                 if (h_timer < 1f)
                 {

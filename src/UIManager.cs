@@ -97,7 +97,7 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// A valid extraMenus index opens that menu, -2 opens startUI, and any other value does
-    /// nothing. If already paused, the current menu fades out first.
+    /// nothing. If already paused, the current menu fades out first, unless -2 finds startUI open.
     /// </summary>
     public void GetMenu (int index)
     {
@@ -125,6 +125,10 @@ public class UIManager : MonoBehaviour
         }
         else if(index == -2)
         {
+            if (pause && activeUI != startUI)
+            {
+                activeUI.StartCoroutine("Fading", false);
+            }
             pause = true;
             UIM.paused = pause;
             activeUI = startUI;

@@ -108,7 +108,9 @@ public class PlayerScript : MonoBehaviour {
 			restart ();
 		}
 
+        // A Collision_Jump or Vel_Correction stopped between its yields cannot clear wait itself.
         StopAllCoroutines();
+        wait = false;
         UIMessage.instance.Clear();
         d = false;
         t.position = startPos;
@@ -554,6 +556,7 @@ public class PlayerScript : MonoBehaviour {
         PlaySound(0);
         CameraScript.time_warp = 1;
         StopAllCoroutines();
+        wait = false;
         rb.isKinematic = false;
     }
 
@@ -731,6 +734,7 @@ public class PlayerScript : MonoBehaviour {
 
     void OnEnable(){
         StopAllCoroutines();
+        wait = false;
         if (rb)
         {
             rb.velocity = Vector2.zero;

@@ -91,6 +91,19 @@ public class MoveTests : GameTest
 	}
 
 	[Fact]
+	public void ARestartDuringTheLedgeHopDoesNotBlockLaterCorrections()
+	{
+		PlayerScript p = Level(7f, 0.5f, () => LevelScene.Box("Ledge", 10f, 1.5f, 1f, 3f));
+		Input.SetAxis("Horizontal", 1f);
+		RunUntil(() => p.t.position.x > 8.9f && p.rb.velocity.x == 0f);
+		Press("Jump");
+		RunUntil(() => !p.w);
+		Assert.True(PlayerScript.wait);
+		p.InstaRestart();
+		Assert.False(PlayerScript.wait);
+	}
+
+	[Fact]
 	public void ASlideNeedsMotionTheWayTheHeroFacesAndAWallEndsItEarlyWithAPushBack()
 	{
 		PlayerScript p = Level(0f, 0.5f, () => LevelScene.Box("Wall", -32f, 10f, 4f, 20f));

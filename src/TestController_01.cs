@@ -42,8 +42,10 @@ public class TestController_01 : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		// Gravity is applied by hand on each physics step, 10 units downward.
+		// Gravity is applied by hand on each physics step, 10 units downward. The contact is
+		// forgotten here, so only a contact of the latest step can drive a jump.
 		rb.AddForce(Vector2.up * -10f);
+		cp = new ContactPoint2D();
 	}
 
 	private void OnCollisionStay2D(Collision2D collision)

@@ -152,5 +152,8 @@ public class ToolsTests : GameTest
 
 		Press("Jump");
 		Assert.True(rb.velocity.y > 1f);
+		float vy = rb.velocity.y;
+		Press("Jump");
+		Assert.True(rb.velocity.y < vy);
 	}
 }

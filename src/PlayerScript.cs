@@ -758,7 +758,7 @@ public class PlayerScript : MonoBehaviour {
 		}
 
         Transform hit_object = shot_hit.transform;
-        Vector3 point = shot_hit.point;
+        Vector3 point = (shot_hit) ? (Vector3)shot_hit.point : stpos + dir * 1000F;
         Vector3 start_pos = stpos + dir;
         start_pos = new Vector3(start_pos.x, start_pos.y, 0.1F);
         Vector3 end_pos = point;
@@ -769,12 +769,10 @@ public class PlayerScript : MonoBehaviour {
 
         StartCoroutine (LRWidthUpdate (point));
 
-        Sparks (point, shot_hit.normal);
-
-        // The hit transform and point are used before this check, so a missed shot draws and
-        // sparks at the default hit point.
+        // A missed shot draws the laser to the ray's full length and makes no sparks.
         if (shot_hit)
         {
+            Sparks (point, shot_hit.normal);
 			if (hit_object.CompareTag ("Breakable") || hit_object.CompareTag ("Enemy")) {
 				hit_object.SendMessage ("Damage");
 				CameraScript.shakeMgt = 2F;
@@ -960,7 +958,7 @@ public class PlayerScript : MonoBehaviour {
         }
         else
         {
-            // With nothing hit, the dash ends 20 units out.
+            // With nothing hit, the dash ends 20 units out, with no sparks.
             pos = t.position + new Vector3(dir.x, dir.y, 0) * 20;
         }
         if (ang > 30)
@@ -1024,7 +1022,7 @@ public class PlayerScript : MonoBehaviour {
                     StartCoroutine(New_Dash(reflect));
                 }
             }else{
-                Sparks(a_hit.point, a_hit.normal);
+                if (a_hit) { Sparks(a_hit.point, a_hit.normal); }
                 rb.isKinematic = false;
                 rb.velocity = Vector2.zero;
                 Shock_Wave(10, false);

@@ -97,6 +97,15 @@ public class ActTests : GameTest
 		EnemyScript front = SolidEnemy(5f, 1.25f);
 		Press("Action");
 		Assert.False(front.gameObject.activeSelf);
+		Vector3 sparks = p.tSparks.localPosition;
+		Engine.Run(0.3f);
+		Press("Action");
+		Assert.True(p.lr.GetPosition(1).x > 500f);
+		GameObject.Find("Floor").SetActive(false);
+		Engine.Frame();
+		Press("Action");
+		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Assert.True(sparks == p.tSparks.localPosition);
 		Assert.Empty(Debug.errors);
 	}
 

@@ -558,6 +558,7 @@ public class PlayerScript : MonoBehaviour {
         StopAllCoroutines();
         wait = false;
         rb.isKinematic = false;
+        d = false;
     }
 
 	public void Sparks(Vector3 pos, Vector3 normal){

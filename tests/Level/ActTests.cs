@@ -110,6 +110,24 @@ public class ActTests : GameTest
 	}
 
 	[Fact]
+	public void ATouchActionAtATargetBreaksOffADashAndJumpsWorkAgain()
+	{
+		PlayerScript p = Level(new Vector3(0.5f, 12f, 0f), () =>
+		{
+			GameObject pad = LevelScene.Obj("Pad", null, 0.5f, 5f);
+			pad.tag = "Target";
+			pad.AddComponent<ParticleSystem>();
+			pad.AddComponent<Jump_Trigger>();
+		});
+		Press("Action");
+		for (int i = 0; i < 60 && p.t.position.y > 8f; i++) Engine.Frame();
+		p.Action();
+		Engine.Run(2f);
+		Press("Jump");
+		Assert.True(p.rb.velocity.y > 0f);
+	}
+
+	[Fact]
 	public void TheLevelClearsEnemiesNearTheStartAndAHeadOnDashLandingStunsThoseInReach()
 	{
 		EnemyScript atStart = null, near = null, far = null;

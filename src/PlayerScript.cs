@@ -132,6 +132,7 @@ public class PlayerScript : MonoBehaviour {
             StopAllCoroutines();
             rb.isKinematic = false;
             d = false;
+            combo = 0;
         }
 
         // Launch speed along the ground is at least max_vel, never less: a slower hero is raised
@@ -660,6 +661,7 @@ public class PlayerScript : MonoBehaviour {
             rb.isKinematic = false;
             rb.velocity = max_vel * dash_dir;
             d = false;
+            combo = 0;
         }
     }
 
@@ -985,8 +987,9 @@ public class PlayerScript : MonoBehaviour {
             Sparks(a_hit.point, normal);
             CameraScript.shakeMgt = 2F;
 			CameraScript.cLight *= 1.2F;
-            // The pause between chained breaks shrinks as the combo grows and is clamped to
-            // 0.01–0.1 s. At combo 4, 0.11 - 0.02 = 0.09 s; from combo 20 on it stays 0.01 s.
+            // The pause between chained breaks shrinks as the combo grows (it starts again with
+            // each chain) and is clamped to 0.01–0.1 s. At combo 4, 0.11 - 0.02 = 0.09 s; from
+            // combo 20 on it stays 0.01 s.
             float delay_timer = Mathf.Clamp(0.11F - (combo/200F), 0.01F, 0.1F);
             yield return new WaitForSeconds(delay_timer);
             // A Jump-tagged breakable sends the chain along its normal. Any other target continues
@@ -1016,6 +1019,7 @@ public class PlayerScript : MonoBehaviour {
                         // A glancing floor hit leaves the dash at twice max_vel along the surface,
                         // and sTimer = 1 starts a slide.
                         rb.velocity = reflect * max_vel * 2;
+                        combo = 0;
                 }else{
                     Sparks(a_hit.point, a_hit.normal);
                     CameraScript.time_warp = 1;
@@ -1026,6 +1030,7 @@ public class PlayerScript : MonoBehaviour {
                 if (a_hit) { Sparks(a_hit.point, a_hit.normal); }
                 rb.isKinematic = false;
                 rb.velocity = Vector2.zero;
+                combo = 0;
                 Shock_Wave(10, false);
             }
         }

@@ -70,7 +70,7 @@ public class PlayerScript : MonoBehaviour {
     private Vector3 startPos;
     private Vector2 hitStart;
 	private Vector2 hit_pos;
-	private float swipe_dist = UnityEngine.Screen.width/100;
+	private float swipe_dist;
     private RaycastHit2D wHit;
     private float nDist, minDist;
     private GameObject tObj;
@@ -87,6 +87,7 @@ public class PlayerScript : MonoBehaviour {
     private void Awake()
     {
         instance = this;
+        swipe_dist = Screen.width/100;
     }
 
     void Start()
@@ -328,7 +329,7 @@ public class PlayerScript : MonoBehaviour {
         		g_dir = gd;
                 if(s)
                 {
-                    shot_hit = Physics2D.Raycast(t.position, Vector2.right, 100F, s_layerMask);
+                    shot_hit = Physics2D.Raycast(t.position, Vector2.right * ((left)?-1:1), 100F, s_layerMask);
                     if (shot_hit)
                     {
                         if (shot_hit.transform.CompareTag("Breakable"))

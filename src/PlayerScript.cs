@@ -70,7 +70,7 @@ public class PlayerScript : MonoBehaviour {
     private Vector3 startPos;
     private Vector2 hitStart;
 	private Vector2 hit_pos;
-	private float swipe_dist = UnityEngine.Screen.width/100;
+	private float swipe_dist;
     private RaycastHit2D wHit;
     private float nDist, minDist;
     private GameObject tObj;
@@ -87,6 +87,7 @@ public class PlayerScript : MonoBehaviour {
     private void Awake()
     {
         instance = this;
+        swipe_dist = Screen.width/100;
     }
 
     void Start()
@@ -108,7 +109,9 @@ public class PlayerScript : MonoBehaviour {
 			restart ();
 		}
 
+        // A Collision_Jump or Vel_Correction stopped between its yields cannot clear wait itself.
         StopAllCoroutines();
+        wait = false;
         UIMessage.instance.Clear();
         d = false;
         t.position = startPos;
@@ -130,6 +133,7 @@ public class PlayerScript : MonoBehaviour {
             StopAllCoroutines();
             rb.isKinematic = false;
             d = false;
+            combo = 0;
         }
 
         // Launch speed along the ground is at least max_vel, never less: a slower hero is raised
@@ -325,7 +329,7 @@ public class PlayerScript : MonoBehaviour {
         		g_dir = gd;
                 if(s)
                 {
-                    shot_hit = Physics2D.Raycast(t.position, Vector2.right, 100F, s_layerMask);
+                    shot_hit = Physics2D.Raycast(t.position, Vector2.right * ((left)?-1:1), 100F, s_layerMask);
                     if (shot_hit)
                     {
                         if (shot_hit.transform.CompareTag("Breakable"))
@@ -554,7 +558,9 @@ public class PlayerScript : MonoBehaviour {
         PlaySound(0);
         CameraScript.time_warp = 1;
         StopAllCoroutines();
+        wait = false;
         rb.isKinematic = false;
+        d = false;
     }
 
 	public void Sparks(Vector3 pos, Vector3 normal){
@@ -656,6 +662,7 @@ public class PlayerScript : MonoBehaviour {
             rb.isKinematic = false;
             rb.velocity = max_vel * dash_dir;
             d = false;
+            combo = 0;
         }
     }
 
@@ -731,6 +738,7 @@ public class PlayerScript : MonoBehaviour {
 
     void OnEnable(){
         StopAllCoroutines();
+        wait = false;
         if (rb)
         {
             rb.velocity = Vector2.zero;
@@ -754,7 +762,7 @@ public class PlayerScript : MonoBehaviour {
 		}
 
         Transform hit_object = shot_hit.transform;
-        Vector3 point = shot_hit.point;
+        Vector3 point = (shot_hit) ? (Vector3)shot_hit.point : stpos + dir * 1000F;
         Vector3 start_pos = stpos + dir;
         start_pos = new Vector3(start_pos.x, start_pos.y, 0.1F);
         Vector3 end_pos = point;
@@ -765,12 +773,10 @@ public class PlayerScript : MonoBehaviour {
 
         StartCoroutine (LRWidthUpdate (point));
 
-        Sparks (point, shot_hit.normal);
-
-        // The hit transform and point are used before this check, so a missed shot draws and
-        // sparks at the default hit point.
+        // A missed shot draws the laser to the ray's full length and makes no sparks.
         if (shot_hit)
         {
+            Sparks (point, shot_hit.normal);
 			if (hit_object.CompareTag ("Breakable") || hit_object.CompareTag ("Enemy")) {
 				hit_object.SendMessage ("Damage");
 				CameraScript.shakeMgt = 2F;
@@ -956,7 +962,7 @@ public class PlayerScript : MonoBehaviour {
         }
         else
         {
-            // With nothing hit, the dash ends 20 units out.
+            // With nothing hit, the dash ends 20 units out, with no sparks.
             pos = t.position + new Vector3(dir.x, dir.y, 0) * 20;
         }
         if (ang > 30)
@@ -982,8 +988,9 @@ public class PlayerScript : MonoBehaviour {
             Sparks(a_hit.point, normal);
             CameraScript.shakeMgt = 2F;
 			CameraScript.cLight *= 1.2F;
-            // The pause between chained breaks shrinks as the combo grows and is clamped to
-            // 0.01–0.1 s. At combo 4, 0.11 - 0.02 = 0.09 s; from combo 20 on it stays 0.01 s.
+            // The pause between chained breaks shrinks as the combo grows (it starts again with
+            // each chain) and is clamped to 0.01–0.1 s. At combo 4, 0.11 - 0.02 = 0.09 s; from
+            // combo 20 on it stays 0.01 s.
             float delay_timer = Mathf.Clamp(0.11F - (combo/200F), 0.01F, 0.1F);
             yield return new WaitForSeconds(delay_timer);
             // A Jump-tagged breakable sends the chain along its normal. Any other target continues
@@ -1013,6 +1020,7 @@ public class PlayerScript : MonoBehaviour {
                         // A glancing floor hit leaves the dash at twice max_vel along the surface,
                         // and sTimer = 1 starts a slide.
                         rb.velocity = reflect * max_vel * 2;
+                        combo = 0;
                 }else{
                     Sparks(a_hit.point, a_hit.normal);
                     CameraScript.time_warp = 1;
@@ -1020,9 +1028,10 @@ public class PlayerScript : MonoBehaviour {
                     StartCoroutine(New_Dash(reflect));
                 }
             }else{
-                Sparks(a_hit.point, a_hit.normal);
+                if (a_hit) { Sparks(a_hit.point, a_hit.normal); }
                 rb.isKinematic = false;
                 rb.velocity = Vector2.zero;
+                combo = 0;
                 Shock_Wave(10, false);
             }
         }

@@ -97,7 +97,34 @@ public class ActTests : GameTest
 		EnemyScript front = SolidEnemy(5f, 1.25f);
 		Press("Action");
 		Assert.False(front.gameObject.activeSelf);
+		Vector3 sparks = p.tSparks.localPosition;
+		Engine.Run(0.3f);
+		Press("Action");
+		Assert.True(p.lr.GetPosition(1).x > 500f);
+		GameObject.Find("Floor").SetActive(false);
+		Engine.Frame();
+		Press("Action");
+		for (int i = 0; i < 300 && p.d; i++) Engine.Frame();
+		Assert.True(sparks == p.tSparks.localPosition);
 		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void ATouchActionAtATargetBreaksOffADashAndJumpsWorkAgain()
+	{
+		PlayerScript p = Level(new Vector3(0.5f, 12f, 0f), () =>
+		{
+			GameObject pad = LevelScene.Obj("Pad", null, 0.5f, 5f);
+			pad.tag = "Target";
+			pad.AddComponent<ParticleSystem>();
+			pad.AddComponent<Jump_Trigger>();
+		});
+		Press("Action");
+		for (int i = 0; i < 60 && p.t.position.y > 8f; i++) Engine.Frame();
+		p.Action();
+		Engine.Run(2f);
+		Press("Jump");
+		Assert.True(p.rb.velocity.y > 0f);
 	}
 
 	[Fact]

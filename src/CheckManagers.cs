@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class CheckManagers : MonoBehaviour
 {
-	public CheckManagers()
-	{
-	}
-
 	private void Start()
 	{
 		// Creates the global manager from Resources only when none exists, which keeps a single

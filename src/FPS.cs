@@ -21,7 +21,6 @@ public class FPS : MonoBehaviour {
 		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
 		float msec = deltaTime * 1000.0f;
 		float fps = 1.0f / deltaTime;
-		string text = string.Format("{0:0.0} ms\n{1:0.} fps", msec, fps);
-		t.text = text;
+		t.text = string.Format("{0:0.0} ms\n{1:0.} fps", msec, fps);
 	}
 }

@@ -26,9 +26,9 @@ public class FolderScript : MonoBehaviour {
 	
 	/// <summary>
 	/// Locked folders show the lock and closed mesh; selected unlocked ones keep their current
-	/// mesh; others close. s marks selection.
+	/// mesh; others close. isSelected marks selection.
 	/// </summary>
-	public void ChangeState(LevelInfo info, bool s){
+	public void ChangeState(LevelInfo info, bool isSelected){
 		
 		stuffShowed = false;
 		myInfo = info;
@@ -38,7 +38,7 @@ public class FolderScript : MonoBehaviour {
 			target.SetActive (false);
 			keys.SetActive (false);
 			tFolder.rotation = Quaternion.identity;
-		} else if (s) {
+		} else if (isSelected) {
 			tLock.localPosition = hidePos;
 			target.SetActive (false);
 			keys.SetActive (false);
@@ -51,7 +51,7 @@ public class FolderScript : MonoBehaviour {
 			tFolder.rotation = Quaternion.identity;
 		}
 		
-		if (s) {
+		if (isSelected) {
 			selected = true;
 		} else {
 			// Deselecting stops ShowStuff so badges and the opened mesh do not appear on a folder

@@ -118,22 +118,22 @@ public class LevelSetup : MonoBehaviour
     {
         // objects
         GameObject objects;
-            GameObject tempO = GameObject.Find("Objects");
-            if (!tempO){
+            GameObject foundObjects = GameObject.Find("Objects");
+            if (!foundObjects){
                 objects = new GameObject("Objects");
             }
             else {
-                objects = tempO;
+                objects = foundObjects;
             }
 
         // background
         GameObject background;
-            GameObject tempB = GameObject.Find("Background");
-            if (!tempB){
+            GameObject foundBackground = GameObject.Find("Background");
+            if (!foundBackground){
                 background = new GameObject("Background");
             } 
             else {
-                background = tempB;
+                background = foundBackground;
             }
 
         objects.transform.position = Vector3.zero;

@@ -13,9 +13,9 @@ public class LocalizeMe : MonoBehaviour
 			// Index -1 marks a line left unlocalized.
 			if(lines[i].index != -1)
 			{
-				string str = Main.strings[lines[i].index];
-				if(!lines[i].lineBreaks){ lines[i].text.text = lines[i].upper ? str.ToUpper() : str; }
-				else{ lines[i].text.text = lines[i].upper ? string.Format(str, Environment.NewLine).ToUpper() : string.Format(str, Environment.NewLine); }
+				string localized = Main.strings[lines[i].index];
+				if(!lines[i].lineBreaks){ lines[i].text.text = lines[i].upper ? localized.ToUpper() : localized; }
+				else{ lines[i].text.text = lines[i].upper ? string.Format(localized, Environment.NewLine).ToUpper() : string.Format(localized, Environment.NewLine); }
 			}
 		}
 	}
@@ -26,8 +26,8 @@ public class LocalizeMe : MonoBehaviour
 	/// </summary>
 	public void FindAllTexts()
 	{
-		var tempLines = new LocalizeLine[lines.Length];
-		tempLines = lines;
+		var oldLines = new LocalizeLine[lines.Length];
+		oldLines = lines;
 		Text[] texts = GetComponentsInChildren<Text>(true);
 		if(texts.Length == 0){ return; }
 		lines = new LocalizeLine[texts.Length];
@@ -35,7 +35,7 @@ public class LocalizeMe : MonoBehaviour
 		for(int i = 0; i < lines.Length; i++)
 		{
 			lines[i] = new LocalizeLine();
-			if(i < tempLines.Length){ lines[i] = tempLines[i]; }
+			if(i < oldLines.Length){ lines[i] = oldLines[i]; }
 			else{ lines[i].text = texts[i]; lines[i].name = texts[i].text; }
 		}
 	}

@@ -71,14 +71,14 @@ public class MusicBox : MonoBehaviour {
         }
     }
 
-    public void PlayTrack(int i)
+    public void PlayTrack(int trackIndex)
     {
         a.pitch = 0f;
-        a.clip = music[i];
+        a.clip = music[trackIndex];
         a.Play();
         // The next track starts one second in, skipping its opening second.
         a.time = 1;
-        current_index = i;
+        current_index = trackIndex;
     }
 
     public IEnumerator SwitchTheDisk (int index) {

@@ -37,28 +37,28 @@ public class MySteam : MonoBehaviour
 		int count = LeadersUI.instance.cards.Length;
 		int start = 1;
 		int end = count;
-		LeaderboardRange _range = LeaderboardRange.Global;
+		LeaderboardRange boardRange = LeaderboardRange.Global;
 		if (range == 1)
 		{
 			// The player in the middle: -4..5 for ten cards.
-			_range = LeaderboardRange.AroundUser;
+			boardRange = LeaderboardRange.AroundUser;
 			start = -(count - 1) / 2;
 			end = count / 2;
 		}
 		else if (range == 2)
 		{
-			_range = LeaderboardRange.Friends;
+			boardRange = LeaderboardRange.Friends;
 		}
 
 		request++;
-		int _request = request;
-		SteamUserStats.DownloadScores(board, _range, start, end, entries => OnDownloaded(_request, entries));
+		int requestId = request;
+		SteamUserStats.DownloadScores(board, boardRange, start, end, entries => OnDownloaded(requestId, entries));
 	}
 
-	void OnDownloaded(int _request, List<LeaderboardEntry> entries)
+	void OnDownloaded(int requestId, List<LeaderboardEntry> entries)
 	{
 		LeadersUI ui = LeadersUI.instance;
-		if (_request != request || !ui || !ui.gameObject.activeInHierarchy)
+		if (requestId != request || !ui || !ui.gameObject.activeInHierarchy)
 		{
 			return;
 		}

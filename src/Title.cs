@@ -114,12 +114,12 @@ public class Title : MonoBehaviour
 		int i = 0;
 		while (i < 7)
 		{
-			int y = 0;
-			while (y < 3)
+			int flicker = 0;
+			while (flicker < 3)
 			{
 				l_mf[i].mesh = standby[Random.Range(0, 7)];
 				l_t[i].localEulerAngles = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f) * 30f;
-				y++;
+				flicker++;
 				yield return new WaitForSeconds(Random.Range(0.06f, 0.01f));
 			}
 			l_t[i].localEulerAngles = Vector3.zero;
@@ -136,22 +136,22 @@ public class Title : MonoBehaviour
 	private IEnumerator Header_Glitch()
 	{
 		wait = true;
-		int r = Random.Range(0, standby.Length);
+		int entry = Random.Range(0, standby.Length);
 		// sharedMesh is saved so the entry can be restored after seven random swaps.
-		Mesh old_mesh = l_mf[r].sharedMesh;
+		Mesh old_mesh = l_mf[entry].sharedMesh;
 		int i = 0;
 		while (i < 7)
 		{
-			l_mf[r].mesh = standby[Random.Range(0, standby.Length)];
-			l_t[r].localEulerAngles = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f) * 15f;
-			l_t[r].localPosition += new Vector3(0f, Random.Range(-1f, 1f) / 10f, 0f);
+			l_mf[entry].mesh = standby[Random.Range(0, standby.Length)];
+			l_t[entry].localEulerAngles = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f) * 15f;
+			l_t[entry].localPosition += new Vector3(0f, Random.Range(-1f, 1f) / 10f, 0f);
 			yield return new WaitForSeconds(0.01f);
 			i++;
 		}
 		// Only y is reset, which discards the jitter that built up on that axis.
-		l_t[r].localPosition = new Vector3(l_t[r].localPosition.x, 0f, l_t[r].localPosition.z);
-		l_t[r].localEulerAngles = Vector3.zero;
-		l_mf[r].mesh = old_mesh;
+		l_t[entry].localPosition = new Vector3(l_t[entry].localPosition.x, 0f, l_t[entry].localPosition.z);
+		l_t[entry].localEulerAngles = Vector3.zero;
+		l_mf[entry].mesh = old_mesh;
 		wait = false;
 	}
 

@@ -512,7 +512,7 @@ public class PlayerScript : MonoBehaviour {
         }
     }
 
-    void VDP(Vector2 dir){
+    void EmitJumpParticles(Vector2 dir){
         ps_t.rotation = Quaternion.LookRotation(dir);
         ps.Emit(5);
     }
@@ -521,7 +521,7 @@ public class PlayerScript : MonoBehaviour {
         wait = true;
         PlaySound(0);
         Vector2 dir = Vector2.right * ((left)?-1:1);
-        VDP(new Vector2((left)?1:-1, 1));
+        EmitJumpParticles(new Vector2((left)?1:-1, 1));
         g_timer = 1;
         gravity = 10;
         rb.velocity = new Vector2(0, max_vel / 3F);
@@ -603,22 +603,22 @@ public class PlayerScript : MonoBehaviour {
                 return;
             }
 
-            float m = 1;
+            float boost = 1;
 
             if (g){
 
                 if (mgt > max_vel){
                     // On the ground, extra jump force starts only past max_vel and grows at half
-                    // the rate. At mgt 120, m = 120/80 = 1.5, which is then clamped so it is never
+                    // the rate. At mgt 120, boost = 120/80 = 1.5, which is then clamped so it is never
                     // below 1.
-                    m = mgt/(max_vel * 2);
+                    boost = mgt/(max_vel * 2);
                 }
 
-                m = Mathf.Clamp(m, 1, Mathf.Infinity);
+                boost = Mathf.Clamp(boost, 1, Mathf.Infinity);
                 g_timer = 1;
 
                 if (Mathf.Abs(g_dir.y) < 0.1F){
-                    rb.AddForce(Vector2.up * 750 * m);
+                    rb.AddForce(Vector2.up * 750 * boost);
 				}else if(g_dir.y < 0){
                     rb.velocity = new Vector2(rb.velocity.x, 0);
                     rb.AddForce(Vector2.up * 750);
@@ -630,24 +630,24 @@ public class PlayerScript : MonoBehaviour {
 				CameraScript.time_warp = 0;
                 PlaySound(0);
                 mesh_anim.NextMesh(2, 0);
-				VDP(hit.normal);
+				EmitJumpParticles(hit.normal);
             }else if(w){
                 if (mgt > max_vel){
-                    // On a wall the boost uses the full ratio. At mgt 60, m = 60/40 = 1.5, so the
+                    // On a wall the boost uses the full ratio. At mgt 60, boost = 60/40 = 1.5, so the
                     // wall jump pushes up 1.5 times for each unit it pushes sideways.
-                    m = mgt/(max_vel);
+                    boost = mgt/(max_vel);
                 }
-                m = Mathf.Clamp(m, 1, Mathf.Infinity);
+                boost = Mathf.Clamp(boost, 1, Mathf.Infinity);
                 g_timer = 1;
                 rb.velocity = Vector2.zero;
                 Flip();
-                Vector2 force = new Vector2(((left)?-1:1), m);
+                Vector2 force = new Vector2(((left)?-1:1), boost);
                 rb.AddForce(force * 1250);
 				CameraScript.shakeMgt = 1F;
                 CameraScript.time_warp = 0;
                 PlaySound(0);
                 mesh_anim.NextMesh(2, 0);
-                VDP(wHit.normal);
+                EmitJumpParticles(wHit.normal);
             }
         }
     }
@@ -1088,16 +1088,16 @@ public class PlayerScript : MonoBehaviour {
         
         // The slide boost applies only when moving the way the hero faces. It scales with speed
         // past max_vel, e.g. mgt 60 gives 1.5 × 1.5 × 40 = 90.
-        float m_dir = Mathf.Sign(rb.velocity.x);
-        float m = 1;
+        float moveSign = Mathf.Sign(rb.velocity.x);
+        float boost = 1;
         if(mgt > max_vel)
         {
-            m = mgt / max_vel;
+            boost = mgt / max_vel;
         }
 
-        if (m_dir == ((left)?-1:1)){
+        if (moveSign == ((left)?-1:1)){
             sTimer = 1;
-            rb.velocity = g_dir * max_vel * 1.5F * m;
+            rb.velocity = g_dir * max_vel * 1.5F * boost;
         }
     }
 

@@ -9,26 +9,21 @@ public class CameraUI : MonoBehaviour
 
 	public AnalogGlitch glitch;
 
-	public CameraUI()
-	{
-	}
-
 	private void Awake()
 	{
 		// If the key is not set, GetInt returns 0, so the effects start disabled. Quality above 1
 		// enables them.
-		int num = PlayerPrefs.GetInt("Quality");
-		MonoBehaviour[] array = this.effects;
-		for (int i = 0; i < array.Length; i++)
+		int quality = PlayerPrefs.GetInt("Quality");
+		for (int i = 0; i < this.effects.Length; i++)
 		{
-			MonoBehaviour monoBehaviour = array[i];
-			if (num > 1)
+			MonoBehaviour effect = this.effects[i];
+			if (quality > 1)
 			{
-				monoBehaviour.enabled = true;
+				effect.enabled = true;
 			}
 			else
 			{
-				monoBehaviour.enabled = false;
+				effect.enabled = false;
 			}
 		}
 	}

@@ -65,13 +65,13 @@ public class Judge : MonoBehaviour
             string tKey = "TargetTimeReached_l" + i;
             string kKey = "AllKeysCollected_l" + i;
 
-            bool tres = (PlayerPrefs.GetInt (tKey) == 1 ? true : false);
-            bool kcol = (PlayerPrefs.GetInt (kKey) == 1 ? true : false);
+            bool targetReached = PlayerPrefs.GetInt (tKey) == 1;
+            bool keysCollected = PlayerPrefs.GetInt (kKey) == 1;
 
-            if (tres) targetTimesReached++;
-            if (kcol) collectedKeys++;
+            if (targetReached) targetTimesReached++;
+            if (keysCollected) collectedKeys++;
 
-            Debug.Log ("Level " + i + ", target " + tres + ", keys " + kcol);
+            Debug.Log ("Level " + i + ", target " + targetReached + ", keys " + keysCollected);
         }
 
         // Two goals per level. Example: 54 keys + 27 targets = 81/108 = 0.75, shown as 75%.

@@ -68,10 +68,10 @@ public class KeyScript : MonoBehaviour
         mesh.eulerAngles = Vector3.zero;
     }
 
-    void OnTriggerEnter2D(Collider2D c)
+    void OnTriggerEnter2D(Collider2D other)
     {
         // Picked guards against counting a key twice before the collider is off.
-        if (!picked && c.CompareTag("Player"))
+        if (!picked && other.CompareTag("Player"))
         {
             StartCoroutine(Deactivate());
         }

@@ -6,8 +6,8 @@ public class LevelScript : MonoBehaviour
     Transform t;
     Transform mesh;
     Transform lock_mesh;
-    bool s;
-    bool l;
+    bool selected;
+    bool locked;
     float speed;
     Material mat;
     public MeshGlitchScript mgs;
@@ -24,14 +24,14 @@ public class LevelScript : MonoBehaviour
     public void Locked(bool yes)
     {
         lock_mesh.gameObject.SetActive(yes);
-        l = yes;
+        locked = yes;
     }
 
     public void Select()
     {
         // Toggle: selecting again stops the spin.
-        s=!s;
-        if (s)
+        selected=!selected;
+        if (selected)
         {
             rotRoutine = StartCoroutine(Rot());
         }
@@ -43,12 +43,12 @@ public class LevelScript : MonoBehaviour
 
     public void SelectON()
     {
-        if (!s)
+        if (!selected)
         {
-            s = true;
+            selected = true;
             StopAllCoroutines();
             // Locked levels rise but do not spin.
-            if (!l) {
+            if (!locked) {
                 rotRoutine = StartCoroutine(Rot());
             }
             StartCoroutine(Pos(0.2f));
@@ -57,9 +57,9 @@ public class LevelScript : MonoBehaviour
 
     public void SelectOFF()
     {
-        if (s)
+        if (selected)
         {
-            s = false;
+            selected = false;
             // Resets the tint set by Rot or by clicking a locked level.
             mesh.GetComponent<Renderer>().materials[1].color = new Color(0.9f, 0.9f, 0.9f);
             StopAllCoroutines();
@@ -81,7 +81,7 @@ public class LevelScript : MonoBehaviour
     public void Activate(int index)
     {
         // A locked level only spins faster and flashes red with a small shake.
-        if (l)
+        if (locked)
         {
             speed += 5;
             mat.color = new Color(1f, Random.Range(0f, 0.25f), 0f);

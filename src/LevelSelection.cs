@@ -143,17 +143,17 @@ public class LevelSelection : MonoBehaviour
         timeLabel2.text = Main.strings[19];
         rhombsLabel2.text = Main.strings[20];
 
-        string tt = "Time" + levelIndex;
-        string rt = "Rhombs" + levelIndex;
+        string timeKey = "Time" + levelIndex;
+        string rhombsKey = "Rhombs" + levelIndex;
         // A saved time of 0 means no best time.
-        if (PlayerPrefs.GetFloat(tt) != 0)
+        if (PlayerPrefs.GetFloat(timeKey) != 0)
         {
-            timeLabel.text = FormatTime(PlayerPrefs.GetFloat(tt));
+            timeLabel.text = FormatTime(PlayerPrefs.GetFloat(timeKey));
         } else
         {
             timeLabel.text = Main.strings[21].ToLower();
         }
-        rhombsLabel.text = PlayerPrefs.GetInt(rt) > 0 ? Main.strings[22].ToLower() : Main.strings[23].ToLower();
+        rhombsLabel.text = PlayerPrefs.GetInt(rhombsKey) > 0 ? Main.strings[22].ToLower() : Main.strings[23].ToLower();
     }
 
     public IEnumerator LoadLevel(int index)

@@ -13,7 +13,7 @@ public class NewLaserScript : MonoBehaviour
     RaycastHit2D hit;
 
     int hit_mask;
-    float r;
+    float width;
 
     public float delay;
     public float speed = 1;
@@ -76,7 +76,7 @@ public class NewLaserScript : MonoBehaviour
         }
 
         // Random width from 1 to 2 each frame makes the beam flicker.
-        r = Random.Range(1, 2f);
+        width = Random.Range(1, 2f);
         if (type == LaserType.Rotated)
         {
             hit = Physics2D.Raycast(t.position, t.up, 100, hit_mask);
@@ -105,6 +105,6 @@ public class NewLaserScript : MonoBehaviour
             }
         }
 
-        line.SetWidth(r, r);
+        line.SetWidth(width, width);
     }
 }

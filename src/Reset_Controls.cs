@@ -8,7 +8,7 @@ public class Reset_Controls : MonoBehaviour
     public Image imageControls;
     public Sprite[] shemes;
     public CanvasGroup cg;
-    private int i;
+    private int schemeIndex;
     private bool wait;
 
     public GameObject previous;
@@ -27,10 +27,10 @@ public class Reset_Controls : MonoBehaviour
         Reset_InputHelper.hStep -= Next;
         StopAllCoroutines();
         cg.alpha = 0f;
-        // Stopping the coroutine can leave wait set, so it is cleared here; i returns to 0 so the
-        // viewer reopens on the first scheme.
+        // Stopping the coroutine can leave wait set, so it is cleared here; schemeIndex returns to 0
+        // so the viewer reopens on the first scheme.
         wait = false;
-        i = 0;
+        schemeIndex = 0;
     }
 
     void Update()
@@ -47,15 +47,15 @@ public class Reset_Controls : MonoBehaviour
         // Steps are ignored until the current fade finishes.
         if(wait) { return; }
 
-        i += sign;
+        schemeIndex += sign;
         // Wraps both ways: with 3 schemes, -1 from 0 gives 2 and +1 from 2 gives 0.
-        if (i < 0)
+        if (schemeIndex < 0)
         {
-            i = shemes.Length - 1 ;
+            schemeIndex = shemes.Length - 1 ;
         }
-        else if (i > shemes.Length - 1)
+        else if (schemeIndex > shemes.Length - 1)
         {
-            i = 0;
+            schemeIndex = 0;
         }
         SoundManager.PlaySound(0);
         TitleCameraBG.instance.StartGlitch(false,0);
@@ -64,7 +64,7 @@ public class Reset_Controls : MonoBehaviour
     IEnumerator Fade()
     {
         cg.alpha = 0f;
-        imageControls.sprite = shemes[i];
+        imageControls.sprite = shemes[schemeIndex];
         wait = true;
         while(cg.alpha != 1f)
         {

@@ -63,13 +63,13 @@ public class Results : MonoBehaviour
 
     void My_Results()
     {
-        var timeAlignerTimeVariable = UIM.player_timer;
+        var levelTime = UIM.player_timer;
         // In a speedrun, index counts the levels still to play and each level's time adds to
         // final_time. At 1 it drops to 0 and loads the speedrun results, though the rest of this
         // method still runs this frame.
         if (SpeedrunScript.index > 0)
         {
-            SpeedrunScript.final_time += timeAlignerTimeVariable;
+            SpeedrunScript.final_time += levelTime;
 
             Debug.Log(SpeedrunScript.final_time + " " + SpeedrunScript.index);
 
@@ -85,33 +85,33 @@ public class Results : MonoBehaviour
             }
         }
 
-        TimeSpan ts = TimeSpan.FromSeconds(timeAlignerTimeVariable);
+        TimeSpan ts = TimeSpan.FromSeconds(levelTime);
         string timetext = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
         time.text = timetext;
 
-        float PlayerTime = PlayerPrefs.GetFloat(time_name);
+        float bestTime = PlayerPrefs.GetFloat(time_name);
         // PlayerPrefs.GetFloat returns 0 for a missing key, so 0 means no record for this level
         // yet.
-        if (PlayerTime != 0)
+        if (bestTime != 0)
         {
-            ts = TimeSpan.FromSeconds(PlayerTime);
+            ts = TimeSpan.FromSeconds(bestTime);
             timetext = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
             old_time.text = "BEST TIME " + timetext;
 
             // Lower is better; an equal time is not stored as a new record.
-            if (timeAlignerTimeVariable < PlayerTime)
+            if (levelTime < bestTime)
             {
                 CameraScript.cFar = Color.yellow / 2;
                 CameraScript.shakeMgt = 2;
 
                 time.text += "<color=yellow> NEW</color>";
-                PlayerPrefs.SetFloat(time_name, timeAlignerTimeVariable);
+                PlayerPrefs.SetFloat(time_name, levelTime);
             }
         }
         else
         {
             old_time.text = "NO DATA";
-            PlayerPrefs.SetFloat(time_name, timeAlignerTimeVariable);
+            PlayerPrefs.SetFloat(time_name, levelTime);
         }
 
         // When bonus_max is 0, the count is never below it, so a level with no bonuses is also

@@ -333,23 +333,23 @@ public class Menu : MonoBehaviour {
 
 		// Collects every Text under the menu, including nested ones; those named "Text" are the
 		// confirm dialog labels and are left out.
-		Text[] _items = GetComponentsInChildren<Text> ();
-		List<Text> _t = new List<Text> ();
+		Text[] childTexts = GetComponentsInChildren<Text> ();
+		List<Text> itemTexts = new List<Text> ();
 
-		for (int i = 0; i < _items.Length; i++) {
+		for (int i = 0; i < childTexts.Length; i++) {
 
-		    if (_items[i].name != "Text")
-		        _t.Add (_items [i]);
+		    if (childTexts[i].name != "Text")
+		        itemTexts.Add (childTexts [i]);
 		}
 
-		items = new Text[_t.Count];
-		itemsName = new string[_t.Count];
-		itemsData = new MenuItemData[_t.Count];
+		items = new Text[itemTexts.Count];
+		itemsName = new string[itemTexts.Count];
+		itemsData = new MenuItemData[itemTexts.Count];
 
-		for (int i = 0; i < _t.Count; i++) {
+		for (int i = 0; i < itemTexts.Count; i++) {
 
-			items [i] = _t [i];
-			itemsName [i] = _t [i].text;
+			items [i] = itemTexts [i];
+			itemsName [i] = itemTexts [i].text;
 			// Items beyond the supplied data keep a null itemsData entry.
 			if(i < data.Count)
 				itemsData [i] = data [i];

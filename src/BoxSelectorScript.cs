@@ -18,18 +18,18 @@ public class BoxSelectorScript : MonoBehaviour {
     void IndexUpdate(bool up)
     {
         vTimer = 1.0f;
-        int i = index;
+        int newIndex = index;
         if (up){
-            i--;
+            newIndex--;
         } else {
-            i++; 
+            newIndex++; 
         }
-        if (i < 0){
-            i = boxs.Length - 1;
-        } else if (i > boxs.Length - 1){
-            i = 0;
+        if (newIndex < 0){
+            newIndex = boxs.Length - 1;
+        } else if (newIndex > boxs.Length - 1){
+            newIndex = 0;
         } 
-        index = i;
+        index = newIndex;
         for (int b = 0; b < boxs.Length; b++){
 			if(b == index){
                 boxs[b].SendMessage("Select", true);

@@ -36,14 +36,14 @@ public class ButtonControl : MonoBehaviour {
 			buttons[1].SetActive(false);
 		} else {
 			buttons[2].SetActive(false);
-			// Scene index minus 2 is the level number. For scene 12, i is 10 and a is 1. With
-			// progress 18, b is (18-9)/9 = 1, so next is shown.
-			int i = SceneManager.GetActiveScene().buildIndex;
-			i -= 2;
-			int p = GameManager.progress;
-			int a = Mathf.FloorToInt(i / 9.0f);
-			int b = Mathf.FloorToInt((p-9) / 9.0f);
-			if (a <= b){
+			// Scene index minus 2 is the level number. For scene 12, level is 10 and levelSection is 1.
+			// With progress 18, openSection is (18-9)/9 = 1, so next is shown.
+			int level = SceneManager.GetActiveScene().buildIndex;
+			level -= 2;
+			int progress = GameManager.progress;
+			int levelSection = Mathf.FloorToInt(level / 9.0f);
+			int openSection = Mathf.FloorToInt((progress-9) / 9.0f);
+			if (levelSection <= openSection){
 				buttons[1].SetActive(true);
 			} else {
 				buttons[1].SetActive(false);

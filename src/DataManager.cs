@@ -29,18 +29,18 @@ static class DataManager {
         SaveData data = new SaveData();
         // PlayerPrefs is the live store and this file mirrors it. Missing keys are saved as 0.
         data.p = PlayerPrefs.GetInt("Progress");
-        string a;
+        string key;
         
         for (int i = 0; i < 54; i++){
-            a = "Time" + i;
-            data.t[i] = PlayerPrefs.GetFloat(a);
-            a = "Rhombs" + i;
-            data.r[i] = PlayerPrefs.GetInt(a);
+            key = "Time" + i;
+            data.t[i] = PlayerPrefs.GetFloat(key);
+            key = "Rhombs" + i;
+            data.r[i] = PlayerPrefs.GetInt(key);
         }
 
         for (int i = 0; i < 6; i++){
-            a = "Speedrun" + i;
-            data.s[i] = PlayerPrefs.GetFloat(a);
+            key = "Speedrun" + i;
+            data.s[i] = PlayerPrefs.GetFloat(key);
         }
 
         // Truncates first so a shorter JSON leaves no tail of the old content.
@@ -67,19 +67,19 @@ static class DataManager {
             if (data == null || data.t == null || data.r == null || data.s == null) return;
 
             PlayerPrefs.SetInt("Progress", data.p);
-            string a;
+            string key;
             for (int i = 0; i < 54; i++)
             {
-                a = "Time" + i;
-                PlayerPrefs.SetFloat(a, data.t[i]);
-                a = "Rhombs" + i;
-                PlayerPrefs.SetInt(a, data.r[i]);
+                key = "Time" + i;
+                PlayerPrefs.SetFloat(key, data.t[i]);
+                key = "Rhombs" + i;
+                PlayerPrefs.SetInt(key, data.r[i]);
             }
 
             for (int i = 0; i < 6; i++)
             {
-                a = "Speedrun" + i;
-                PlayerPrefs.SetFloat(a, data.s[i]);
+                key = "Speedrun" + i;
+                PlayerPrefs.SetFloat(key, data.s[i]);
             }
             Debug.Log("_ LOADED _");
         }

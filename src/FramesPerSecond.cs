@@ -24,7 +24,7 @@ public class FramesPerSecond : MonoBehaviour
         style.normal.textColor = new Color (1.0f, 1.0f, 1.0f, 1.0f);
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-        GUI.Label(rect, text, style);
+        string label = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+        GUI.Label(rect, label, style);
     }
 }

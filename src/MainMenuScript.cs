@@ -57,10 +57,9 @@ public class MainMenuScript : MonoBehaviour {
 		label_rt = label.rectTransform;
 		max = sub_menus.Length - 1;
 
-		Vector2 o = new Vector2 (Screen.width / 2, Screen.height / 2);
-		string text = "Hello World";
-		StartCoroutine (UpdateLabelText (text));
-		UpdateLabelPos (o);
+		Vector2 center = new Vector2 (Screen.width / 2, Screen.height / 2);
+		StartCoroutine (UpdateLabelText ("Hello World"));
+		UpdateLabelPos (center);
 
 		StartCoroutine (Intro ());
 	}
@@ -102,9 +101,9 @@ public class MainMenuScript : MonoBehaviour {
 		label.text = string.Empty;
 
 		var i = 0;
-		var max = text.Length;
+		var length = text.Length;
 
-		while (i < max) {
+		while (i < length) {
 			// A full stop in the source text becomes a line break, so "a.b" shows as two lines.
 			if (text [i].ToString () == ".") {
 				label.text += "\n";
@@ -139,8 +138,8 @@ public class MainMenuScript : MonoBehaviour {
 		// the new ones start from a clean state.
 		StopAllCoroutines ();
 
-		float f = UnityEngine.Random.Range (0.05f, 0.1f);
-		GetComponent<Camera>().backgroundColor = new Color (f, f, f);
+		float shade = UnityEngine.Random.Range (0.05f, 0.1f);
+		GetComponent<Camera>().backgroundColor = new Color (shade, shade, shade);
 
 		// Only the sub-menu at index 2 is sent "Exit" when it is left.
 		if (oldIndex == 2) {
@@ -151,10 +150,9 @@ public class MainMenuScript : MonoBehaviour {
 
 		StartCoroutine (PositionUpdate ());
 
-		Vector2 o = new Vector2 (Screen.width / 2, Screen.height / 2);
-		string text = "loading";
-		StartCoroutine (UpdateLabelText (text));
-		UpdateLabelPos (o);
+		Vector2 center = new Vector2 (Screen.width / 2, Screen.height / 2);
+		StartCoroutine (UpdateLabelText ("loading"));
+		UpdateLabelPos (center);
 	}
 
 	IEnumerator PositionUpdate () {
@@ -179,15 +177,14 @@ public class MainMenuScript : MonoBehaviour {
 		sub_menus [index].SendMessage ("Enter");
 	}
 
-	public IEnumerator Fade (Transform t) {
+	public IEnumerator Fade (Transform newTarget) {
 		wait = true;
 
-		target = t;
+		target = newTarget;
 
-		Vector2 v = new Vector2 (Screen.width / 2, Screen.height / 2);
-		string text = "loading";
-		StartCoroutine (UpdateLabelText (text));
-		UpdateLabelPos (v);
+		Vector2 center = new Vector2 (Screen.width / 2, Screen.height / 2);
+		StartCoroutine (UpdateLabelText ("loading"));
+		UpdateLabelPos (center);
 
 		yield return new WaitForSeconds (1);
 
@@ -211,8 +208,8 @@ public class MainMenuScript : MonoBehaviour {
 
 			if (Input.GetButtonDown ("Action")) {
 				
-				float f = UnityEngine.Random.Range (0.05f, 0.1f);
-				GetComponent<Camera> ().backgroundColor = new Color (f, f, f);
+				float shade = UnityEngine.Random.Range (0.05f, 0.1f);
+				GetComponent<Camera> ().backgroundColor = new Color (shade, shade, shade);
 				target.SendMessage ("Accept");
 
 			}

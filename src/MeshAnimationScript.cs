@@ -29,7 +29,7 @@ public class MeshAnimationScript : MonoBehaviour {
 	bool wait;
 	float s;
 
-	int i, y;
+	int i, runFrame;
 
 	Mesh mesh;
 
@@ -125,11 +125,11 @@ public class MeshAnimationScript : MonoBehaviour {
 					} else {
 						mesh_timer = 0.4f;
 						s = 2;
-						y += 1;
-						if (y > meshes.Length - 1) {
-							y = 0;
+						runFrame += 1;
+						if (runFrame > meshes.Length - 1) {
+							runFrame = 0;
 						}
-						mesh = meshes [y];
+						mesh = meshes [runFrame];
 					}
 				} else {
 					if (singleMeshTimer <= 0) {

@@ -35,17 +35,17 @@ public class MusicUI : MonoBehaviour
             cards = new Transform[mb.music.Length];
             for (int i = 0; i < mb.music.Length; i++)
             {
-                GameObject g = Instantiate(cardPrefab);
-                cards[i] = g.transform;
+                GameObject card = Instantiate(cardPrefab);
+                cards[i] = card.transform;
                 cards[i].SetParent(contentPanel);
                 // Reset after parenting so each card lays out at the panel origin at unit scale.
                 cards[i].localPosition = Vector3.zero;
                 cards[i].localScale = Vector3.one;
-                cardLabels[i] = g.GetComponentInChildren<Text>();
+                cardLabels[i] = card.GetComponentInChildren<Text>();
                 cardLabels[i].text = mb.music[i].name;
                 // The prefab must contain a child named "Slider" holding an Image used as a fill
                 // bar.
-                cardSliders[i] = g.transform.Find("Slider").GetComponent<Image>();
+                cardSliders[i] = card.transform.Find("Slider").GetComponent<Image>();
                 cardSliders[i].fillAmount = 0;
             }
             // Moves the credit after the last card so it lists below the tracks.
@@ -127,27 +127,27 @@ public class MusicUI : MonoBehaviour
     {
         if (UIManager.activeUI == this && !UIManager.waiting)
         {
-            int _index = index;
+            int newIndex = index;
             if (dir == Vector2.up)
             {
-                _index--;
+                newIndex--;
                 // Wraps around, so moving up from the first card selects the last and moving down
                 // from the last selects the first.
-                if (_index < 0)
-                    _index = mb.music.Length - 1;
+                if (newIndex < 0)
+                    newIndex = mb.music.Length - 1;
             }
             else if (dir == Vector2.down)
             {
-                _index++;
-                if (_index >= mb.music.Length)
-                    _index = 0;
+                newIndex++;
+                if (newIndex >= mb.music.Length)
+                    newIndex = 0;
             }
             else
             {
                 return;
             }
 
-            index = _index;
+            index = newIndex;
             for (int i = 0; i < mb.music.Length; i++)
             {
                 if (i == mb.current_index)

@@ -26,18 +26,18 @@ public class Pool : MonoBehaviour {
     /// <param name="index">Index.</param>
     public void AddOrDelete (int index)
     {
-        Pooled[] pt = new Pooled[pooled_objs.Length];
-        // pt keeps the current array so its entries can be copied into the resized one.
-        pt = pooled_objs;
+        Pooled[] previous = new Pooled[pooled_objs.Length];
+        // previous keeps the current array so its entries can be copied into the resized one.
+        previous = pooled_objs;
 
         //If we click +
         if(index == 1)
         {
             // Growing keeps every existing entry; the new last slot starts null.
             pooled_objs= new Pooled[pooled_objs.Length+1];
-            for(int i = 0; i< pt.Length; i++)
+            for(int i = 0; i< previous.Length; i++)
             {
-                pooled_objs[i] = pt[i];
+                pooled_objs[i] = previous[i];
             }
         }
 
@@ -51,7 +51,7 @@ public class Pool : MonoBehaviour {
             pooled_objs= new Pooled[pooled_objs.Length-1];
             for(int i = 0; i<pooled_objs.Length; i++)
             {
-                pooled_objs[i] = pt[i];
+                pooled_objs[i] = previous[i];
             }
         }
     }
@@ -82,13 +82,13 @@ public class Pool : MonoBehaviour {
                 {
                     for (int i = 0; i < pooled_objs[j].obj_list.Length; i++)
                     {
-                        GameObject o = Instantiate(pooled_objs[j].prefab) as GameObject;
+                        GameObject instance = Instantiate(pooled_objs[j].prefab) as GameObject;
                         // Instances start inactive, because Get and GetEnabled treat an inactive
                         // instance as free.
-                        o.SetActive(false);
+                        instance.SetActive(false);
 
-                        pooled_objs[j].obj_list[i] = o;
-                        pooled_objs[j].t_list[i] = o.transform;
+                        pooled_objs[j].obj_list[i] = instance;
+                        pooled_objs[j].t_list[i] = instance.transform;
                     }
                 }
             }

@@ -127,7 +127,7 @@ public class Reset_GameManager : MonoBehaviour
 		levelNumber = levelIndex - levelsIndexOffset;
 		// The next level counts as unlocked only when progress has already reached levelNumber +
 		// 1.
-		nextLevelLocked = levelNumber + 1 <= progress ? false : true;
+		nextLevelLocked = levelNumber + 1 > progress;
 		// Sections hold 9 levels each: level 9 is section 1, whose first scene is build index
 		// 9*1+2 = 11, shown as tag "2-1".
 		sectionNumber = Mathf.FloorToInt(levelNumber / 9f);
@@ -198,8 +198,7 @@ public class Reset_GameManager : MonoBehaviour
 			// 1.
 			speedrunIndex++;
 			// Section index 6 stands for the full 54-level run; every other section is 9 levels.
-			string text = speedrunIndex.ToString() + (srSectionIndex == 6 ? "/54" : "/9");
-			srIndexText.text = text;
+			srIndexText.text = speedrunIndex.ToString() + (srSectionIndex == 6 ? "/54" : "/9");
 
 			speedrunUI.SetActive(true);
 
@@ -215,8 +214,8 @@ public class Reset_GameManager : MonoBehaviour
 	void RefreshTags()
 	{
 		string _lvlTag = cSectionString + "-" + cLevelString;
-		bool _trt = PlayerPrefs.GetInt("TargetTimeReached_l" + (levelIndex - levelsIndexOffset)) > 0 ? true : false;
-		bool _acc = PlayerPrefs.GetInt("AllKeysCollected_l" + (levelIndex - levelsIndexOffset)) > 0 ? true : false;
+		bool _trt = PlayerPrefs.GetInt("TargetTimeReached_l" + (levelIndex - levelsIndexOffset)) > 0;
+		bool _acc = PlayerPrefs.GetInt("AllKeysCollected_l" + (levelIndex - levelsIndexOffset)) > 0;
 
 		pausedLeveltags.Refresh(_lvlTag, _trt, _acc);
 		resultsLevelTags.Refresh(_lvlTag, _trt, _acc);
@@ -276,14 +275,14 @@ public class Reset_GameManager : MonoBehaviour
 				float _bestBefore = PlayerPrefs.GetFloat(_best);
 				string _beforeString = Helper.FormatTime(_bestBefore);
 
-				bool _tt = time < targetTime ? true : false;
+				bool _tt = time < targetTime;
 				if (_tt)
 				{
 					string strFlag = "TargetTimeReached_l" + (levelIndex - levelsIndexOffset);
 					PlayerPrefs.SetInt(strFlag, 1);
 				}
 
-				bool _keys = keys >= keysCount ? true : false;
+				bool _keys = keys >= keysCount;
 				if(_keys)
 				{
 					string strFlag = "AllKeysCollected_l" + (levelIndex - levelsIndexOffset);
@@ -292,7 +291,7 @@ public class Reset_GameManager : MonoBehaviour
 
 				// A stored best of 0 means no time has been saved yet, so any finish is taken as
 				// the new best.
-				bool _new = time < _bestBefore || _bestBefore == 0 ? true : false;
+				bool _new = time < _bestBefore || _bestBefore == 0;
 
 				if (_new)
 				{

@@ -39,8 +39,7 @@ public class Teleport_Script : MonoBehaviour
 			CameraScript.cFar = CameraScript.cLight;
 			// The exit point is turned to face the player's incoming velocity before its particles
 			// play.
-			Quaternion rotation = Quaternion.LookRotation(other.GetComponent<Rigidbody2D>().velocity);
-			point.rotation = rotation;
+			point.rotation = Quaternion.LookRotation(other.GetComponent<Rigidbody2D>().velocity);
 			point.GetComponent<ParticleSystem>().Play();
 		}
 	}

@@ -147,9 +147,9 @@ public class Reset_MenuUI : MonoBehaviour
 	/// </summary>
 	public void Setup()
 	{
-		ItemTouch[] iTemp = new ItemTouch[items.Length];
+		ItemTouch[] oldItems = new ItemTouch[items.Length];
 		if(items.Length > 0)
-			iTemp = items;
+			oldItems = items;
 
 		List<Text> allTexts = new List<Text>(GetComponentsInChildren<Text>(true));
 		List<Text> texts = new List<Text>();
@@ -165,8 +165,8 @@ public class Reset_MenuUI : MonoBehaviour
 			items[i].itemText = texts[i];
 			items[i].itemTransform = texts[i].rectTransform;
 
-			if(i < iTemp.Length)
-				items[i] = iTemp[i];
+			if(i < oldItems.Length)
+				items[i] = oldItems[i];
 
 			items[i].itemTransform.gameObject.name = items[i].name;
 			items[i].itemText.text = items[i].name.ToUpper();
@@ -179,8 +179,8 @@ public class Reset_MenuUI : MonoBehaviour
 	/// </summary>
 	public void MoveItem(int itemIndex, int sign = 1)
 	{
-		ItemTouch[] iTemp = new ItemTouch[items.Length];
-		iTemp = items;
+		ItemTouch[] oldItems = new ItemTouch[items.Length];
+		oldItems = items;
 		items = new ItemTouch[items.Length];
 
 		for(int i = 0; i < items.Length; i++)
@@ -188,11 +188,11 @@ public class Reset_MenuUI : MonoBehaviour
 			items[i] = new ItemTouch();
 
 			if(i == itemIndex)
-				items[i] = iTemp[i + sign];
+				items[i] = oldItems[i + sign];
 			else if(i == itemIndex + sign)
-				items[i] = iTemp[i - sign];
+				items[i] = oldItems[i - sign];
 			else
-				items[i] = iTemp[i];
+				items[i] = oldItems[i];
 		}
 		
 		items[itemIndex + sign].itemTransform.SetSiblingIndex(itemIndex + sign);
@@ -201,78 +201,78 @@ public class Reset_MenuUI : MonoBehaviour
 	public void DeleteItem(int dIndex)
 	{
 		// Copies every entry except dIndex, so the array shrinks by one.
-		ItemTouch[] iTemp = new ItemTouch[items.Length - 1];
+		ItemTouch[] newItems = new ItemTouch[items.Length - 1];
 
-		for(int i = 0; i < iTemp.Length; i++)
+		for(int i = 0; i < newItems.Length; i++)
 		{
 			if(i < dIndex)
-				iTemp[i] = items[i];
+				newItems[i] = items[i];
 			else
-				iTemp[i] = items[i + 1];
+				newItems[i] = items[i + 1];
 		}
 		
 		if(items[dIndex].itemTransform != null)
 			DestroyImmediate(items[dIndex].itemTransform.gameObject);
 
-		items = new ItemTouch[iTemp.Length];
+		items = new ItemTouch[newItems.Length];
 
 		for(int i = 0; i < items.Length; i++)
-			items[i] = iTemp[i];
+			items[i] = newItems[i];
 		
 		Setup();
 	}
 	public void CloneItem(int cIndex)
 	{
-		ItemTouch[] iTemp = new ItemTouch[items.Length + 1];
+		ItemTouch[] newItems = new ItemTouch[items.Length + 1];
 
 		// The clone of the entry at cIndex stands at cIndex + 1, bound to its own new Text.
-		for(int i = 0; i < iTemp.Length; i++)
+		for(int i = 0; i < newItems.Length; i++)
 		{
 			if(i <= cIndex)
-				iTemp[i] = items[i];
+				newItems[i] = items[i];
 			else
-				iTemp[i] = items[i - 1];
+				newItems[i] = items[i - 1];
 		}
 		
 		GameObject g = new GameObject(items[cIndex].name);
 		g.transform.SetParent(transform);
 		g.transform.SetSiblingIndex(cIndex + 1);
-		Text text = g.AddComponent<Text>();
-		iTemp[cIndex + 1] = items[cIndex].Clone();
-		iTemp[cIndex + 1].itemText = text;
-		iTemp[cIndex + 1].itemTransform = text.rectTransform;
+		Text cloneText = g.AddComponent<Text>();
+		newItems[cIndex + 1] = items[cIndex].Clone();
+		newItems[cIndex + 1].itemText = cloneText;
+		newItems[cIndex + 1].itemTransform = cloneText.rectTransform;
 
-		items = new ItemTouch[iTemp.Length];
+		items = new ItemTouch[newItems.Length];
 
 		for(int i = 0; i < items.Length; i++)
-			items[i] = iTemp[i];
+			items[i] = newItems[i];
 		
 		Setup();
 	}
 	public void AddNewItem(int atIndex)
 	{
-		ItemTouch[] iTemp = new ItemTouch[items.Length];
-		iTemp = items;
+		ItemTouch[] oldItems = new ItemTouch[items.Length];
+		oldItems = items;
 	
 		GameObject g = new GameObject("New Menu Item");
 		g.transform.SetParent(transform);
 		g.transform.SetSiblingIndex(atIndex);
-		Text text = g.AddComponent<Text>();
-		items = new ItemTouch[iTemp.Length + 1];
+		Text newText = g.AddComponent<Text>();
+		items = new ItemTouch[oldItems.Length + 1];
 
 		// Entries from atIndex onward move up by one place; the new Text's entry takes atIndex.
-		for(int i = iTemp.Length - 1; i >= 0; i--)
+		for(int i = oldItems.Length - 1; i >= 0; i--)
 		{
 			items[i] = new ItemTouch();
 			if(i < atIndex)
-				items[i] = iTemp[i];
+				items[i] = oldItems[i];
 			else
-				items[i + 1] = iTemp[i];
+				items[i + 1] = oldItems[i];
 		}
 		items[atIndex] = new ItemTouch();
 		items[atIndex].name = g.name;
-		items[atIndex].itemText = text;
-		items[atIndex].itemTransform = text.rectTransform;
+		items[atIndex].itemText = newText;
+		items[atIndex].itemTransform = newText.rectTransform;
 		Setup();
 	}
 	public void GoTo(GameObject nextObj)
@@ -291,21 +291,21 @@ public class Reset_MenuUI : MonoBehaviour
 	{
 		if(wait)return;
 		sign*=-1;
-		int tempIndex = this.index;
+		int nextIndex = this.index;
 		
 		// Tries at most Length - 1 other entries; if none is active, the index stays the same.
 		for(int i = items.Length - 1; i > 0; i--)
 		{
-			tempIndex += sign;
+			nextIndex += sign;
 			
-			if(tempIndex > items.Length - 1)
-				tempIndex = 0;
-			else if(tempIndex < 0)
-				tempIndex = items.Length - 1;
+			if(nextIndex > items.Length - 1)
+				nextIndex = 0;
+			else if(nextIndex < 0)
+				nextIndex = items.Length - 1;
 
-			if(items[tempIndex].itemTransform.gameObject.activeInHierarchy)
+			if(items[nextIndex].itemTransform.gameObject.activeInHierarchy)
 			{
-				this.index = tempIndex;
+				this.index = nextIndex;
 				ItemSelect();
 				SimpleSelect();
 				break;
@@ -426,7 +426,7 @@ public class Reset_MenuUI : MonoBehaviour
 		{
 			// Toggles are stored as 1 or 0 floats, except vSync and fullscreen, which go straight
 			// to engine settings.
-			item.toggleState = item.toggleState ? false : true;
+			item.toggleState = !item.toggleState;
 
 			if(item.keyName == "vSyncCount")
 				QualitySettings.vSyncCount = item.toggleState ? 1 : 0;
@@ -494,11 +494,11 @@ public class Reset_MenuUI : MonoBehaviour
 			if(getValue)
 			{
 				if(item.keyName == "vSyncCount")
-					item.toggleState = QualitySettings.vSyncCount > 0 ? true : false;
+					item.toggleState = QualitySettings.vSyncCount > 0;
 				else if(item.keyName == "fullScreen")
 					item.toggleState = Screen.fullScreen;
 				else
-					item.toggleState = PlayerPrefs.GetFloat(item.keyName) > 0 ? true : false;
+					item.toggleState = PlayerPrefs.GetFloat(item.keyName) > 0;
 			}
 
 			item.itemText.text = item.nameOnStart + (item.toggleState ? " ON" : " OFF");
@@ -509,8 +509,8 @@ public class Reset_MenuUI : MonoBehaviour
 				item.sliderValue = PlayerPrefs.GetFloat(item.keyName);
 
 			// A slider value of 0.7 is shown as " 70%".
-			string fontV = string.Format(" {0}%", Mathf.RoundToInt(item.sliderValue * 100).ToString());
-			item.itemText.text = item.nameOnStart + fontV;
+			string valueText = string.Format(" {0}%", Mathf.RoundToInt(item.sliderValue * 100).ToString());
+			item.itemText.text = item.nameOnStart + valueText;
 		}
 		if(item.type == ItemTouch.itemType.List)
 		{	
@@ -539,8 +539,8 @@ public class Reset_MenuUI : MonoBehaviour
 			// their name.
 			if((index > -1) && (item == items[index]))
 			{
-				string fontV = string.Format("< {0} >", item.listItems[item.listIndex].ToUpper());
-				item.itemText.text = fontV;
+				string valueText = string.Format("< {0} >", item.listItems[item.listIndex].ToUpper());
+				item.itemText.text = valueText;
 			}
 			else
 				item.itemText.text = item.nameOnStart;
@@ -559,8 +559,8 @@ public class Reset_MenuUI : MonoBehaviour
 			{
 				if(i == index)
 				{
-					string fontV = string.Format("< {0} >", item.listItems[item.listIndex].ToUpper());
-					item.itemText.text = fontV;
+					string valueText = string.Format("< {0} >", item.listItems[item.listIndex].ToUpper());
+					item.itemText.text = valueText;
 				}
 				else
 					item.itemText.text = item.nameOnStart;
@@ -585,17 +585,17 @@ public class Reset_MenuUI : MonoBehaviour
 		}
 		if(item.type == ItemTouch.itemType.List)
 		{
-			int tempIndex = item.listIndex;
-			tempIndex+=sign;
+			int nextListIndex = item.listIndex;
+			nextListIndex+=sign;
 
 			// List values wrap at both ends, so the item must have at least one entry.
-			if(tempIndex < 0)
+			if(nextListIndex < 0)
 				item.listIndex = item.listItems.Length - 1;
 			else
-				if(tempIndex >= item.listItems.Length)
+				if(nextListIndex >= item.listItems.Length)
 					item.listIndex = 0;
 				else
-					item.listIndex = tempIndex;
+					item.listIndex = nextListIndex;
 		}
 
 		SoundManager.PlaySound(0);

@@ -12,22 +12,22 @@ public static class Helper
 	/// <summary>
 	/// Sections hold nine indices: index 20 is section 2, spanning 18 to 26.
 	/// </summary>
-	public static int SectionIndex(int i)
+	public static int SectionIndex(int index)
 	{
-		int section = Mathf.FloorToInt(i/9f);
+		int section = Mathf.FloorToInt(index/9f);
 		return section;
 	}
 
-	public static int FirstSectionIndex(int i)
+	public static int FirstSectionIndex(int index)
 	{
-		int section = Mathf.FloorToInt(i/9f) * 9;
-		return section;
+		int firstIndex = Mathf.FloorToInt(index/9f) * 9;
+		return firstIndex;
 	}
 
-	public static int LastSectionIndex(int i)
+	public static int LastSectionIndex(int index)
 	{
-		int section = (Mathf.FloorToInt(i/9f) * 9) + 8;
-		return section;
+		int lastIndex = (Mathf.FloorToInt(index/9f) * 9) + 8;
+		return lastIndex;
 	}
 
 	/// <summary>
@@ -35,20 +35,20 @@ public static class Helper
 	/// </summary>
 	public static string FormatTime(float time)
 	{
-		string fTime;
+		string formatted;
 		TimeSpan t = TimeSpan.FromMilliseconds(Math.Round(time * 1000.0));
-		fTime = string.Format("{0}:{1:D3}", Mathf.FloorToInt((float)t.TotalSeconds), t.Milliseconds);
-		return fTime;
+		formatted = string.Format("{0}:{1:D3}", Mathf.FloorToInt((float)t.TotalSeconds), t.Milliseconds);
+		return formatted;
 	}
 
 	/// <summary>
 	/// Wraps past either end into 0 to max-1.
 	/// </summary>
-	public static int IntStep(int i, int sign, int max)
+	public static int IntStep(int index, int sign, int max)
 	{
-		i += sign;
-		if(i < 0){ i = max-1; }
-		if(i >= max){ i = 0; }
-		return i;
+		index += sign;
+		if(index < 0){ index = max-1; }
+		if(index >= max){ index = 0; }
+		return index;
 	}
 }

@@ -93,8 +93,8 @@ public class LaserScript : MonoBehaviour
         {
             if (on)
             {
-                float rn = Random.Range(minWidth, maxWidth);
-                lr.widthMultiplier = rn;
+                float width = Random.Range(minWidth, maxWidth);
+                lr.widthMultiplier = width;
                 t_mesh.Rotate(Vector3.up * 360 * 8 * Time.deltaTime);
             }
             yield return new WaitForSeconds(0.01f);

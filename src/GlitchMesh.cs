@@ -35,9 +35,9 @@ public class GlitchMesh : MonoBehaviour {
 
 			// i also increments in the body, so this loop runs 5 times, not 10.
 			for (int i = 0; i < 10; i++) {
-				float f = Random.Range (0.1f, 2);
-				mat.mainTextureScale = new Vector2 (f, f);
-				mat.mainTextureOffset = new Vector2 (Random.Range(-f, f) / 2, 0);
+				float scale = Random.Range (0.1f, 2);
+				mat.mainTextureScale = new Vector2 (scale, scale);
+				mat.mainTextureOffset = new Vector2 (Random.Range(-scale, scale) / 2, 0);
 				timer = Random.Range (0.5f, 2.5f);
 				yield return new WaitForSeconds (Random.Range (0.05f, 0.1f));
 				i++;

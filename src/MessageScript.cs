@@ -21,8 +21,8 @@ public class MessageScript : MonoBehaviour {
 
 			// After the inner loop, t.text equals next_text, so this loop runs once per string.
 			while (t.text != next_text) {
-				for (int y = 0; y < next_text.Length; y += 1) {
-					t.text += next_text [y];
+				for (int charIndex = 0; charIndex < next_text.Length; charIndex += 1) {
+					t.text += next_text [charIndex];
 					// Types one character every 0.1 s, then waits 1 s before the next string.
 					yield return new WaitForSeconds (0.1f);
 				}

@@ -8,10 +8,10 @@ public class MenuItemScript : MonoBehaviour {
 	/// <summary>
 	/// Unselected items are dimmed to a quarter opacity and cannot take input.
 	/// </summary>
-	public void Selected (bool b) {
-		selected = b;
-		cg.interactable = b;
-		cg.alpha = b ? 1 : 0.25f;
+	public void Selected (bool isSelected) {
+		selected = isSelected;
+		cg.interactable = isSelected;
+		cg.alpha = isSelected ? 1 : 0.25f;
 	}
 
 	void Start () {

@@ -294,8 +294,8 @@ public class LevelsScript : MonoBehaviour {
 
 
             // Jitter follows the camera's distance from the target, capped at 1.5.
-            var temp = Mathf.Clamp(Mathf.Abs(target.position.x - parent_t.position.x), 0f, 1.5f);
-            new_glitch.scanLineJitter = Mathf.Lerp(new_glitch.scanLineJitter, temp, Time.deltaTime * 10f);
+            var jitter = Mathf.Clamp(Mathf.Abs(target.position.x - parent_t.position.x), 0f, 1.5f);
+            new_glitch.scanLineJitter = Mathf.Lerp(new_glitch.scanLineJitter, jitter, Time.deltaTime * 10f);
             levels_mat.SetVector("_Target", target.position);
 
             var rot = Quaternion.LookRotation(target.position - t.position);

@@ -120,10 +120,6 @@ public class CameraScript : MonoBehaviour
 
 	private Vector3 new_bc_angles;
 
-	public CameraScript()
-	{
-	}
-
 	public static event CameraScript.LimitPassed left;
 
 	public static event CameraScript.LimitPassed right;
@@ -174,12 +170,12 @@ public class CameraScript : MonoBehaviour
 			// Viewport height is 600 px as a fraction of the screen, kept within 0.6 to 1 and
 			// centred vertically. For example, 1080 px gives 0.556, clamped to 0.6, with offset
 			// 0.2. On tablet it is always 1 with offset 0.
-			this.rect_y = Mathf.Clamp((float)600 / (float)this.cam.pixelHeight, 0.6f, 1f);
+			this.rect_y = Mathf.Clamp(600f / this.cam.pixelHeight, 0.6f, 1f);
 			this.rect_y_offset = (1f - this.rect_y) / 2f;
 		}
 		else
 		{
-			this.rect_y = Mathf.Clamp((float)600 / (float)this.cam.pixelHeight, 1f, 1f);
+			this.rect_y = Mathf.Clamp(600f / this.cam.pixelHeight, 1f, 1f);
 			this.rect_y_offset = (1f - this.rect_y) / 2f;
 		}
 		// Used in the horizontal clamp below: half-width is ort_size / aspect.
@@ -306,7 +302,7 @@ public class CameraScript : MonoBehaviour
 			{
 				// While time_warp is above zero, time slows toward 0.1. time_warp drops by 2 per
 				// real second, so a value of 1 lasts about half a second.
-				Time.timeScale = UnityEngine.Mathf.Lerp(Time.timeScale, 0.1f, Time.unscaledDeltaTime * 7.5f);
+				Time.timeScale = Mathf.Lerp(Time.timeScale, 0.1f, Time.unscaledDeltaTime * 7.5f);
 				CameraScript.time_warp = CameraScript.time_warp - Time.unscaledDeltaTime * 2f;
 			}
 			else
@@ -315,7 +311,7 @@ public class CameraScript : MonoBehaviour
 			}
 			// Shake decays at 6 per second down to a floor of 0.25 while ps.s is set, otherwise
 			// down to 0.
-			if ((double)CameraScript.shakeMgt > (!ps.s ? 0 : 0.25))
+			if (CameraScript.shakeMgt > (!ps.s ? 0 : 0.25))
 			{
 				CameraScript.shakeMgt = CameraScript.shakeMgt - Time.deltaTime * 6f;
 			}
@@ -447,7 +443,7 @@ public class CameraScript : MonoBehaviour
 		this.new_rt_pos = Vector3.Lerp(this.rt.position, this.rt_pos, Time.unscaledDeltaTime * 5f);
 		if (!PlayerScript.dead && !UIM.paused)
 		{
-			this.cam.orthographicSize = Mathf.Lerp(this.cam.orthographicSize, (float)this.ort_size + (float)((!this.ps.s) ? 0 : 4), Time.deltaTime * 5f);
+			this.cam.orthographicSize = Mathf.Lerp(this.cam.orthographicSize, this.ort_size + ((!this.ps.s) ? 0 : 4), Time.deltaTime * 5f);
 			this.new_rt_angles = new Vector3(0f, 0f, Mathf.LerpAngle(this.rt.eulerAngles.z, (!this.ps.s) ? 0 : ((!this.ps.left) ? 5 : -5), Time.deltaTime * 5f));
 		}
 		else

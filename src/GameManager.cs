@@ -124,19 +124,19 @@ public class GameManager : MonoBehaviour {
 			// Update record
 			string key_level_time = "Time" + levelIndex;
 			string key_level_rhombs = "Rhombs" + levelIndex;
-			float t = PlayerPrefs.GetFloat (key_level_time);
+			float bestTime = PlayerPrefs.GetFloat (key_level_time);
 
 			// A stored value of 0 means no record yet, since PlayerPrefs returns 0 for a missing
 			// key.
-			if (t > levelTime || t == 0) {
+			if (bestTime > levelTime || bestTime == 0) {
 				PlayerPrefs.SetFloat (key_level_time, levelTime);
-				if (t == 0) {
+				if (bestTime == 0) {
 					bestTimeLabel.text = Main.strings [21].ToUpper();
 				} else {
 					bestTimeLabel.text = Main.strings [31].ToUpper();
 				}
 			} else {
-				bestTimeLabel.text = Main.strings[30].ToUpper() + " " + FormatTime (t);
+				bestTimeLabel.text = Main.strings[30].ToUpper() + " " + FormatTime (bestTime);
 			}
 
 			timeLabel.text = FormatTime (levelTime);
@@ -174,22 +174,22 @@ public class GameManager : MonoBehaviour {
 
 			// SPEEDRUN results
 			string key_sr = "Speedrun" + sectionIndex;
-			float t = PlayerPrefs.GetFloat (key_sr);
+			float bestTime = PlayerPrefs.GetFloat (key_sr);
 			Debug.Log (key_sr);
 
 			// Speedrun best per section uses the same 0-means-unset rule as level times.
-			if (t > speedrunTime || t == 0) {
+			if (bestTime > speedrunTime || bestTime == 0) {
 				Debug.Log (key_sr + " " + speedrunTime);
 				PlayerPrefs.SetFloat (key_sr, speedrunTime);
 
-				if (t == 0) {
+				if (bestTime == 0) {
 					bestTimeLabel.text = Main.strings[21].ToUpper();
 				} else {
 					bestTimeLabel.text = Main.strings[31].ToUpper();
 				}
 
 			} else {
-				bestTimeLabel.text = Main.strings[30].ToUpper() + " " + FormatTime (t);
+				bestTimeLabel.text = Main.strings[30].ToUpper() + " " + FormatTime (bestTime);
 			}
 
 			if (sectionIndex == 5 && speedrunTime < 100) {
@@ -208,10 +208,10 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	void UpdateSpeedrunLabel () {
-		string str = base_speedrunText + FormatTime (speedrunTime + levelTime);
+		string label = base_speedrunText + FormatTime (speedrunTime + levelTime);
 		// Assigns only on change, to avoid rebuilding the UI text every frame.
-		if (speedrunLabel.text != str) {
-			speedrunLabel.text = str;
+		if (speedrunLabel.text != label) {
+			speedrunLabel.text = label;
 		}
 	}
 

@@ -83,16 +83,16 @@ public class LevelSelectionScript : MonoBehaviour
     
     void NextEnd()
     {
-        string text = "LEVEL_#" + index.ToString();
+        string label = "LEVEL_#" + index.ToString();
         if (PlayerPrefs.GetInt("PP") < index)
         {
-            text += ".!_locked";
+            label += ".!_locked";
         } else
         {
-            text += ".Z-start";
+            label += ".Z-start";
         }
         Vector2 pos = cam.WorldToScreenPoint(levels[index].transform.position);
-        mm.StartCoroutine("UpdateLabelText", text);
+        mm.StartCoroutine("UpdateLabelText", label);
         mm.UpdateLabelPos(pos);
         levels[index].SelectON();
         if (old_index != index)
@@ -115,8 +115,8 @@ public class LevelSelectionScript : MonoBehaviour
             }
         }
         // Uses the parent object's name of the section's first level as the difficulty.
-        string section=section_index.ToString() + "_DIFFICULTY_<color=white>" + levels[sectionStart].transform.parent.name + "</color>\nPROGRESS_<color=white>" + finishedCount.ToString()+"/9</color>";
-        info.text = section;
+        string sectionText=section_index.ToString() + "_DIFFICULTY_<color=white>" + levels[sectionStart].transform.parent.name + "</color>\nPROGRESS_<color=white>" + finishedCount.ToString()+"/9</color>";
+        info.text = sectionText;
     }
 
     void OnDrawGizmos()
@@ -134,8 +134,8 @@ public class LevelSelectionScript : MonoBehaviour
             MainMenuScript.wait = true;
         SectionInfo();
         Vector2 pos = new Vector2(Screen.width/2,Screen.height/2);
-        string text = "loading";
-        mm.StartCoroutine("UpdateLabelText", text);
+        string label = "loading";
+        mm.StartCoroutine("UpdateLabelText", label);
         mm.UpdateLabelPos(pos);
 
         float speed = 15f;

@@ -95,9 +95,9 @@ public class LevelsMenuScript : MonoBehaviour
         l_index = level_index;
         s_index = section_index;
 
-        TimeSpan s = TimeSpan.FromSeconds((float)PlayerPrefs.GetFloat("MyTime" + level_index));
+        TimeSpan levelTime = TimeSpan.FromSeconds(PlayerPrefs.GetFloat("MyTime" + level_index));
         // Minutes, seconds and milliseconds, as the section line below: 125.4 s shows "02:05:400".
-        string time = string.Format("{0:D2}:{1:D2}:{2:D2}", s.Minutes, s.Seconds, s.Milliseconds);
+        string time = string.Format("{0:D2}:{1:D2}:{2:D2}", levelTime.Minutes, levelTime.Seconds, levelTime.Milliseconds);
 
         string bonus;
 
@@ -110,12 +110,12 @@ public class LevelsMenuScript : MonoBehaviour
             bonus = "EMPTY";
         }
 
-        TimeSpan ss = TimeSpan.FromSeconds((float)PlayerPrefs.GetFloat("SSRR" + s_index));
+        TimeSpan speedrunTime = TimeSpan.FromSeconds(PlayerPrefs.GetFloat("SSRR" + s_index));
         // Speedrun record is read per section from "SSRR" + section index, e.g. 75.25 s shows
         // "01:15:250".
-        string time1 = string.Format("{0:D2}:{1:D2}:{2:D2}", ss.Minutes, ss.Seconds, ss.Milliseconds);
+        string speedrunTimeText = string.Format("{0:D2}:{1:D2}:{2:D2}", speedrunTime.Minutes, speedrunTime.Seconds, speedrunTime.Milliseconds);
 
-        section_label.text = "<color=grey>SECTION " + (section_index + 1) + " SPEEDRUN</color> " + time1;
+        section_label.text = "<color=grey>SECTION " + (section_index + 1) + " SPEEDRUN</color> " + speedrunTimeText;
         level_label.text = "#" + (level_index + 1);
         time_label.text = time;
         bonus_label.text = bonus;

@@ -47,8 +47,8 @@ public class Reset_MusicUI : MonoBehaviour
     {
         if(wait) { return; }
 
-        float t = music.a.time + sign * music.a.clip.length/10f;
-        if( t < music.a.clip.length - 1f )
+        float newTime = music.a.time + sign * music.a.clip.length/10f;
+        if( newTime < music.a.clip.length - 1f )
         {
             music.a.time = Mathf.Clamp(music.a.time + sign * music.a.clip.length / 10f, 0f, music.a.clip.length - 1f);
         }

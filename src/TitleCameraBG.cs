@@ -42,7 +42,7 @@ public class TitleCameraBG : MonoBehaviour
 	/// Ignored once FadeOut has begun, because wait is never cleared. Running glitches stop first
 	/// so two loops never write the same blocks.
 	/// </summary>
-	public void StartGlitch(bool off = false, int i = 0)
+	public void StartGlitch(bool off = false, int levelToLoad = 0)
 	{ 
 		if(wait)
 		{
@@ -57,7 +57,7 @@ public class TitleCameraBG : MonoBehaviour
 		else
 		{
 			Debug.Log("FadeOut");
-			StartCoroutine(FadeOut(i));
+			StartCoroutine(FadeOut(levelToLoad));
 		}
 	}
 
@@ -65,15 +65,15 @@ public class TitleCameraBG : MonoBehaviour
 	{
 		wait = true;
 		// Sets AnalogGlitch.glitchMgt to +4 or -4 at random.
-		AnalogGlitch.glitchMgt = 4 * Mathf.Sign(UnityEngine.Random.Range(-1f, 1f));
+		AnalogGlitch.glitchMgt = 4 * Mathf.Sign(Random.Range(-1f, 1f));
 
 		// Last letter first: each letter flickers four times 0.01 s apart, then is hidden at a
 		// small tilt.
 		for(int i = ltrs.Length-1; i >= 0; i--)
 		{
-			int c = 0;
+			int flicker = 0;
 			ltrs[i].gameObject.SetActive(true);
-			while(c < 4)
+			while(flicker < 4)
 			{
 				block[i] = new MaterialPropertyBlock();
 				rend[i].GetPropertyBlock(block[i]);
@@ -82,11 +82,11 @@ public class TitleCameraBG : MonoBehaviour
 				rend[i].SetPropertyBlock(block[i]);
 
 				ltrs[i].gameObject.SetActive(!ltrs[i].gameObject.activeInHierarchy);
-				c++;
+				flicker++;
 				yield return new WaitForSeconds(0.01f);
 			}
 			
-			ltrs[i].localEulerAngles = new Vector3 ( UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0f);
+			ltrs[i].localEulerAngles = new Vector3 ( Random.Range(-10f, 10f), Random.Range(-10f, 10f), 0f);
 			ltrs[i].gameObject.SetActive(false);
 		}
 
@@ -106,10 +106,10 @@ public class TitleCameraBG : MonoBehaviour
 	/// </summary>
 	public IEnumerator SimpleGlitch()
 	{
-		int i = UnityEngine.Random.Range(0, ltrs.Length);
-		int c = 0;
-		AnalogGlitch.glitchMgt = UnityEngine.Random.Range(-4f, 4f);
-		while(c < 6)
+		int i = Random.Range(0, ltrs.Length);
+		int flicker = 0;
+		AnalogGlitch.glitchMgt = Random.Range(-4f, 4f);
+		while(flicker < 6)
 		{
 			block[i] = new MaterialPropertyBlock();
 			rend[i].GetPropertyBlock(block[i]);
@@ -118,8 +118,8 @@ public class TitleCameraBG : MonoBehaviour
 			rend[i].SetPropertyBlock(block[i]);
 
 			ltrs[i].gameObject.SetActive(!ltrs[i].gameObject.activeInHierarchy);
-			ltrs[i].localEulerAngles = new Vector3 ( UnityEngine.Random.Range(-180f, 5f), UnityEngine.Random.Range(-180f, 5f), 0f);
-			c++;
+			ltrs[i].localEulerAngles = new Vector3 ( Random.Range(-180f, 5f), Random.Range(-180f, 5f), 0f);
+			flicker++;
 			yield return new WaitForSeconds(0.04f);
 		}
 
@@ -138,9 +138,9 @@ public class TitleCameraBG : MonoBehaviour
 		}
 		rend[i].SetPropertyBlock(block[i]);
 
-		ltrs[i].localEulerAngles = new Vector3 ( UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0f);
+		ltrs[i].localEulerAngles = new Vector3 ( Random.Range(-10f, 10f), Random.Range(-10f, 10f), 0f);
 
-		yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 4f));
+		yield return new WaitForSeconds(Random.Range(0.5f, 4f));
 		
 		StartCoroutine(SimpleGlitch());
 	}
@@ -151,13 +151,13 @@ public class TitleCameraBG : MonoBehaviour
 	/// </summary>
 	public IEnumerator SimpleGlitch2()
 	{
-		AnalogGlitch.glitchMgt = UnityEngine.Random.Range(-4f, 4f);
+		AnalogGlitch.glitchMgt = Random.Range(-4f, 4f);
 
 		for(int i = ltrs.Length-1; i >= 0; i--)
 		{
-			int c = 0;
+			int flicker = 0;
 			ltrs[i].gameObject.SetActive(true);
-			while(c < 4)
+			while(flicker < 4)
 			{
 				block[i] = new MaterialPropertyBlock();
 				rend[i].GetPropertyBlock(block[i]);
@@ -166,11 +166,11 @@ public class TitleCameraBG : MonoBehaviour
 				rend[i].SetPropertyBlock(block[i]);
 				
 				ltrs[i].gameObject.SetActive(!ltrs[i].gameObject.activeInHierarchy);
-				c++;
+				flicker++;
 				yield return new WaitForSeconds(0.01f);
 			}
 			
-			ltrs[i].localEulerAngles = new Vector3 ( UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0f);
+			ltrs[i].localEulerAngles = new Vector3 ( Random.Range(-10f, 10f), Random.Range(-10f, 10f), 0f);
 			
 			rend[i].GetPropertyBlock(block[i]);
 			if(!dark)
@@ -195,7 +195,7 @@ public class TitleCameraBG : MonoBehaviour
 
 		for(int i = 0; i < ltrs.Length; i++)
 		{
-			for(int a = 0; a < 3; a++)
+			for(int flicker = 0; flicker < 3; flicker++)
 			{
 				if(ltrs[i].gameObject.activeInHierarchy)
 				{
@@ -205,12 +205,12 @@ public class TitleCameraBG : MonoBehaviour
 				{
 					ltrs[i].gameObject.SetActive(true);
 				}
-				logoMat.color = new Color(0f, 0f, UnityEngine.Random.Range(0.9f, 1f));
+				logoMat.color = new Color(0f, 0f, Random.Range(0.9f, 1f));
 				yield return new WaitForSeconds(0.02f);
 			}
 
-			logoMat.color = new Color(0f, 0f, UnityEngine.Random.Range(0.9f, 1f));
-			AnalogGlitch.instance._colorDrift = UnityEngine.Random.Range(-4f, 4f);
+			logoMat.color = new Color(0f, 0f, Random.Range(0.9f, 1f));
+			AnalogGlitch.instance._colorDrift = Random.Range(-4f, 4f);
 			yield return new WaitForSeconds(0.02f);
 		}
 

@@ -7,7 +7,7 @@ public class ComboScript : MonoBehaviour {
     TextMesh tm;
 	public static int combo;
 	bool blinked;
-	int i;
+	int ticks;
     
     void Start () {
 		combo = 0;
@@ -25,7 +25,7 @@ public class ComboScript : MonoBehaviour {
 		}
 		GetComponent<Renderer>().enabled = true;
 		t.eulerAngles = Vector3.zero;
-		i = 0;
+		ticks = 0;
 	}
 
 	public void Plus(){
@@ -39,15 +39,15 @@ public class ComboScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// The count only advances while ps.s is false and the body is not kinematic. Next resets i, so
+    /// The count only advances while ps.s is false and the body is not kinematic. Next resets ticks, so
     /// each hit extends the window. Blinking starts at 11 ticks and the combo clears at 16.
     /// </summary>
     IEnumerator Blink(){
-		i = 0;
+		ticks = 0;
 		blinked = true;
-        while(i < 16){
-            if(!ps.s && !ps.rb.isKinematic) i++;
-            if (i > 10) GetComponent<Renderer>().enabled = !GetComponent<Renderer>().enabled;
+        while(ticks < 16){
+            if(!ps.s && !ps.rb.isKinematic) ticks++;
+            if (ticks > 10) GetComponent<Renderer>().enabled = !GetComponent<Renderer>().enabled;
             yield return new WaitForSeconds(0.1f);
         }
 		combo = 0;

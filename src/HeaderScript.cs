@@ -42,12 +42,12 @@ public class HeaderScript : MonoBehaviour {
 		yield return new WaitForSeconds (1);
 
 		// Waiting on each coroutine keeps the two glitch passes and the menu switch in order.
-		Coroutine c = StartCoroutine (Glitch (0));
-		yield return c;
+		Coroutine pass = StartCoroutine (Glitch (0));
+		yield return pass;
 		TitleCamera.glitchMgt = 2.5f;
 		UIManager.menuIndex = -2;
-		c = StartCoroutine (Glitch (1));
-		yield return c;
+		pass = StartCoroutine (Glitch (1));
+		yield return pass;
 		wait = false;
 	}
 

@@ -85,13 +85,13 @@ public class Mobile_LevelSelector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Slot within a section: i mod 9, e.g. 22 gives 22 - 2*9 = 4. Floor keeps negatives in range:
+	/// Slot within a section: level mod 9, e.g. 22 gives 22 - 2*9 = 4. Floor keeps negatives in range:
 	/// -1 gives 8.
 	/// </summary>
-	private int GetMeshIndex(int i)
+	private int GetMeshIndex(int level)
 	{
-		i -= Mathf.FloorToInt((float)i / 9f) * 9;
-		return i;
+		level -= Mathf.FloorToInt(level / 9f) * 9;
+		return level;
 	}
 
 	public void FindAllFolders()
@@ -119,8 +119,8 @@ public class Mobile_LevelSelector : MonoBehaviour
 		}
 		else
 		{
-			int num = Mathf.RoundToInt(swipeDir.x);
-			this.SimpleNext(-num);
+			int direction = Mathf.RoundToInt(swipeDir.x);
+			this.SimpleNext(-direction);
 		}
 	}
 
@@ -183,43 +183,43 @@ public class Mobile_LevelSelector : MonoBehaviour
 	/// </summary>
 	public void SimpleNextSection(int sign)
 	{
-		int num = this.levelIndex;
-		int num2 = Mathf.FloorToInt((float)num / 9f);
-		num += sign * 9;
-		int num3 = Mathf.FloorToInt((float)num / 9f);
-		if (num < 0)
+		int nextIndex = this.levelIndex;
+		int oldSection = Mathf.FloorToInt(nextIndex / 9f);
+		nextIndex += sign * 9;
+		int newSection = Mathf.FloorToInt(nextIndex / 9f);
+		if (nextIndex < 0)
 		{
 			this.levelIndex = this.levelsCount - 1;
 		}
-		else if (num > this.levelsCount - 1)
+		else if (nextIndex > this.levelsCount - 1)
 		{
 			this.levelIndex = 0;
 		}
 		else
 		{
-			this.levelIndex = num;
+			this.levelIndex = nextIndex;
 		}
-		if (num - num2 * 9 == 8 || num - num2 * 9 == 0)
+		if (nextIndex - oldSection * 9 == 8 || nextIndex - oldSection * 9 == 0)
 		{
 			SwipeDetection.instance.BreakSwipe();
 		}
-		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
+		UnityEngine.Vector3 camPos = UnityEngine.Vector3.zero;
 		// Section numbers come from the unwrapped index, so a wrap still enters from the correct
 		// side: -1 enters from the right, levelsCount from the left.
-		if (num3 < num2)
+		if (newSection < oldSection)
 		{
-			zero = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
 		}
-		else if (num3 > num2)
+		else if (newSection > oldSection)
 		{
-			zero = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
 		}
 		// Zero means the section did not change. Otherwise folder data is reloaded and the camera
 		// jumps off-screen to glide in.
-		if (zero != UnityEngine.Vector3.zero)
+		if (camPos != UnityEngine.Vector3.zero)
 		{
 			this.SetInfo();
-			Mobile_TitleCamera.instance.Reset(zero);
+			Mobile_TitleCamera.instance.Reset(camPos);
 		}
 		// The old folder must be reset before meshIndex is updated.
 		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
@@ -231,41 +231,41 @@ public class Mobile_LevelSelector : MonoBehaviour
 
 	public void SimpleNext(int sign)
 	{
-		int num = this.levelIndex;
-		int num2 = Mathf.FloorToInt((float)num / 9f);
-		num += sign;
-		int num3 = Mathf.FloorToInt((float)num / 9f);
-		if (num < 0)
+		int nextIndex = this.levelIndex;
+		int oldSection = Mathf.FloorToInt(nextIndex / 9f);
+		nextIndex += sign;
+		int newSection = Mathf.FloorToInt(nextIndex / 9f);
+		if (nextIndex < 0)
 		{
 			this.levelIndex = this.levelsCount - 1;
 		}
-		else if (num > this.levelsCount - 1)
+		else if (nextIndex > this.levelsCount - 1)
 		{
 			this.levelIndex = 0;
 		}
 		else
 		{
-			this.levelIndex = num;
+			this.levelIndex = nextIndex;
 		}
 		// Reaching slot 0 or 8 of the current section calls BreakSwipe, e.g. level 16 (slot 7) + 1
 		// = 17 and 17 - 9 = 8.
-		if (num - num2 * 9 == 8 || num - num2 * 9 == 0)
+		if (nextIndex - oldSection * 9 == 8 || nextIndex - oldSection * 9 == 0)
 		{
 			SwipeDetection.instance.BreakSwipe();
 		}
-		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
-		if (num3 < num2)
+		UnityEngine.Vector3 camPos = UnityEngine.Vector3.zero;
+		if (newSection < oldSection)
 		{
-			zero = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
 		}
-		else if (num3 > num2)
+		else if (newSection > oldSection)
 		{
-			zero = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
 		}
-		if (zero != UnityEngine.Vector3.zero)
+		if (camPos != UnityEngine.Vector3.zero)
 		{
 			this.SetInfo();
-			Mobile_TitleCamera.instance.Reset(zero);
+			Mobile_TitleCamera.instance.Reset(camPos);
 		}
 		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
@@ -284,48 +284,48 @@ public class Mobile_LevelSelector : MonoBehaviour
 		}
 		else
 		{
-			int num = this.levelIndex;
-			int num2 = Mathf.FloorToInt((float)this.levelIndex / 9f);
+			int nextIndex = this.levelIndex;
+			int currentSection = Mathf.FloorToInt(this.levelIndex / 9f);
 			// In section mode, the first step goes to the section's edge slot and the next step
 			// crosses into the neighbour. The index is clamped, not wrapped.
 			if (!section)
 			{
-				num += sign;
+				nextIndex += sign;
 			}
 			else if (sign > 0)
 			{
-				if (num - num2 * 9 == 8)
+				if (nextIndex - currentSection * 9 == 8)
 				{
-					num++;
+					nextIndex++;
 				}
 				else
 				{
 					// The move stays inside the section, so the camera is not reset.
 					camPos = default(UnityEngine.Vector3);
-					num = num2 * 9 + 8;
+					nextIndex = currentSection * 9 + 8;
 				}
 			}
-			else if (num - num2 * 9 == 0)
+			else if (nextIndex - currentSection * 9 == 0)
 			{
-				num--;
+				nextIndex--;
 			}
 			else
 			{
 				camPos = default(UnityEngine.Vector3);
-				num = num2 * 9;
+				nextIndex = currentSection * 9;
 			}
-			if (num > this.levelsCount - 1)
+			if (nextIndex > this.levelsCount - 1)
 			{
-				num = this.levelsCount - 1;
+				nextIndex = this.levelsCount - 1;
 			}
-			if (num < 0)
+			if (nextIndex < 0)
 			{
-				num = 0;
+				nextIndex = 0;
 			}
 			// Stepping past either end leaves the index unchanged, and nothing is redrawn.
-			if (this.levelIndex != num)
+			if (this.levelIndex != nextIndex)
 			{
-				this.levelIndex = num;
+				this.levelIndex = nextIndex;
 			}
 			else
 			{
@@ -347,33 +347,33 @@ public class Mobile_LevelSelector : MonoBehaviour
 	private void UpdateItemText(bool nextSection = false)
 	{
 		// E.g. levelIndex 13 with meshIndex 4 gives " 2-5".
-		string text = " " + (Mathf.FloorToInt((float)this.levelIndex / 9f) + 1).ToString() + "-" + (this.meshIndex + 1).ToString();
-		this.itemText.text = this.itemBaseText + text;
+		string suffix = " " + (Mathf.FloorToInt(this.levelIndex / 9f) + 1).ToString() + "-" + (this.meshIndex + 1).ToString();
+		this.itemText.text = this.itemBaseText + suffix;
 	}
 
 	private void SetInfo()
 	{
 		// Has nine entries, so tLevels must hold at most nine folders.
 		this.info = new LevelInfo[9];
-		int num2 = 0;
-		int num3 = 0;
+		int targetsReached = 0;
+		int keySetsCollected = 0;
 		for (int i = 0; i < this.tLevels.Length; i++)
 		{
 			this.info[i] = new LevelInfo();
 			int level = Helper.FirstSectionIndex(levelIndex) + i;
-			string key = "TargetTimeReached_l" + level;
-			string key2 = "AllKeysCollected_l" + level;
-			bool flag = ((PlayerPrefs.GetInt(key) == 1) ? true : false);
-			bool flag2 = ((PlayerPrefs.GetInt(key2) == 1) ? true : false);
-			if (flag)
+			string targetTimeKey = "TargetTimeReached_l" + level;
+			string allKeysKey = "AllKeysCollected_l" + level;
+			bool targetTimeReached = PlayerPrefs.GetInt(targetTimeKey) == 1;
+			bool allKeysCollected = PlayerPrefs.GetInt(allKeysKey) == 1;
+			if (targetTimeReached)
 			{
 				this.info[i].targetTimeReached = true;
-				num2++;
+				targetsReached++;
 			}
-			if (flag2)
+			if (allKeysCollected)
 			{
 				this.info[i].allKeysCollected = true;
-				num3++;
+				keySetsCollected++;
 			}
 			if (level <= this.progress)
 			{
@@ -388,26 +388,26 @@ public class Mobile_LevelSelector : MonoBehaviour
 				this.folders[i].ChangeState(this.info[i], false);
 			}
 		}
-		float num4 = 0f;
-		if (num2 + num3 > 0)
+		float sectionPercent = 0f;
+		if (targetsReached + keySetsCollected > 0)
 		{
 			// Nine levels with two flags each makes 18. For example, 5 targets and 4 key sets give
 			// 9/18 = 50%.
-			num4 = Mathf.RoundToInt((float)(num2 + num3) / 18f * 100f);
+			sectionPercent = Mathf.RoundToInt((targetsReached + keySetsCollected) / 18f * 100f);
 		}
 		this.txtSectionName.text = Main.strings[18] + (Helper.SectionIndex(levelIndex) + 1).ToString();
-		this.txtProgress.text = num4 + "%";
-		string key3 = "Speedrun" + Helper.SectionIndex(levelIndex).ToString();
+		this.txtProgress.text = sectionPercent + "%";
+		string speedrunKey = "Speedrun" + Helper.SectionIndex(levelIndex).ToString();
 		// A section with no record reads as 0.
-		float num5 = PlayerPrefs.GetFloat(key3);
-		this.txtSectionBest.text = Helper.FormatTime(num5);
+		float sectionBest = PlayerPrefs.GetFloat(speedrunKey);
+		this.txtSectionBest.text = Helper.FormatTime(sectionBest);
 	}
 
 	private void FullSection(bool unlocked)
 	{
 		for (int i = 0; i < this.objectsFullSection.Length; i++)
 		{
-			this.objectsFullSection[i].SetActive((!unlocked) ? false : true);
+			this.objectsFullSection[i].SetActive(unlocked);
 		}
 	}
 

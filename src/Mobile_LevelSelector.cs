@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Mobile_LevelSelector : MonoBehaviour
 {
-	public UnityEngine.Transform[] tLevels;
+	public Transform[] tLevels;
 
 	public FolderScript[] folders;
 
@@ -37,7 +37,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 
 	public GameObject[] objectsFullSection;
 
-	private UnityEngine.RaycastHit hit;
+	private RaycastHit hit;
 
 	/// <summary>
 	/// Handlers are subscribed here and removed in OnDisable, so the static events never call a
@@ -59,10 +59,10 @@ public class Mobile_LevelSelector : MonoBehaviour
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
 		this.SetInfo();
 		// The camera box starts 20 units left of the first folder so it glides in.
-		UnityEngine.Vector3 startPos = this.tLevels[0].position + UnityEngine.Vector3.left * 20f;
+		Vector3 startPos = this.tLevels[0].position + Vector3.left * 20f;
 		Mobile_TitleCamera.instance.Reset(startPos);
 		// Sign 0 only re-aims the camera at the current folder without changing the level.
-		this.Next(0, false, default(UnityEngine.Vector3));
+		this.Next(0, false, default(Vector3));
 	}
 
 	private void OnDisable()
@@ -72,8 +72,8 @@ public class Mobile_LevelSelector : MonoBehaviour
 		SwipeDetection.OnSwipe -= this.Swipe;
 
 		// Clears the highlight rotation on the current folder before the selector goes away.
-		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
-		Mobile_TitleCamera.instance.NewTargetPos(UnityEngine.Vector3.zero, default(UnityEngine.Vector3));
+		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
+		Mobile_TitleCamera.instance.NewTargetPos(Vector3.zero, default(Vector3));
 	}
 
 	private void Awake()
@@ -107,13 +107,13 @@ public class Mobile_LevelSelector : MonoBehaviour
 	/// Vertical swipes are ignored and a zero vector counts as a tap. The sign is inverted, so
 	/// swiping right (x = 1) goes to the previous level.
 	/// </summary>
-	public void Swipe(UnityEngine.Vector2 swipeDir)
+	public void Swipe(Vector2 swipeDir)
 	{
-		if (swipeDir == UnityEngine.Vector2.up || swipeDir == UnityEngine.Vector2.down)
+		if (swipeDir == Vector2.up || swipeDir == Vector2.down)
 		{
 			return;
 		}
-		if (swipeDir == UnityEngine.Vector2.zero)
+		if (swipeDir == Vector2.zero)
 		{
 			this.Select();
 		}
@@ -129,7 +129,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 		// Only unlocked levels (index up to progress) can be started.
 		if (this.levelIndex <= this.progress)
 		{
-			UnityEngine.Vector3 targetPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			Vector3 targetPos = this.tLevels[this.tLevels.Length - 1].position + Vector3.right * 20f;
 			Mobile_TitleCamera.instance.targetPos = targetPos;
 			TitleCameraBG.instance.StartGlitch(true, this.levelIndex + 2);
 			this.levelsUI.SetActive(false);
@@ -147,14 +147,14 @@ public class Mobile_LevelSelector : MonoBehaviour
 
 	public void Select()
 	{
-		UnityEngine.Ray ray;
-		if (UnityEngine.Input.touchCount == 0)
+		Ray ray;
+		if (Input.touchCount == 0)
 		{
-			ray = Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
+			ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		}
 		else
 		{
-			ray = Camera.main.ScreenPointToRay(UnityEngine.Input.GetTouch(0).position);
+			ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
 		}
 		// A tapped folder moves the selection one step toward it, not straight to it. Tapping the
 		// current folder does nothing.
@@ -166,11 +166,11 @@ public class Mobile_LevelSelector : MonoBehaviour
 				{
 					if (i > this.meshIndex)
 					{
-						this.Next(1, false, default(UnityEngine.Vector3));
+						this.Next(1, false, default(Vector3));
 					}
 					else
 					{
-						this.Next(-1, false, default(UnityEngine.Vector3));
+						this.Next(-1, false, default(Vector3));
 					}
 					break;
 				}
@@ -203,28 +203,28 @@ public class Mobile_LevelSelector : MonoBehaviour
 		{
 			SwipeDetection.instance.BreakSwipe();
 		}
-		UnityEngine.Vector3 camPos = UnityEngine.Vector3.zero;
+		Vector3 camPos = Vector3.zero;
 		// Section numbers come from the unwrapped index, so a wrap still enters from the correct
 		// side: -1 enters from the right, levelsCount from the left.
 		if (newSection < oldSection)
 		{
-			camPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[this.tLevels.Length - 1].position + Vector3.right * 20f;
 		}
 		else if (newSection > oldSection)
 		{
-			camPos = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[0].position - Vector3.right * 20f;
 		}
 		// Zero means the section did not change. Otherwise folder data is reloaded and the camera
 		// jumps off-screen to glide in.
-		if (camPos != UnityEngine.Vector3.zero)
+		if (camPos != Vector3.zero)
 		{
 			this.SetInfo();
 			Mobile_TitleCamera.instance.Reset(camPos);
 		}
 		// The old folder must be reset before meshIndex is updated.
-		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
-		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
 		this.UpdateItemText(false);
 		this.CheckFolders();
 	}
@@ -253,33 +253,33 @@ public class Mobile_LevelSelector : MonoBehaviour
 		{
 			SwipeDetection.instance.BreakSwipe();
 		}
-		UnityEngine.Vector3 camPos = UnityEngine.Vector3.zero;
+		Vector3 camPos = Vector3.zero;
 		if (newSection < oldSection)
 		{
-			camPos = this.tLevels[this.tLevels.Length - 1].position + UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[this.tLevels.Length - 1].position + Vector3.right * 20f;
 		}
 		else if (newSection > oldSection)
 		{
-			camPos = this.tLevels[0].position - UnityEngine.Vector3.right * 20f;
+			camPos = this.tLevels[0].position - Vector3.right * 20f;
 		}
-		if (camPos != UnityEngine.Vector3.zero)
+		if (camPos != Vector3.zero)
 		{
 			this.SetInfo();
 			Mobile_TitleCamera.instance.Reset(camPos);
 		}
-		this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
-		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
 		this.UpdateItemText(false);
 		this.CheckFolders();
 	}
 
-	public void Next(int sign, bool section = false, UnityEngine.Vector3 camPos = default(UnityEngine.Vector3))
+	public void Next(int sign, bool section = false, Vector3 camPos = default(Vector3))
 	{
 		if (sign == 0)
 		{
 			this.meshIndex = this.GetMeshIndex(this.levelIndex);
-			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
 			this.UpdateItemText(false);
 		}
 		else
@@ -301,7 +301,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 				else
 				{
 					// The move stays inside the section, so the camera is not reset.
-					camPos = default(UnityEngine.Vector3);
+					camPos = default(Vector3);
 					nextIndex = currentSection * 9 + 8;
 				}
 			}
@@ -311,7 +311,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 			}
 			else
 			{
-				camPos = default(UnityEngine.Vector3);
+				camPos = default(Vector3);
 				nextIndex = currentSection * 9;
 			}
 			if (nextIndex > this.levelsCount - 1)
@@ -331,14 +331,14 @@ public class Mobile_LevelSelector : MonoBehaviour
 			{
 				return;
 			}
-			this.tLevels[this.meshIndex].rotation = UnityEngine.Quaternion.identity;
+			this.tLevels[this.meshIndex].rotation = Quaternion.identity;
 			this.meshIndex = this.GetMeshIndex(this.levelIndex);
-			if (camPos != default(UnityEngine.Vector3))
+			if (camPos != default(Vector3))
 			{
 				this.SetInfo();
 				Mobile_TitleCamera.instance.Reset(camPos);
 			}
-			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(UnityEngine.Vector3));
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
 			this.UpdateItemText(false);
 			this.CheckFolders();
 		}

@@ -16,34 +16,34 @@ public class Main : MonoBehaviour {
         englishStrings.Clear();
         strings.Clear();
         // A missing key gives 0, which selects English.
-        int l = PlayerPrefs.GetInt("Language");
-        string s = languages[l];
+        int languageIndex = PlayerPrefs.GetInt("Language");
+        string language = languages[languageIndex];
 
         for (int i = 0; i < languages.Length; i++){
-            if(s == languages[i]){
+            if(language == languages[i]){
                 break;
             }
-            if(i == languages.Length-1 && s != languages[i]){
-                s = "English";
-                PlayerPrefs.SetString("Language", s);
+            if(i == languages.Length-1 && language != languages[i]){
+                language = "English";
+                PlayerPrefs.SetString("Language", language);
             }
         }
 
-        if(s == string.Empty){
-            s = "English";
-            PlayerPrefs.SetString("Language", s);
+        if(language == string.Empty){
+            language = "English";
+            PlayerPrefs.SetString("Language", language);
         }
 
         for (int i = 0; i < data.Count; i++){
 			string en = data[i]["English"].ToString();
             englishStrings.Add(en);
             // English reads the English column directly, with no second lookup.
-            if (s != languages[0]){
-                string a = data[i][s].ToString();
+            if (language != languages[0]){
+                string translated = data[i][language].ToString();
                 // An empty cell in the chosen language falls back to the English text of the same
                 // row.
-                if (a != string.Empty){
-                    strings.Add(a);
+                if (translated != string.Empty){
+                    strings.Add(translated);
                 }
                 else {
                     strings.Add(en);
@@ -58,14 +58,14 @@ public class Main : MonoBehaviour {
     /// Awake must have run first, since this reads data and englishStrings.
     /// </summary>
     public static void ChangeLanguage(){
-        int l = PlayerPrefs.GetInt("Language");
-        string s = languages[l];
+        int languageIndex = PlayerPrefs.GetInt("Language");
+        string language = languages[languageIndex];
         strings.Clear();
 
         for (int i = 0; i < data.Count; i++){
-            string a = data[i][s].ToString();
-            if (a != string.Empty){
-                strings.Add(a);
+            string translated = data[i][language].ToString();
+            if (translated != string.Empty){
+                strings.Add(translated);
             }
             else {
                 strings.Add(englishStrings[i]);

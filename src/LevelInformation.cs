@@ -18,8 +18,8 @@ public class LevelInformation : MonoBehaviour
     /// </summary>
     void GetLevelInformation(int levelNumber)
     {
-        string GetTime = "Time" + levelNumber;
-        float time = PlayerPrefs.GetFloat(GetTime);
+        string timeKey = "Time" + levelNumber;
+        float time = PlayerPrefs.GetFloat(timeKey);
 
         string record = (time != 0)? FormatTime(time) : "No Record";
 

@@ -84,10 +84,10 @@ public class MenuItem_Touch : MonoBehaviour
             if (PlayerPrefsSource == "fullScreen"){
                 on = Screen.fullScreen;
             } else if (PlayerPrefsSource == "vSyncCount"){
-                on = QualitySettings.vSyncCount > 0 ? true : false;
+                on = QualitySettings.vSyncCount > 0;
             } else {
                 // pref
-                on = PlayerPrefs.GetFloat(PlayerPrefsSource) > 0 ? true : false;
+                on = PlayerPrefs.GetFloat(PlayerPrefsSource) > 0;
             }
             UpdateToggleText();
         } else

@@ -111,9 +111,7 @@ public class MainMenu : MonoBehaviour {
 			//and start next after 
 			StartCoroutine("Next", -1);
 
-			string s = "<size=18>ARROWS - NAVIGATION</size>\nZ - ACTION";
-
-			tip.text = s;
+			tip.text = "<size=18>ARROWS - NAVIGATION</size>\nZ - ACTION";
 
 			wait = false;
 		}

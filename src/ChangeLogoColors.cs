@@ -4,10 +4,6 @@ public class ChangeLogoColors : MonoBehaviour
 {
 	public bool dark;
 
-	public ChangeLogoColors()
-	{
-	}
-
 	/// <summary>
 	/// Runs on every enable, so each activation re-applies the title background colours.
 	/// </summary>

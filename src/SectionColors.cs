@@ -14,8 +14,4 @@ public class SectionColors
 	public Color near;
 
 	public Color light;
-
-	public SectionColors()
-	{
-	}
 }

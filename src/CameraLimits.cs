@@ -21,9 +21,9 @@ using UnityEngine;
 
     void OnDrawGizmos(){
         Gizmos.color = Color.yellow;
-        Gizmos.DrawLine((Vector3)left_down, (Vector3) new Vector2(left_down.x, right_up.y));
-        Gizmos.DrawLine((Vector3) new Vector2(left_down.x, right_up.y), (Vector3) right_up);
-        Gizmos.DrawLine((Vector3) right_up, (Vector3) new Vector2(right_up.x, left_down.y));
-        Gizmos.DrawLine((Vector3)new Vector2(right_up.x, left_down.y), (Vector3) left_down);
+        Gizmos.DrawLine(left_down, new Vector2(left_down.x, right_up.y));
+        Gizmos.DrawLine(new Vector2(left_down.x, right_up.y), right_up);
+        Gizmos.DrawLine(right_up, new Vector2(right_up.x, left_down.y));
+        Gizmos.DrawLine(new Vector2(right_up.x, left_down.y), left_down);
     }
 }

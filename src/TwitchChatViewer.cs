@@ -22,9 +22,9 @@ public class TwitchChatViewer : MonoBehaviour
 
 	void AddNewMessage(Irc.ChannelMessageEventArgs channelMessageArgs)
 	{
-		string text = "<color=yellow>" + channelMessageArgs.From + ":</color> " + channelMessageArgs.Message;
+		string message = "<color=yellow>" + channelMessageArgs.From + ":</color> " + channelMessageArgs.Message;
 
-		messages.Add(text);
+		messages.Add(message);
 
 		// Keeps the newest five with the oldest in slot 0, so msgText needs at least five entries.
 		if(messages.Count > 5)

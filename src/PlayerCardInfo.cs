@@ -9,11 +9,11 @@ public class PlayerCardInfo
 	public string name;
 	public int time;
 
-	public PlayerCardInfo(int r, string n, int t)
+	public PlayerCardInfo(int rank, string name, int time)
 	{
-		rank = r;
-		name = n;
-		time = t;
+		this.rank = rank;
+		this.name = name;
+		this.time = time;
 	}
 
 	public PlayerCardInfo()

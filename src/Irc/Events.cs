@@ -115,9 +115,9 @@ namespace Irc
     /// </summary>
     public class ExceptionEventArgs : EventArgs
     {
-		public ExceptionEventArgs(Exception x)
+		public ExceptionEventArgs(Exception exception)
 		{
-            Exception = x;
+            Exception = exception;
         }
 
         /// <summary>

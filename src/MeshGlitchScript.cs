@@ -6,7 +6,7 @@ public class MeshGlitchScript : MonoBehaviour {
 
 	MeshFilter mf;
 
-	float s;
+	float jitterRange;
 	int i;
 
 	Vector3[] vPos;
@@ -42,11 +42,11 @@ public class MeshGlitchScript : MonoBehaviour {
 	IEnumerator Glitch () {
 		while (true) {
 
-			s = 0.2f;
+			jitterRange = 0.2f;
 
 			for (i = 0; i < vertices.Length; i += 1) {
-				float x = vPos [i].x + UnityEngine.Random.Range (-s, s) / 2;
-				float y = vPos [i].y + UnityEngine.Random.Range (-s, s) / 2;
+				float x = vPos [i].x + UnityEngine.Random.Range (-jitterRange, jitterRange) / 2;
+				float y = vPos [i].y + UnityEngine.Random.Range (-jitterRange, jitterRange) / 2;
 
 				vertices [i].x = x;
 				vertices [i].y = y;
@@ -65,11 +65,11 @@ public class MeshGlitchScript : MonoBehaviour {
 	/// </summary>
 	void FixedUpdate () {
 		
-		s = 0.2f;
+		jitterRange = 0.2f;
 
 		for (i = 0; i < vertices.Length; i += 1) {
-			float x = vPos [i].x + UnityEngine.Random.Range (-s, s) / 4;
-			float y = vPos [i].y + UnityEngine.Random.Range (-s, s) / 4;
+			float x = vPos [i].x + UnityEngine.Random.Range (-jitterRange, jitterRange) / 4;
+			float y = vPos [i].y + UnityEngine.Random.Range (-jitterRange, jitterRange) / 4;
 
 			vertices [i].x = x;
 		}

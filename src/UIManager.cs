@@ -41,7 +41,7 @@ public class UIManager : MonoBehaviour
     float v_delayStep = 0.05f, v_delayMin = 0.5f, v_delayMax = 1f;
     public float axisStep = 0.05f, axisDelayMin = 0.5f, axisDelayMax = 1f;
     float waitingOverdose, axisTimer, axisDelay;
-    Vector2 axisDir, temp_axisDir;
+    Vector2 axisDir, lastAxisDir;
 
     public static MenuStyle style;
     public MenuStyle defaultStyle;
@@ -209,13 +209,13 @@ public class UIManager : MonoBehaviour
     public void Quit ()
     {
         waiting = true;
-        StartCoroutine(Quuit());
+        StartCoroutine(QuitAfterDelay());
     }
     /// <summary>
     /// The 0.5 s wait lets the glitch and sound play first. WaitForSeconds uses scaled time, so at
     /// timeScale 0.1 it lasts 5 real seconds.
     /// </summary>
-    IEnumerator Quuit ()
+    IEnumerator QuitAfterDelay ()
     {
         HeaderScript.startGlitch = 2;
         SoundManager.PlaySound(1);
@@ -307,9 +307,9 @@ public class UIManager : MonoBehaviour
                     // A new direction steps at once and sets the timer to 1. The timer drains 5
                     // per unscaled second, so with defaults repeats come after 0.2 s, then 0.19 s,
                     // shrinking by 0.01 s down to 0.1 s.
-                    if (temp_axisDir != axisDir)
+                    if (lastAxisDir != axisDir)
                     {
-                        temp_axisDir = axisDir;
+                        lastAxisDir = axisDir;
                         if (OnAxisStep != null) { OnAxisStep(axisDir); }
                         axisTimer = 1f;
                         axisDelay = axisDelayMax;

@@ -214,11 +214,11 @@ public class Reset_GameManager : MonoBehaviour
 	void RefreshTags()
 	{
 		string _lvlTag = cSectionString + "-" + cLevelString;
-		bool _trt = PlayerPrefs.GetInt("TargetTimeReached_l" + (levelIndex - levelsIndexOffset)) > 0;
-		bool _acc = PlayerPrefs.GetInt("AllKeysCollected_l" + (levelIndex - levelsIndexOffset)) > 0;
+		bool _targetReached = PlayerPrefs.GetInt("TargetTimeReached_l" + (levelIndex - levelsIndexOffset)) > 0;
+		bool _allKeys = PlayerPrefs.GetInt("AllKeysCollected_l" + (levelIndex - levelsIndexOffset)) > 0;
 
-		pausedLeveltags.Refresh(_lvlTag, _trt, _acc);
-		resultsLevelTags.Refresh(_lvlTag, _trt, _acc);
+		pausedLeveltags.Refresh(_lvlTag, _targetReached, _allKeys);
+		resultsLevelTags.Refresh(_lvlTag, _targetReached, _allKeys);
 	}
 
 	void Reset() //Delegate from PlayerScript.restart
@@ -275,8 +275,8 @@ public class Reset_GameManager : MonoBehaviour
 				float _bestBefore = PlayerPrefs.GetFloat(_best);
 				string _beforeString = Helper.FormatTime(_bestBefore);
 
-				bool _tt = time < targetTime;
-				if (_tt)
+				bool _targetReached = time < targetTime;
+				if (_targetReached)
 				{
 					string strFlag = "TargetTimeReached_l" + (levelIndex - levelsIndexOffset);
 					PlayerPrefs.SetInt(strFlag, 1);
@@ -304,7 +304,7 @@ public class Reset_GameManager : MonoBehaviour
 
 				_flaggs[0] = _new;
 				_flaggs[1] = false;
-				_flaggs[2] = _tt;
+				_flaggs[2] = _targetReached;
 				_flaggs[3] = _keys;
 				results.UpdateInfo(_texts, _flaggs);
 

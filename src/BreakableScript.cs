@@ -53,7 +53,7 @@ public class BreakableScript : MonoBehaviour {
 		// The debris comes from DebrisManager's shared pool by debris_index, so objects with the
 		// same index move the same debris.
 		if(!debris){
-			debris = DebrisManager.d[debris_index];
+			debris = DebrisManager.sharedDebris[debris_index];
 		}
 		debris.position = transform.position;
 		debris.GetComponent<DebrisScript>().Boom();

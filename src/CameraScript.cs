@@ -66,7 +66,7 @@ public class CameraScript : MonoBehaviour
 
 	public static float shakeMgt;
 
-	public static GameObject p;
+	public static GameObject playerObject;
 
 	public static Transform target;
 
@@ -182,7 +182,7 @@ public class CameraScript : MonoBehaviour
 		this.aspect = this.rect_y * 0.8f;
 		CameraScript.mode = CameraScript.FollowMode.Smart;
 		CameraScript.player = this.t.root;
-		CameraScript.p = CameraScript.player.gameObject;
+		CameraScript.playerObject = CameraScript.player.gameObject;
 		CameraScript.cp_pos = CameraScript.player.position;
 		// player is read from t.root before the rig is unparented, because after this t.root would
 		// no longer be the player.
@@ -276,8 +276,8 @@ public class CameraScript : MonoBehaviour
 	public void Repeat()
 	{
 		CameraScript.player.position = CameraScript.cp_pos;
-		CameraScript.p.SetActive(false);
-		CameraScript.p.SetActive(true);
+		CameraScript.playerObject.SetActive(false);
+		CameraScript.playerObject.SetActive(true);
 		this.smooth = 1f;
 		CameraScript.mode = CameraScript.FollowMode.Teleport;
 	}

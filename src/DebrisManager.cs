@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class DebrisManager : MonoBehaviour {
 	public Transform[] debris;
-	public static Transform[] d;
+	public static Transform[] sharedDebris;
 
 	/// <summary>
-	/// d is the same array as debris. Pieces are unparented to move freely.
+	/// sharedDebris is the same array as debris. Pieces are unparented to move freely.
 	/// </summary>
 	void Start () {
-		d = new Transform[debris.Length];
-		d = debris;
+		sharedDebris = new Transform[debris.Length];
+		sharedDebris = debris;
 
 		foreach (Transform t in debris){
             t.parent = null;

@@ -57,10 +57,10 @@ public class EnemyScript : MonoBehaviour {
 
 	IEnumerator Simple_AI () {
 		
-		// Short delay before reading CameraScript.p, presumably so it exists by then.
+		// Short delay before reading CameraScript.playerObject, presumably so it exists by then.
 		yield return new WaitForSeconds (0.1f);
 		
-		target = CameraScript.p.transform;
+		target = CameraScript.playerObject.transform;
 		
 		while (true) {
 			

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class HelpNote : MonoBehaviour {
 
-	public static RectTransform t;
+	public static RectTransform noteTransform;
 
 	// Use this for initialization
 	void Start () {
-		t = GetComponent<RectTransform> ();
+		noteTransform = GetComponent<RectTransform> ();
 	}
 	
 	// Update is called once per frame

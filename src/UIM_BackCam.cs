@@ -3,14 +3,14 @@ using UnityEngine;
 public class UIM_BackCam : MonoBehaviour
 {
 	public Transform[] messages;
-	public static Transform[] m;
+	public static Transform[] sharedMessages;
 
 	private void Start()
 	{
-		// An empty array leaves the static m from an earlier instance in place.
+		// An empty array leaves the static sharedMessages from an earlier instance in place.
 		if (messages.Length != 0)
 		{
-			m = messages;
+			sharedMessages = messages;
 		}
 	}
 }

@@ -28,8 +28,8 @@ public class UnstableScript : MonoBehaviour
 		once = true;
 		if (!pieces)
 		{
-			// pieces is fetched from DebrisManager.d[1] on first use only.
-			pieces = DebrisManager.d[1];
+			// pieces is fetched from DebrisManager.sharedDebris[1] on first use only.
+			pieces = DebrisManager.sharedDebris[1];
 		}
 		yield return new WaitForSeconds(0.1f);
 		int i = 0;

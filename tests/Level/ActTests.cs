@@ -31,7 +31,7 @@ public class ActTests : GameTest
 			for (int i = 0; i < 3; i++) column[i] = LevelScene.Block(-3.5f, 0.5f + i);
 			ahead = LevelScene.Block(6f, 1.5f, 1f, 3f);
 		});
-		DebrisScript debris = DebrisManager.d[0].GetComponent<DebrisScript>();
+		DebrisScript debris = DebrisManager.sharedDebris[0].GetComponent<DebrisScript>();
 
 		Press("Action");
 		Assert.True(p.d);
@@ -193,8 +193,8 @@ public class ActTests : GameTest
 		Press("Jump");
 		Engine.Run(0.5f);
 		Assert.False(platform.activeSelf);
-		Assert.True(DebrisManager.d[1].position == platform.transform.position);
-		Assert.True(DebrisManager.d[1].GetComponent<DebrisScript>().t[0].gameObject.activeSelf);
+		Assert.True(DebrisManager.sharedDebris[1].position == platform.transform.position);
+		Assert.True(DebrisManager.sharedDebris[1].GetComponent<DebrisScript>().t[0].gameObject.activeSelf);
 		Engine.Run(1f);
 		Assert.Equal(0.45f, p.t.position.y, 2);
 		Assert.Empty(Debug.errors);

@@ -82,7 +82,7 @@ public class ControlsTipsTests : GameTest
 		Assert.Equal("←/→ - choose a level, ↑/↓ - change the section" + nl + "Z - start the level", tip.tipText.text);
 		Assert.Equal("Jump off walls to climb higher" + nl + "R - restart the level", tutorial.tipText.text);
 		Assert.Equal("Own text", other.tipText.text);
-		Assert.Same(note.transform, HelpNote.t);
+		Assert.Same(note.transform, HelpNote.noteTransform);
 		Assert.Equal(-128f, tip.t.localPosition.y);
 
 		Engine.Run(2.5f);

@@ -64,7 +64,7 @@ public class ToolsTests : GameTest
 		Assert.Equal("13.3 ms\n75 fps", GameObject.Find("FPS").GetComponent<Text>().text);
 		Assert.Equal(new[] { "16.7 ms (60 fps)" }, GUI.labels);
 		Assert.Equal(0, cam.eventMask);
-		Assert.Same(backCam.messages, UIM_BackCam.m);
+		Assert.Same(backCam.messages, UIM_BackCam.sharedMessages);
 		Object.Destroy(glitch.gameObject);
 		Engine.Frame();
 		Assert.Equal(1f, Time.timeScale);

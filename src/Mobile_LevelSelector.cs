@@ -62,7 +62,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 		Vector3 startPos = this.tLevels[0].position + Vector3.left * 20f;
 		Mobile_TitleCamera.instance.Reset(startPos);
 		// Sign 0 only re-aims the camera at the current folder without changing the level.
-		this.Next(0, false, default(Vector3));
+		this.Next(0);
 	}
 
 	private void OnDisable()
@@ -73,7 +73,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 
 		// Clears the highlight rotation on the current folder before the selector goes away.
 		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
-		Mobile_TitleCamera.instance.NewTargetPos(Vector3.zero, default(Vector3));
+		Mobile_TitleCamera.instance.NewTargetPos(Vector3.zero);
 	}
 
 	private void Awake()
@@ -166,11 +166,11 @@ public class Mobile_LevelSelector : MonoBehaviour
 				{
 					if (i > this.meshIndex)
 					{
-						this.Next(1, false, default(Vector3));
+						this.Next(1);
 					}
 					else
 					{
-						this.Next(-1, false, default(Vector3));
+						this.Next(-1);
 					}
 					break;
 				}
@@ -224,7 +224,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 		// The old folder must be reset before meshIndex is updated.
 		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
-		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position);
 		this.UpdateItemText(false);
 		this.CheckFolders();
 	}
@@ -269,7 +269,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 		}
 		this.tLevels[this.meshIndex].rotation = Quaternion.identity;
 		this.meshIndex = this.GetMeshIndex(this.levelIndex);
-		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
+		Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position);
 		this.UpdateItemText(false);
 		this.CheckFolders();
 	}
@@ -279,7 +279,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 		if (sign == 0)
 		{
 			this.meshIndex = this.GetMeshIndex(this.levelIndex);
-			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position);
 			this.UpdateItemText(false);
 		}
 		else
@@ -338,7 +338,7 @@ public class Mobile_LevelSelector : MonoBehaviour
 				this.SetInfo();
 				Mobile_TitleCamera.instance.Reset(camPos);
 			}
-			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position, default(Vector3));
+			Mobile_TitleCamera.instance.NewTargetPos(this.tLevels[this.meshIndex].position);
 			this.UpdateItemText(false);
 			this.CheckFolders();
 		}
